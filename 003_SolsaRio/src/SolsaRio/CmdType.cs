@@ -1,0 +1,12 @@
+namespace SolsaRio
+{
+	/// <summary>
+	/// Kinds of operation on a configuration entry.
+	/// </summary>
+	enum CmdType
+	{
+		Read,
+		Write,
+		Remove
+	}
+}

@@ -1,0 +1,9 @@
+namespace RubiconConfigurator.Helpers
+{
+    public enum RkBindingCmdType
+    {
+        Read,
+        Delete,
+        Erase
+    }
+}

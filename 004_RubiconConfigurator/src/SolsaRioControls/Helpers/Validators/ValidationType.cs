@@ -1,0 +1,10 @@
+using System;
+
+namespace SolsaRioControls.Helpers.Validators
+{
+    public enum ValidationType
+    {
+        Digit,
+        String,
+    }
+}
