@@ -1,4 +1,4 @@
-namespace SolsaRio.Data
+namespace SolsaRio.Enums
 {
 	/// <summary>
 	/// File identifiers. Some pairs mark inclusive ranges, e.g. device drivers 0x5000–0x5FFF
@@ -38,6 +38,17 @@ namespace SolsaRio.Data
 		ID_SCRIPT_LAST = 0x37FF,
 		SMS_FILE = 0x1300,
 		ID_PERIPHERY_CONF = 0x1050,
-		ID_AW = 0x0009
+		ID_AW = 0x0009,
+		WIRE1 = WIRE1_V2,
+		WIRE2 = WIRE2_V2,
+		IP_CONF = IP_CONF0,
+		PERIPHERY_CONF = ID_PERIPHERY_CONF,
+		// Group names: no real file holds them; Utils.GetIds expands each to its range of IDs.
+		AREAS = 0xF001,
+		ACCESSLEVELS = 0xF002,
+		TIMEZONES = 0xF003,
+		SCRIPTS = 0xF004,
+		IP_DEVICES = 0xF005,
+		NET_DEVICES = 0xF006
 	}
 }

@@ -1,0 +1,7 @@
+namespace RunModule.Protocol
+{
+    public enum NetDevTypes : byte
+    {
+        PPK = 0x22
+    }
+}

@@ -1,0 +1,7 @@
+namespace SolsaRio.Enums
+{
+    public enum AL_FLAG : byte
+    {
+        AL_FLAG_DENY
+    }
+}

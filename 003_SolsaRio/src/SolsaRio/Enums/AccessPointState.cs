@@ -1,0 +1,10 @@
+namespace SolsaRio.Enums
+{
+    public enum AccessPointState
+    {
+        AUPSUCCESS,
+        BLOCKED,
+        DEBLOCKED,
+        NORM
+    }
+}

@@ -1,0 +1,10 @@
+namespace SolsaRio.Enums
+{
+    public enum AlarmState
+    {
+        ALARM,
+        BURGLARY,
+        NORM,
+        SILENTALARM
+    }
+}

@@ -1,0 +1,7 @@
+namespace SolsaRio.Enums
+{
+    public enum ArgumentType
+    {
+
+    }
+}

@@ -1,0 +1,11 @@
+namespace SolsaRio.Enums
+{
+    public enum ConnectionFailType
+    {
+        NoReply,
+        PortBusy,
+        SilenceInLine,
+        VersionNotFit,
+        WrongSerialNumber
+    }
+}

@@ -1,0 +1,9 @@
+namespace SolsaRio.Enums
+{
+    public enum ConnectionKind
+    {
+        Ethernet,
+        RS485,
+        Serial
+    }
+}

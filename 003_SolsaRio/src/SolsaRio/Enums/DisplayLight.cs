@@ -1,0 +1,8 @@
+namespace SolsaRio.Enums
+{
+    public enum DisplayLight : byte
+    {
+        DL5,
+        DL9
+    }
+}

@@ -1,0 +1,10 @@
+namespace SolsaRio.Enums
+{
+    public enum EXTINGUISHINGSTATE
+    {
+        AUTO_OFF,
+        END_OF_EXTINGUICHING,
+        EVACUATION,
+        EXTINGUICHING
+    }
+}

@@ -1,0 +1,8 @@
+namespace SolsaRio.Enums
+{
+    public enum GLOBALSECTIONS : byte
+    {
+        HIDE,
+        SHOW
+    }
+}

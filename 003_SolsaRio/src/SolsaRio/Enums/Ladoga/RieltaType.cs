@@ -1,0 +1,34 @@
+namespace SolsaRio.Enums.Ladoga
+{
+    public enum RieltaType : byte
+    {
+        BKV_RK,
+        BRV_RK,
+        FOTON_SH2_RK,
+        FOTON12_RK,
+        FOTON12B_RK,
+        FOTON19_RK,
+        GLASS_3_RK,
+        GRAN_RK,
+        IPR_RK,
+        KTC_RK,
+        KTC1_RK,
+        MK_RK,
+        MK1_RK,
+        MK2_RK,
+        MK3_RK,
+        MK4_RK,
+        NONE,
+        PD_RK,
+        PIRON_S2_RK,
+        PIRON4_RK,
+        PIRON5_RK,
+        PIRON8_RK,
+        PIRON8B_RK,
+        STZ_RK,
+        STZ1_RK,
+        TRUBACH_RK,
+        TRUBACH_T_RK,
+        ZVON_RK
+    }
+}

@@ -1,0 +1,9 @@
+namespace SolsaRio.Enums
+{
+    public enum MsgType
+    {
+        Error,
+        Info,
+        Warning
+    }
+}

@@ -1,0 +1,8 @@
+namespace SolsaRio.Enums
+{
+    public enum Routing : byte
+    {
+        DYNAMIC,
+        STATIC
+    }
+}

@@ -1,0 +1,9 @@
+namespace SolsaRio.Enums.Script
+{
+    public enum InstructionType : byte
+    {
+        Command,
+        Condition,
+        Label
+    }
+}

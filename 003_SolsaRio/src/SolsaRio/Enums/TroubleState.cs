@@ -1,0 +1,10 @@
+namespace SolsaRio.Enums
+{
+    public enum TroubleState
+    {
+        LOSTCONNECTION,
+        NORM,
+        TROUBLE,
+        WARNING
+    }
+}
