@@ -31,6 +31,7 @@ namespace AreasVisualGraph
         {
             Source = source;
             Sink = sink;
+            Stroke = Brushes.Black;
 
             // One circle geometry is reused; only its centre moves on each redraw.
             _circle = new EllipseGeometry(new Rect(new Size(10, 10)));

@@ -28,7 +28,7 @@ namespace AreasVisualGraph
             }
         }
 
-        internal Vertex Vertex
+        public Vertex Vertex
         {
             get => (Vertex)GetValue(VertexProperty);
             set => SetValue(VertexProperty, value);
