@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
+using CalnoBex;
 using SolsaRio.Configurations;
 using SolsaRio.Enums;
+using SolsaRio.Interfaces;
 
 namespace SolsaRio
 {
@@ -23,5 +26,18 @@ namespace SolsaRio
         {
             _eventService.RaiseShowProgress(CFG.SerialNumber, info, perc, msgType);
         }
+
+        #region File storage
+        // Synchronous file access of a storage-backed connection (SDConnection); the device link
+        // works through its own asynchronous methods instead.
+
+        protected virtual byte[] ReadData(FileIDS fileID, out string error) => throw new NotSupportedException();
+
+        protected virtual List<RubiconFileInfo> GetFilesList(ushort from, ushort to) => throw new NotSupportedException();
+
+        protected virtual string WriteConfiguration(IFilepackable filepack) => throw new NotSupportedException();
+
+        protected virtual string RemoveConfiguration(FileIDS fileID) => throw new NotSupportedException();
+        #endregion
     }
 }

@@ -13,7 +13,6 @@ using SolsaRio.Enums.Ladoga;
 using SolsaRio.Extensions;
 using SolsaRio.Interfaces;
 using SolsaRio.ReguestResponce;
-using SolsaRio.Requestucts;
 using SolsaRio.Requests;
 using SolsaRio.RequestStructs;
 using SolsaRio.SNIDs;
@@ -79,7 +78,7 @@ namespace SolsaRio
                 Disconnect();
             }
 
-            RsParams param;
+            object param;
             switch (CFG.ConnectionType)
             {
                 case ConnectionKind.RS485:

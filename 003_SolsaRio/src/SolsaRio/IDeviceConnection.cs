@@ -5,7 +5,6 @@ using SolsaRio.Configurations.Users;
 using SolsaRio.Data;
 using SolsaRio.Enums;
 using SolsaRio.Interfaces;
-using SolsaRio.Requestucts;
 using SolsaRio.Requests;
 using SolsaRio.RequestStructs;
 using System;
@@ -52,7 +51,7 @@ namespace SolsaRio
         /// <summary>
         /// Получить список сосотяний объектов
         /// </summary>
-        Task<List<global::RequestStructs.RequestedStatus>> GetStatuses(List<SolsaRio.RequestStructs.RequestStruct> reqestsList, ushort userID);
+        Task<List<global::RequestStructs.RequestedStatus>> GetStatuses(List<RequestStruct> reqestsList, ushort userID);
 
         /// <summary>
         /// The userID is the operator who issued the reset.

@@ -1,6 +1,6 @@
 using CalnoBex;
 using SolsaRio.Configurations;
-using SolsaRio.Data;
+using SolsaRio.Enums;
 using SolsaRio.Interfaces;
 using SolsaRio.Utils;
 using System.Collections.Generic;

@@ -1,9 +1,10 @@
 using SolsaRio.Configurations.Devices.IPDevices;
 using SolsaRio.Data;
+using SolsaRio.Enums;
 
 namespace SolsaRio.ConfigFiles
 {
-	public class IpDeviceFile : AbstractFile<IpDeviceBase>
+	public partial class IpDeviceFile : AbstractFile<IpDeviceBase>
 	{
 		private FileType m_FileType;
 		protected ushort m_FileVersion;

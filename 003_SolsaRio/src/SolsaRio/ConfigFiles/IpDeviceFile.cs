@@ -6,7 +6,7 @@ namespace SolsaRio.ConfigFiles
     /// <summary>
     /// Every IP device file is a data file with handler 0x7000 unless it is set otherwise.
     /// </summary>
-    public abstract class IpDeviceFile<T> : AbstractFile<T> where T : ConfigObjectBase
+    public abstract partial class IpDeviceFile<T> : AbstractFile<T> where T : ConfigObjectBase
     {
         public override FileType FileType => FileType.FILE_TYPE_DATA;
 

@@ -2,6 +2,6 @@ namespace SolsaRio.Enums
 {
     public enum AL_FLAG : byte
     {
-        AL_FLAG_DENY
+        AL_FLAG_DENY = 1
     }
 }

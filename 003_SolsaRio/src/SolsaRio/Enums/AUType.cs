@@ -2,7 +2,7 @@ namespace SolsaRio.Enums
 {
     public enum AUType : byte
     {
-        A2DPI,
+        A2DPI = 1,
         A2ISM2,
         A2RPI,
         ADPI,
@@ -21,7 +21,7 @@ namespace SolsaRio.Enums
         ISM5,
         MKZ,
         MPT,
-        NONE,
-        OSZ
+        NONE = 0,
+        OSZ = 20
     }
 }

@@ -2,9 +2,9 @@ namespace SolsaRio.Enums
 {
     public enum AccessPointState
     {
-        AUPSUCCESS,
-        BLOCKED,
-        DEBLOCKED,
-        NORM
+        AUPSUCCESS = 3,
+        BLOCKED = 1,
+        DEBLOCKED = 2,
+        NORM = 0
     }
 }

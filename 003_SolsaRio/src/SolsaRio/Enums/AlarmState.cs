@@ -2,9 +2,9 @@ namespace SolsaRio.Enums
 {
     public enum AlarmState
     {
-        ALARM,
-        BURGLARY,
-        NORM,
-        SILENTALARM
+        ALARM = 1,
+        BURGLARY = 2,
+        NORM = 0,
+        SILENTALARM = 3
     }
 }

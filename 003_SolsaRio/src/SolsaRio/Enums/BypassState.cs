@@ -2,9 +2,9 @@ namespace SolsaRio.Enums
 {
     public enum BypassState
     {
-        DISABLE,
-        DISABLE_BY_ARM,
-        DISABLE_BY_RESTORE,
-        NOT
+        DISABLE = 1,
+        DISABLE_BY_ARM = 2,
+        DISABLE_BY_RESTORE = 3,
+        NOT = 0
     }
 }

@@ -4,6 +4,8 @@ namespace SolsaRio.Enums
     {
         Ethernet,
         RS485,
-        Serial
+        // One serial link under the two names DeviceConnection and TransportWrapper use.
+        Serial = RS485,
+        Can
     }
 }

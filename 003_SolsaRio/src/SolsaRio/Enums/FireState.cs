@@ -2,8 +2,8 @@ namespace SolsaRio.Enums
 {
     public enum FireState
     {
-        ATTENTION,
-        FIRE,
-        NORM
+        ATTENTION = 1,
+        FIRE = 2,
+        NORM = 0
     }
 }

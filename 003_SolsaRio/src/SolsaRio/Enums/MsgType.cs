@@ -1,9 +1,16 @@
 namespace SolsaRio.Enums
 {
+    /// <summary>
+    /// Вид сообщения о ходе операции. Info and Error are the library's names for Normal and ERROR.
+    /// </summary>
     public enum MsgType
     {
-        Error,
-        Info,
-        Warning
+        Normal,
+        APPROVE,
+        ERROR,
+        IN_PROGRESS,
+        Warning,
+        Info = Normal,
+        Error = ERROR
     }
 }

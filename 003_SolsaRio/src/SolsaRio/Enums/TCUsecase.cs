@@ -2,7 +2,7 @@ namespace SolsaRio.Enums
 {
     public enum TCUsecase : ushort
     {
-        ACCESS_POINT,
+        ACCESS_POINT = 1,
         ALARM_INPUT,
         ALARM_OUTPUT,
         ANNUNCIATOR,
@@ -29,6 +29,6 @@ namespace SolsaRio.Enums
         SOUND_AND_LIGHT_OUTPUT,
         TECHNO_INPUT,
         UNIVERSAL_OUTPUT,
-        UNUSED
+        UNUSED = 0
     }
 }

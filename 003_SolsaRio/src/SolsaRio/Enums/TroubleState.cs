@@ -2,9 +2,9 @@ namespace SolsaRio.Enums
 {
     public enum TroubleState
     {
-        LOSTCONNECTION,
-        NORM,
-        TROUBLE,
-        WARNING
+        LOSTCONNECTION = 3,
+        NORM = 0,
+        TROUBLE = 2,
+        WARNING = 1
     }
 }

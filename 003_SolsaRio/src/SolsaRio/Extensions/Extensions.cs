@@ -6,7 +6,6 @@ using SolsaRio.Configurations.Ethernet;
 using SolsaRio.Configurations.Periphery;
 using SolsaRio.Data;
 using SolsaRio.Devices;
-using SolsaRio.Devices.NetDevices;
 using SolsaRio.Enums;
 using SolsaRio.Enums.Ladoga;
 using SolsaRio.Interfaces;

@@ -41,7 +41,7 @@ namespace SolsaRio.Extensions
         /// <summary>
         /// Addressable loop IDs lie strictly between 0xA000 and 0xC000, with 0xB000 excluded.
         /// </summary>
-        public static bool IsAddrAnalogTCO(ushort id)
+        public static bool IsAddrAnalogTCO(this ushort id)
         {
             return (id > 0xA000) && (id < 0xC000) && (id != 0xB000);
         }
@@ -49,7 +49,7 @@ namespace SolsaRio.Extensions
         /// <summary>
         /// Bits 4..11 hold the device address: 0xA123 gives 0x12.
         /// </summary>
-        public static byte GetAddressFromSNID(ushort snidID)
+        public static byte GetAddressFromSNID(this ushort snidID)
         {
             return (byte)((snidID >> 4) & 0xFF);
         }
@@ -57,11 +57,11 @@ namespace SolsaRio.Extensions
         /// The top nibble holds the line number offset by 9: 0xA... gives line 1. A nibble below 9
         /// wraps round in the byte cast.
         /// </summary>
-        public static byte AddrGetLineNumber(ushort snidID)
+        public static byte AddrGetLineNumber(this ushort snidID)
         {
             return (byte)((snidID >> 12) - 9);
         }
-        public static byte AddrGetLogicalDevice(ushort snidID)
+        public static byte AddrGetLogicalDevice(this ushort snidID)
         {
             return (byte)(snidID & 0x0F);
         }

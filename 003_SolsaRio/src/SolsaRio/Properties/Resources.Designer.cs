@@ -48,6 +48,15 @@ namespace SolsaRio.Properties {
         }
         
         /// <summary>
+        ///   Ищет локализованную строку, похожую на Доступ администратора.
+        /// </summary>
+        internal static string AdminAccessMessage {
+            get {
+                return ResourceManager.GetString("AdminAccessMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Ищет локализованную строку, похожую на Удаление завершено.
         /// </summary>
         internal static string DeleteCompleted {
@@ -107,6 +116,15 @@ namespace SolsaRio.Properties {
         internal static string FilesForWriteNotFound {
             get {
                 return ResourceManager.GetString("FilesForWriteNotFound", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Ищет локализованную строку, похожую на Доступ оператора.
+        /// </summary>
+        internal static string OperatorAccessMessage {
+            get {
+                return ResourceManager.GetString("OperatorAccessMessage", resourceCulture);
             }
         }
         

@@ -1,13 +1,13 @@
 using System;
-using SolsaRio.Data;
+using SolsaRio.Enums;
 
-namespace SolsaRio.ReadWrite
+namespace SolsaRio.ReguestResponce
 {
   /// <summary>
   /// Parsed read-file reply: 2-byte file ID, reserved byte, data length, 4-byte next read address,
   /// then Data from offset 8.
   /// </summary>
-  public struct FileReadReply
+  public struct FileReadResponce
   {
     public FileIDS ID;
     byte rzrv;
@@ -15,7 +15,7 @@ namespace SolsaRio.ReadWrite
     public uint AddrNextRead;
     public byte[] Data;
 
-    public FileReadReply(byte[] data)
+    public FileReadResponce(byte[] data)
     {
       rzrv = 0;
       ID = 0;

@@ -1,7 +1,7 @@
 using System;
-using SolsaRio.Data;
+using SolsaRio.Enums;
 
-namespace SolsaRio.ReadWrite
+namespace SolsaRio.ReguestResponce
 {
   /// <summary>
   /// Serialized as 8-byte header followed by Data.

@@ -1,13 +1,13 @@
 using System;
-using SolsaRio.Data;
+using SolsaRio.Enums;
 
-namespace SolsaRio.ReadWrite
+namespace SolsaRio.ReguestResponce
 {
   /// <summary>
   /// Each field is read only if data is long enough, so a short or null reply leaves later fields
   /// at zero.
   /// </summary>
-  internal struct FileWriteReply
+  internal struct FileWriteResponce
   {
     public FileIDS ID { get; private set; }
 
@@ -25,7 +25,7 @@ namespace SolsaRio.ReadWrite
     /// </example>
     public uint AddrNextWrite { get; private set; }
 
-    public FileWriteReply(byte[] data) : this()
+    public FileWriteResponce(byte[] data) : this()
     {
       Rzrv = 0;
       ID = 0;

@@ -17,6 +17,15 @@ namespace SolsaRio.SNIDs
             this.Data = data;
         }
 
+        public SNID(byte[] data) : this(data, 0) { }
+
+        public SNID(ushort id) : this(0, id) { }
+
+        /// <summary>
+        /// SNID 0 (also lets settings that hold a SNID go through XmlSerializer).
+        /// </summary>
+        public SNID() : this(0, 0) { }
+
         public ushort ID {
             get => Data == null ? (ushort)0 : BitConverter.ToUInt16(Data, sizeof(uint) + Index);
             set {

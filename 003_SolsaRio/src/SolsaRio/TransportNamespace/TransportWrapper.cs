@@ -126,7 +126,7 @@ namespace SolsaRio.TransportNamespace
                 // The connect sequence is handshake, then version, then clock read. The panel's
                 // clock and version are reported only after all three succeed.
                 if (!connected) {
-                    var response = await HandShake(Utils.CalcHandshakeData(Pin, 0).ToArray());
+                    var response = await HandShake(RunModule.Utils.CalcHandshakeData(Pin, 0).ToArray());
                     if (response == null || response.ReturnCode != ReturnCodes.RESULT_OK) {
                         await Task.Delay(1000);
                         continue;

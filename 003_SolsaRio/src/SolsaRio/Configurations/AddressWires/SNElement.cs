@@ -34,7 +34,7 @@ namespace SolsaRio.Configurations.AddressWires {
                                     && Type != AUType.AMK 
                                     && Type != AUType.OSZ;
 
-        internal AW2DeviceConfig DeviceCFG { get; private set; }
+        public AW2DeviceConfig DeviceCFG { get; private set; }
 
         public object CFG => DeviceCFG.AUDeviceConfig;
 

@@ -291,7 +291,7 @@ namespace SolsaRio.Configurations.Users
     /// <param name="link">Подключение к объекту.</param>
     public string DoWrite(IDeviceConnection link)
     {
-      var result = link.WriteUser(this);
+      var result = link.WriteUser(new User(GetData())).Result;
       if (result == null)
         return "Ошибка при записи пользователя";
       return result.Msg;
@@ -304,11 +304,10 @@ namespace SolsaRio.Configurations.Users
     /// <param name="link">Подключение к объекту.</param>
     public void DoRead(IDeviceConnection link)
     {
-      var result = link.ReadUserData(Number);
+      var result = link.Read.OneUser(Number).Result;
       if (result.IsSuccessful)
       {
-        // The first byte of the read result is skipped before parsing.
-        Data = result.Result.Skip(1).ToArray();
+        Data = result.Result.GetData();
         SetData(Data);
       }
     }
@@ -320,8 +319,7 @@ namespace SolsaRio.Configurations.Users
     /// </summary>
     public string DoDelete(IDeviceConnection link)
     {
-      // Throws if DeleteUser returns null, unlike DoWrite which checks for null.
-      return link.DeleteUser(Number).Msg;
+      return link.DeleteUser(new User(Number)).Result.Msg;
     }
     #endregion Main Operations
 
