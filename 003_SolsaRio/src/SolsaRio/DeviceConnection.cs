@@ -250,6 +250,12 @@ namespace SolsaRio
             return response == null ? new CmdResponce(false, "Команда не выполнена") : new CmdResponce(true, response.ReturnCode.GetString());
         }
 
+        public async Task<ICmdResponce> StopFindSerials(ushort userID, ushort wireID, uint sn)
+        {
+            var response = await Transport.ChangeFindingMode(false, new SNID(sn, wireID), userID, null);
+            return response == null ? new CmdResponce(false, "Команда не выполнена") : new CmdResponce(true, response.ReturnCode.GetString());
+        }
+
         public async Task<ICmdResponce> SendCommand(ConfigObjectBase obj, ushort userID, CMDCODE cmd)
         {
             var data = new byte[10];

@@ -90,6 +90,11 @@ namespace SolsaRio
         Task<ICmdResponce> StartFindSerials(ushort userID, ushort wireID, uint sn);
 
         /// <summary>
+        /// Остановить поиск адресных устройств
+        /// </summary>
+        Task<ICmdResponce> StopFindSerials(ushort userID, ushort wireID, uint sn);
+
+        /// <summary>
         /// Управление устройством (например "старт" всех сработавших устройств)
         /// </summary>
         Task<ICmdResponce> SendCommand(ConfigObjectBase obj, ushort userID, CMDCODE cmd);

@@ -3,6 +3,14 @@ using System.Windows.Controls;
 
 namespace SolsaRioControls.Views.AUSettings
 {
+    public partial class AUSettingsCtrl : UserControl
+    {
+        public AUSettingsCtrl()
+        {
+            InitializeComponent();
+        }
+    }
+
     /// <summary>
     /// Min and Max are separate from Slider's own Minimum and Maximum, so setting them does not
     /// clamp Value.
