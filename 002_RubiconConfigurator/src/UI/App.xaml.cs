@@ -3,10 +3,12 @@ using Prism.Ioc;
 using Prism.Mvvm;
 using Prism.Unity;
 using RubiconConfigurator.UI.Helpers;
+using RubiconConfigurator.UI.Models;
+using RubiconConfigurator.UI.Validators;
 using RubiconConfigurator.UI.ViewModels;
 using RubiconConfigurator.UI.Views;
 using RubiconConfigurator.ViewModels;
-using SolsaRioControls.Views.Dialogs;
+using RubiconConfigurator.Views.Dialogs;
 using System.Windows;
 using System.Windows.Markup;
 using System.Windows.Threading;
@@ -61,6 +63,33 @@ namespace RubiconConfigurator.UI
             ViewModelLocationProvider.Register<CopySettingsDialog, RubiconConfigurator.UI.ViewModels.CopySettingsDialogViewModel>();
             ViewModelLocationProvider.Register<FindAUSerialsWindow, RubiconConfigurator.UI.ViewModels.FindAUSerialsWindowViewModel>();
             ViewModelLocationProvider.Register<AddTCOWindow, RubiconConfigurator.UI.ViewModels.AddTCOWindowViewModel>();
+        }
+
+        protected override void RegisterTypes(IContainerRegistry containerRegistry)
+        {
+            // One instance each: the toolbar listens to the validator the tree uses, and the tree
+            // subscribes every panel to the one status bar.
+            containerRegistry.RegisterSingleton<ObjectsTreeViewModel>();
+            containerRegistry.RegisterSingleton<StatusBarViewModel>();
+            containerRegistry.RegisterSingleton<ConfigValidator>();
+            containerRegistry.RegisterSingleton<ContentControls>();
+
+            // DialogWindowService opens each dialog by its view's class name.
+            containerRegistry.RegisterDialog<ConfirmationDialog, ConfirmationDialogViewModel>();
+            containerRegistry.RegisterDialog<UnsavedObjectsDialog, UnsavedObjectsDialogViewModel>();
+            containerRegistry.RegisterDialog<AboutBox, AboutBoxViewModel>();
+            containerRegistry.RegisterDialog<SelectAreaID, SelectAreaIDViewModel>();
+            containerRegistry.RegisterDialog<SelectPPKType, SelectPPKTypeViewModel>();
+            containerRegistry.RegisterDialog<CopySettingsDialog, CopySettingsDialogViewModel>();
+            containerRegistry.RegisterDialog<AddTCOWindow, AddTCOWindowViewModel>();
+            containerRegistry.RegisterDialog<AddTCODialog, AddTCODialogViewModel>();
+            containerRegistry.RegisterDialog<SMSCommandDialog, SolsaRioControls.ViewModels.SMSCommandDialogViewModel>();
+            containerRegistry.RegisterDialog<FindAUSerialsWindow, FindAUSerialsWindowViewModel>();
+            containerRegistry.RegisterDialog<AUSettingsDialog, AUSettingsDialogViewModel>();
+            containerRegistry.RegisterDialog<CreateInstruction, CreateInstructionViewModel>();
+            containerRegistry.RegisterDialog<CardReaderDialog, CardReaderDialogViewModel>();
+            containerRegistry.RegisterDialog<RubiconConfigurator.Views.NetDevicesCtrls.RkBinding, RkBindingViewModel>();
+            containerRegistry.RegisterDialog<ChangeVersionDialog, ChangeVersionDialogViewModel>();
         }
 
         protected override Window CreateShell()

@@ -79,8 +79,7 @@ namespace RubiconConfigurator.ViewModels
             // "AUType". The config is kept so that only its matching section is edited.
             DeviceConfig = parameters.GetValue<AW2DeviceConfig>("AUSettings");
             AUType = parameters.GetValue<AUType>("AUType");
-            // Selects the single settings section that matches the device type. Note that the MZ
-            // type maps to the MKZ section.
+            // Selects the single settings section that matches the device type.
             switch (AUType)
             {
                 case AUType.A2DPI:
@@ -119,8 +118,8 @@ namespace RubiconConfigurator.ViewModels
                     AUSettings = DeviceConfig.IRS;
                     break;
 
-                case AUType.IR:
-                    AUSettings = DeviceConfig.IR;
+                case AUType.A2RPI:
+                    AUSettings = DeviceConfig.A2RPI;
                     break;
 
                 case AUType.ISM1:
@@ -135,15 +134,15 @@ namespace RubiconConfigurator.ViewModels
                     AUSettings = DeviceConfig.ISM220;
                     break;
 
-                case AUType.ISM22:
-                    AUSettings = DeviceConfig.ISM22;
+                case AUType.A2ISM2:
+                    AUSettings = DeviceConfig.A2ISM2;
                     break;
 
                 case AUType.ISM4:
                     AUSettings = DeviceConfig.ISM4;
                     break;
 
-                case AUType.MZ:
+                case AUType.MKZ:
                     AUSettings = DeviceConfig.MKZ;
                     break;
 

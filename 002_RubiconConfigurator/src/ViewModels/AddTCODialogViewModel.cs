@@ -3,8 +3,6 @@ using Prism.Mvvm;
 using Prism.Services.Dialogs;
 using ResourceLibrary.Utils;
 using SolsaRio.Configurations.Areas;
-using SolsaRio.Configurations.Common;
-using SolsaRio.Configurations.Hardwares;
 using SolsaRio.Configurations.Scripts;
 using SolsaRio.Enums;
 using SolsaRio.SNIDs;

@@ -123,6 +123,7 @@ namespace RubiconConfigurator.ViewModels
 			List<ComboBoxItem<SNID>> readers = parameters.GetValue<IEnumerable<ComboBoxItem<SNID>>>("Readers").ToList();
 			readers.Insert(0, new ComboBoxItem<SNID>(new SNID(0, 0), "Нет"));
 			Readers = readers;
+			Users = parameters.GetValue<IEnumerable<User>>("Users");
 
 			Element = new SelectedReaderElement { ReaderSettings = parameters.GetValue<ReaderSettings>("ReaderInterface") };
 
@@ -233,15 +234,15 @@ namespace RubiconConfigurator.ViewModels
 			{
 				case CMDCODE.IButton:
 					readerSettings = ReaderSettings.iButton;
-					code = ev.GetIButtonFromAdditional(ref error);
+					code = ev.GetIButtonFromAdditional(out error);
 					break;
 				case CMDCODE.Wiegand26:
 					readerSettings = ReaderSettings.Wiegand_26;
-					code = ev.GetWiegandFromAdditional(ref error);
+					code = ev.GetWiegandFromAdditional(out error);
 					break;
 				case CMDCODE.Wiegand44:
 					readerSettings = ReaderSettings.Wiegand_42;
-					code = ev.GetWiegandFromAdditional(ref error);
+					code = ev.GetWiegandFromAdditional(out error);
 					break;
 				default:
 					// For any other command with a user number between 1 and 65534, the code is

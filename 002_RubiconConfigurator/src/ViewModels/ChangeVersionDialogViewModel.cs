@@ -3,7 +3,7 @@ namespace RubiconConfigurator.ViewModels
     using Prism.Commands;
     using Prism.Mvvm;
     using Prism.Services.Dialogs;
-    using RubiconConfigurator.UI.App;
+    using static RubiconConfigurator.UI.App;
     using SolsaRio;
     using SolsaRio.Enums;
     using SolsaRio.Extensions;
@@ -99,6 +99,7 @@ namespace RubiconConfigurator.ViewModels
             // kind the current configuration uses; both must be supplied by the caller, and a
             // missing counter fails only once the first check runs.
             _targetVersion = parameters.GetValue<PPKType>("PPKVersion");
+            RaisePropertyChanged(nameof(TargetVersionString));
             var counter = parameters.GetValue<Func<CompareCondition, int>>("Counter");
 
             // A fresh token source per opening; the cancel command relies on it existing, so

@@ -6,6 +6,7 @@ namespace RubiconConfigurator.ViewModels
     using System;
     using System.Media;
     using System.Windows.Forms;
+    using DialogResult = Prism.Services.Dialogs.DialogResult;
 
     /// <summary>
     /// Логика диалогового окна подтверждения.

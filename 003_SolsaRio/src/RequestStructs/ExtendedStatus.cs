@@ -33,13 +33,13 @@ namespace RequestStructs
         public AlarmState AlarmState
         {
             get => (AlarmState)Utils.GetBits(Data[0], 2, 2);
-            set => Utils.SetBits(Data[0], 2, (byte)value, 2);
+            set => Data[0] = Utils.SetBits(Data[0], 2, (byte)value, 2);
         }
 
         public TroubleState TroubleState
         {
             get => (TroubleState)Utils.GetBits(Data[0], 4, 2);
-            set => Utils.SetBits(Data[0], 4, (byte)value, 2);
+            set => Data[0] = Utils.SetBits(Data[0], 4, (byte)value, 2);
         }
 
         public AccessPointState APState
@@ -51,7 +51,7 @@ namespace RequestStructs
         public BypassState Bypass
         {
             get => (BypassState)Utils.GetBits(Data[1], 0, 2);
-            set => Utils.SetBits(Data[1], 0, (byte)value, 2);
+            set => Data[1] = Utils.SetBits(Data[1], 0, (byte)value, 2);
         }
 
         public bool Wait

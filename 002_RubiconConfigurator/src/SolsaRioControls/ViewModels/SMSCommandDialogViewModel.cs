@@ -5,6 +5,7 @@ using Prism.Services.Dialogs;
 using ResourceLibrary.Utils;
 using SolsaRio.Configurations.Areas;
 using SolsaRio.Configurations.SMS;
+using SolsaRio.Enums;
 using SolsaRio.Extensions;
 using SolsaRioControls.Helpers;
 using SolsaRioControls.Properties;

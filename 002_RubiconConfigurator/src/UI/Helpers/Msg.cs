@@ -24,6 +24,14 @@ namespace RubiconConfigurator.UI.Helpers
 			{
 				switch (value)
 				{
+					case MsgType.Normal:
+						Color = Brushes.Black;
+						ProgressBarColor = Brushes.LawnGreen;
+						break;
+					case MsgType.Warning:
+						Color = Brushes.DarkOrange;
+						ProgressBarColor = Brushes.Orange;
+						break;
 					case MsgType.APPROVE:
 						Color = Brushes.Black;
 						ProgressBarColor = Brushes.LawnGreen;

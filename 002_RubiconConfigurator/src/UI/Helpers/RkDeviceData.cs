@@ -1,4 +1,5 @@
 using Prism.Mvvm;
+using SolsaRio.Enums;
 using SolsaRio.Enums.Ladoga;
 
 namespace RubiconConfigurator.UI.Helpers

@@ -4,6 +4,7 @@ using System.Globalization;
 using RubiconConfigurator.UI.Helpers.Extensions;
 using SolsaRio;
 using SolsaRio.Data;
+using SolsaRio.Enums;
 using SolsaRio.Extensions;
 
 namespace RubiconConfigurator.UI.Helpers

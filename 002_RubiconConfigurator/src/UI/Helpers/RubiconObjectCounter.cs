@@ -5,6 +5,7 @@ using RubiconConfigurator.UI.Helpers.Extensions;
 using RubiconConfigurator.UI.Models.Objects;
 using RubiconConfigurator.UI.Models.Objects.SU;
 using SolsaRio;
+using SolsaRio.Configurations;
 using SolsaRio.Enums;
 using SolsaRio.Extensions;
 using SolsaRio.Interfaces;

@@ -8,7 +8,6 @@ using RubiconConfigurator.UI.Models.Children;
 using RubiconConfigurator.UI.Models.Objects.Children;
 using SolsaRio;
 using SolsaRio.Configurations.Areas;
-using SolsaRio.Devices.IPDevices;
 using SolsaRio.Enums;
 using SolsaRio.Extensions;
 using SolsaRio.SNIDs;

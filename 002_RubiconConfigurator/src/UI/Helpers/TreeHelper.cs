@@ -11,7 +11,6 @@ using RubiconConfigurator.UI.Models.Interfaces;
 using RubiconConfigurator.UI.Models.Objects;
 using RubiconConfigurator.UI.Models.Objects.Children;
 using RubiconConfigurator.UI.Models.Objects.SU;
-using RubiconConfigurator.UI.Models.ViewModels.Dialogs;
 using SolsaRio;
 using SolsaRio.Configurations;
 using SolsaRio.Configurations.AccessLevels;

@@ -19,6 +19,7 @@ using SolsaRio;
 using SolsaRio.Configurations;
 using SolsaRio.Configurations.Areas;
 using SolsaRio.Devices;
+using SolsaRio.Enums;
 using SolsaRio.Extensions;
 using SolsaRio.Interfaces;
 using SolsaRio.RequestStructs;
@@ -34,7 +35,7 @@ namespace RubiconConfigurator.UI.Helpers
         /// Sets which settings sections are visible for the given panel model. If any section view
         /// model is null, nothing changes.
         /// </summary>
-        public static void ShowAndHideVisualTree(PPKVM ppkvm, PPKType version)
+        public static void ShowAndHideVisualTree(this PPKVM ppkvm, PPKType version)
         {
             var ss = ppkvm.Scripts;
             var ais = ppkvm.AddressWiresVm;
@@ -114,7 +115,7 @@ namespace RubiconConfigurator.UI.Helpers
         /// Gives a separate copy so changes to the result do not reach the array returned by
         /// GetData.
         /// </summary>
-        public static byte[] CloneData(ConfigObjectBase cfg)
+        public static byte[] CloneData(this ConfigObjectBase cfg)
         {
             var source = cfg.GetData();
             var tmp = new byte[source.Length];
@@ -159,7 +160,7 @@ namespace RubiconConfigurator.UI.Helpers
 
         #region Приватные методы с использованием реф. типов 
 
-        internal static void FillTCORequests(ICollection<RequestStruct> list, Area area, SNID areaSnid)
+        internal static void FillTCORequests(this ICollection<RequestStruct> list, Area area, SNID areaSnid)
         {
             foreach (TCO tco in area.TCOs)
             {
@@ -175,7 +176,7 @@ namespace RubiconConfigurator.UI.Helpers
         /// Adds one request for each of the two address wires of the device with serial sn. Both
         /// use an empty area SNID.
         /// </summary>
-        internal static void FillWireRequest(ICollection<RequestStruct> list, uint sn)
+        internal static void FillWireRequest(this ICollection<RequestStruct> list, uint sn)
         {
             list.Add(new RequestStruct
             {

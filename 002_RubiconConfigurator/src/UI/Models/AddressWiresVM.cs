@@ -1,7 +1,6 @@
 using RubiconConfigurator.UI.Helpers;
 using RubiconConfigurator.UI.Models.Children;
 using RubiconConfigurator.UI.Models.Interfaces;
-using RubiconConnection;
 using SolsaRio;
 using SolsaRio.ConfigFiles;
 using SolsaRio.Configurations.AddressWires;
@@ -37,30 +36,30 @@ namespace RubiconConfigurator.UI.Models
                 if (value)
                     switch (CFG.Topology)
                     {
-                        case TOPOLOGY.RingHalf:
-                            CFG.Topology = TOPOLOGY.RingHalfCharge;
+                        case TOPOLOGY.RING_BY_VOLTAGE:
+                            CFG.Topology = TOPOLOGY.RING_BY_CURRENT;
                             break;
-                        case TOPOLOGY.Ring:
-                            CFG.Topology = TOPOLOGY.RingCharge;
+                        case TOPOLOGY.TWORAYS_BY_VOLTAGE:
+                            CFG.Topology = TOPOLOGY.TWORAYS_BY_CURRENT;
                             break;
                         default:
-                        case TOPOLOGY.RingCharge:
-                        case TOPOLOGY.RingHalfCharge:
+                        case TOPOLOGY.TWORAYS_BY_CURRENT:
+                        case TOPOLOGY.RING_BY_CURRENT:
                             CFG.Topology = CFG.Topology;
                             break;
                     }
                 else
                     switch (CFG.Topology)
                     {
-                        case TOPOLOGY.RingHalfCharge:
-                            CFG.Topology = TOPOLOGY.RingHalf;
+                        case TOPOLOGY.RING_BY_CURRENT:
+                            CFG.Topology = TOPOLOGY.RING_BY_VOLTAGE;
                             break;
-                        case TOPOLOGY.RingCharge:
-                            CFG.Topology = TOPOLOGY.Ring;
+                        case TOPOLOGY.TWORAYS_BY_CURRENT:
+                            CFG.Topology = TOPOLOGY.TWORAYS_BY_VOLTAGE;
                             break;
                         default:
-                        case TOPOLOGY.RingHalf:
-                        case TOPOLOGY.Ring:
+                        case TOPOLOGY.RING_BY_VOLTAGE:
+                        case TOPOLOGY.TWORAYS_BY_VOLTAGE:
                             CFG.Topology = CFG.Topology;
                             break;
                     }
@@ -75,12 +74,12 @@ namespace RubiconConfigurator.UI.Models
             {
                 switch (CFG.Topology)
                 {
-                    case TOPOLOGY.RingHalfCharge:
+                    case TOPOLOGY.RING_BY_CURRENT:
                         IsReplyByCurrent = true;
-                        return TOPOLOGY.RingHalf;
-                    case TOPOLOGY.RingCharge:
+                        return TOPOLOGY.RING_BY_VOLTAGE;
+                    case TOPOLOGY.TWORAYS_BY_CURRENT:
                         IsReplyByCurrent = true;
-                        return TOPOLOGY.Ring;
+                        return TOPOLOGY.TWORAYS_BY_VOLTAGE;
                     default:
                         IsReplyByCurrent = false;
                         return CFG.Topology;
@@ -91,11 +90,11 @@ namespace RubiconConfigurator.UI.Models
                 if (IsReplyByCurrent)
                     switch (value)
                     {
-                        case TOPOLOGY.RingHalf:
-                            CFG.Topology = TOPOLOGY.RingHalfCharge;
+                        case TOPOLOGY.RING_BY_VOLTAGE:
+                            CFG.Topology = TOPOLOGY.RING_BY_CURRENT;
                             break;
-                        case TOPOLOGY.Ring:
-                            CFG.Topology = TOPOLOGY.RingCharge;
+                        case TOPOLOGY.TWORAYS_BY_VOLTAGE:
+                            CFG.Topology = TOPOLOGY.TWORAYS_BY_CURRENT;
                             break;
                         default:
                             CFG.Topology = CFG.Topology;
@@ -106,7 +105,7 @@ namespace RubiconConfigurator.UI.Models
                     CFG.Topology = value;
                     RaisePropertyChanged();
                 }
-                if (value == TOPOLOGY.RingHalfCharge || value == TOPOLOGY.RingHalf)
+                if (value == TOPOLOGY.RING_BY_CURRENT || value == TOPOLOGY.RING_BY_VOLTAGE)
                     Wire2.ClearDevices();
             }
         }
@@ -164,7 +163,7 @@ namespace RubiconConfigurator.UI.Models
             Img = "AddressWires.png";
             Name = ResourceLibrary.Properties.Notifications.AddressWires;
             ContextMenu = (System.Windows.Controls.ContextMenu)System.Windows.Application.Current.Resources["AISettingsMenu"];
-            _isReplyByCurrent = CFG.Topology == TOPOLOGY.RingCharge || CFG.Topology == TOPOLOGY.RingHalfCharge;
+            _isReplyByCurrent = CFG.Topology == TOPOLOGY.TWORAYS_BY_CURRENT || CFG.Topology == TOPOLOGY.RING_BY_CURRENT;
         }
 
         protected override void OnUpdate()
@@ -219,7 +218,7 @@ namespace RubiconConfigurator.UI.Models
 
         #region Read CFG
 
-        protected override System.Threading.Tasks.Task<ICmdResponce<AISettings>> readConfiguration() => Read.AISettings();
+        protected override System.Threading.Tasks.Task<ICmdResponce<AISettings>> readConfiguration() => RubiconConnection.Read.AISettings();
 
         #endregion
 

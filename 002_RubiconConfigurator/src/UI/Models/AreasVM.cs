@@ -3,7 +3,6 @@ using Prism.Commands;
 using Prism.Services.Dialogs;
 using RubiconConfigurator.UI.Helpers;
 using ResourceLibrary.Properties;
-using RubiconConfigurator.UI.MomentaryActions;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
@@ -156,6 +155,12 @@ namespace RubiconConfigurator.UI.Models
 				return;
 
 			var tcoList = res.Parameters.GetValue<IEnumerable<TCOVM>>("TCO").ToList();
+			// Each chosen TCO goes to the area it was checked for; the grouping also keeps TCOs
+			// removed again in the dialog, so only those still in the list are added.
+			var areaTCOs = res.Parameters.GetValue<Dictionary<AreaVM, List<TCOVM>>>("AreaTCOs");
+			foreach (var pair in areaTCOs)
+				foreach (var tco in pair.Value.Where(t => tcoList.Contains(t) && !pair.Key.Children.Contains(t)))
+					pair.Key.AddTCO(tco);
 		}
 
 		private void addTCO()

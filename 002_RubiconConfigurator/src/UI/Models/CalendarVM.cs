@@ -81,7 +81,7 @@ namespace RubiconConfigurator.UI.Models
         {
             // The calendar is marked modified only while some time zone is dirty; otherwise it
             // goes back to the received state.
-            StateContext.ChangeState(Children.Any(c => c.StateContext.IsDirty) ? ObjectState.MODIFIED : ObjectState.RECIVED);
+            StateContext.ChangeState(Children.Any(c => c.StateContext.IsDirty) ? ObjectState.NOTSAVED : ObjectState.SAVED_WRITED);
         }
 
         public object Clone()

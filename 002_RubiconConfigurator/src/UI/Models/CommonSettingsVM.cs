@@ -4,7 +4,6 @@ using Prism.Unity;
 using RubiconConfigurator.UI.Helpers;
 using RubiconConfigurator.UI.Models;
 using SolsaRio;
-using SolsaRio.Collections;
 using SolsaRio.ConfigFiles;
 using SolsaRio.Configurations;
 using SolsaRio.Configurations.CommonSettings;

@@ -4,7 +4,6 @@ using Prism.Modularity;
 using Prism.Commands;
 using RubiconConfigurator.UI;
 using SolsaRio;
-using SolsaRio.Collections;
 using SolsaRio.Enums;
 using SolsaRio.Interfaces;
 using System;

@@ -1,5 +1,4 @@
 using RubiconConfigurator.UI.Helpers;
-using RubiconConnection;
 using SolsaRio;
 using SolsaRio.ConfigFiles;
 using SolsaRio.Configurations.Periphery;
@@ -34,7 +33,7 @@ namespace RubiconConfigurator.UI.Models
 
         #region Read CFG
 
-        protected override Task<ICmdResponce<PeripheryConf>> readConfiguration() => Read.Periphery();
+        protected override Task<ICmdResponce<PeripheryConf>> readConfiguration() => RubiconConnection.Read.Periphery();
 
         #endregion
 

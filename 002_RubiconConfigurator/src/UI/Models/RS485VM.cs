@@ -319,7 +319,7 @@ namespace RubiconConfigurator.UI.Models
             // Children are marked written only after all three awaits finish; a failed write
             // leaves them marked unwritten.
             foreach (var netDevice in Children.Where(c => c.StateContext.NotWrited))
-                netDevice.StateContext.ChangeState(State.ObjectState.SAVED_WRITED);
+                netDevice.StateContext.ChangeState(ObjectState.SAVED_WRITED);
         }
 
         /// <summary>

@@ -1,7 +1,6 @@
 using Prism.Commands;
 using Prism.Mvvm;
 using ResourceLibrary.Properties;
-using RubiconConfigurator.Extensions;
 using RubiconConfigurator.UI.Models.Interfaces;
 using RubiconConfigurator.UI.Models.State;
 using SolsaRio;

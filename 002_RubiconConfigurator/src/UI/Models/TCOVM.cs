@@ -9,8 +9,6 @@ using RubiconConfigurator.UI.Annotations;
 using RubiconConfigurator.UI.Helpers;
 using RubiconConfigurator.UI.Models.Children;
 using RubiconConfigurator.UI.Models.Interfaces;
-using RubiconConfigurator.UI.MomentaryActions;
-using RubiconConfigurator.UI.Resources;
 using RubiconConfigurator.UI.Statuses;
 using SolsaRio.Enums;
 using SolsaRio.Extensions;
@@ -337,9 +335,17 @@ namespace RubiconConfigurator.UI.Models
 			}
 		}
 
+		/// <summary>
+		/// An address device is edited through the wire that holds it (the panel's or a KA2's),
+		/// which opens the settings dialog and marks itself changed.
+		/// </summary>
 		private void showAUSettings()
 		{
-
+			var au = TreeHelper.GetAU(PPKId, CFG.DeviceID, CFG.ID.AddrGetLineNumber(), CFG.ID.GetAddressFromSNID());
+			var ppk = TreeHelper.GetPPK(PPKId);
+			var wire = new[] { ppk.AddressWiresVm }.Concat(ppk.RS485.Children.OfType<Objects.SU.KA2VM>().Select(k => k.AddressWires))
+				.SelectMany(w => new[] { w.Wire1, w.Wire2 }).FirstOrDefault(w => au != null && w.AUDevices.Contains(au));
+			wire?.ShowSettingsCommand.Execute(au);
 		}
 
 		private void usecaseCtrl_Checked()

@@ -1,5 +1,4 @@
 using Prism.Mvvm;
-using RubiconConfigurator.UI.Models.Objects.Areas.AUOutput;
 using SolsaRio.Data;
 using RubiconConfigurator.UI.Models;
 using RubiconConfigurator.UI.Models.Objects.SU;

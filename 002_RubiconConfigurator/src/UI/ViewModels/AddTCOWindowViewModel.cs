@@ -15,6 +15,7 @@ using SolsaRio.Configurations;
 using SolsaRio.Configurations.Areas;
 using SolsaRio.Configurations.AddressWires;
 using SolsaRio.Utils;
+using Utils = SolsaRio.Utils.Utils;
 using RubiconConfigurator.UI.Models.Objects.SU;
 using RubiconConfigurator.UI.Models.Objects;
 
@@ -453,7 +454,11 @@ namespace RubiconConfigurator.UI.ViewModels
         {
             DialogParameters parameters = new DialogParameters();
             if (MultiAreaSelectMode != TCOSelectMode.Script)
+            {
                 parameters.Add("TCO", TCOs.AsEnumerable());
+                // The target area of each one: the area selected when it was checked.
+                parameters.Add("AreaTCOs", _tcoDictionary);
+            }
             else
                 parameters.Add("TCO", TCOs.First().CFG);
 

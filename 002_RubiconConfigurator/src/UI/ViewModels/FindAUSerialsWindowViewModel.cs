@@ -188,13 +188,16 @@ namespace RubiconConfigurator.UI.ViewModels
         }
 
         /// <summary>
-        /// Only clears local flags and the new-device counter. No stop request is sent to the
-        /// device here.
+        /// A search still running is stopped on the panel, on the wire it was started on; the
+        /// new-device counter is reset.
         /// </summary>
         private void stopSearch()
         {
             if (IsSearching)
+            {
                 IsSearching = false;
+                DeviceConnection.StopFindSerials(0, (ushort)((SearchParams.WireNumber + 9) << 12), SearchParams.HID.ComplexID);
+            }
             _newAUDevicesCount = 0;
         }
         /// <summary>

@@ -380,14 +380,7 @@ namespace RubiconConfigurator.UI.ViewModels
                     if (!(Selected is ICloneable cloneable))
                         return;
 
-                    var obj = cloneable.Clone();
-
-                    // A cloned panel yields an array of config objects; any other selection passes
-                    // its clone as is.
-                    if (Selected is PPKVM)
-                        targerPPK.UpdateChildren(obj as SolsaRio.Configurations.ConfigObjectBase[]);
-                    else
-                        targerPPK.UpdateChildren(obj);
+                    Helpers.Extensions.RVOExtensions.CopyTo(TreeHelper.GetPPK(Selected.PPKId), targerPPK, cloneable);
                 });
 
         }

@@ -12,6 +12,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
 using System.Windows.Forms;
+using DialogResult = Prism.Services.Dialogs.DialogResult;
 using ResourceLibrary.Properties;
 
 namespace RubiconConfigurator.UI.ViewModels

@@ -2,8 +2,8 @@ namespace RubiconConfigurator.Helpers
 {
     public enum RkBindingCmdType
     {
-        Read,
-        Delete,
-        Erase
+        Binding,
+        RemoveRequest,
+        ResetRequest
     }
 }

@@ -2,7 +2,6 @@ using ResourceLibrary.Properties;
 using RubiconConfigurator.UI.Models.Objects;
 using RubiconConfigurator.UI.Properties;
 using SolsaRio.Configurations.Areas;
-using SolsaRio.Devices.IPDevices;
 using SolsaRio.Extensions;
 using System.Text;
 

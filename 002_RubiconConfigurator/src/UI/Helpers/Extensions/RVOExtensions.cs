@@ -3,6 +3,7 @@ using System.Linq;
 using RubiconConfigurator.UI.Models.Objects;
 using RubiconConfigurator.UI.Models.Objects.SU;
 using SolsaRio;
+using SolsaRio.Configurations;
 using SolsaRio.Configurations.Devices.NetDevices;
 using SolsaRio.Devices;
 
@@ -57,9 +58,22 @@ namespace RubiconConfigurator.UI.Helpers.Extensions
         }
 
 
+        /// <summary>
+        /// Copies targetObj (this panel or one of its sections) into targetPPK: a cloned panel
+        /// yields an array of config objects, a section its config. The target's sections that
+        /// take the copy are marked unsaved, so saving writes them to the target's files.
+        /// </summary>
         public static void CopyTo<T>(this PPKVM self, PPKVM targetPPK, T targetObj)
         {
-
+            var copy = ((System.ICloneable)targetObj).Clone();
+            targetPPK.UpdateChildren(copy as object[] ?? new[] { copy });
+            var sections = new Models.RubiconVisualObjectBase[]
+            {
+                targetPPK.CommonSettingsVm, targetPPK.RS485, targetPPK.PeripheryVm, targetPPK.AddressWiresVm,
+                targetPPK.Rs232Vm, targetPPK.EthernetVm, targetPPK.CalendarVm, targetPPK.SmsCommandsVm
+            };
+            foreach (var section in sections.Where(s => targetObj is PPKVM || s.GetType() == targetObj.GetType()))
+                section.RaiseChangesCommand.Execute(null);
         }
     }
 }

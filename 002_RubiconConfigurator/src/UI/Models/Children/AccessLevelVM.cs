@@ -1,4 +1,5 @@
 using Prism.Commands;
+using SolsaRio;
 using SolsaRio.Configurations;
 using SolsaRio.Configurations.Areas;
 using SolsaRio.Configurations.CalendarAndTimeZones;

@@ -4,14 +4,10 @@ using Prism.Commands;
 using Prism.Mvvm;
 using Prism.Services.Dialogs;
 using RequestStructs;
-using RubiconConfigurator.Globals;
 using RubiconConfigurator.UI.Helpers;
 using RubiconConfigurator.UI.Models.Interfaces;
 using RubiconConfigurator.UI.Models.Statuses;
 using RubiconConfigurator.UI.Statuses;
-using RubiconConfigurator.UI.Views.Controls.ToolTips;
-using RubiconConfigurator.UI.Views.Windows;
-using RubiconConnection;
 using SolsaRio;
 using SolsaRio.ConfigFiles;
 using SolsaRio.Configurations;
@@ -242,7 +238,7 @@ namespace RubiconConfigurator.UI.Models.Children
 
         protected override Task<ICmdResponce<Area>> readConfiguration()
         {
-            return Read.OneArea((FileIDS)CFG.AreaID);
+            return RubiconConnection.Read.OneArea((FileIDS)CFG.AreaID);
         }
 
         public Vertex Vertex
@@ -299,7 +295,7 @@ namespace RubiconConfigurator.UI.Models.Children
             base.WriteConfiguration();
             // After a write, every child is marked saved so the tree stops showing pending
             // changes.
-            foreach (var child in Children) child.StateContext.ChangeState(SolsaRio.Data.ObjectState.SAVED_WRITED);
+            foreach (var child in Children) child.StateContext.ChangeState(ObjectState.SAVED_WRITED);
         }
 
         void showAddTCODialog()
@@ -432,7 +428,7 @@ namespace RubiconConfigurator.UI.Models.Children
                 // The serial number is set before sending so the command reaches the current
                 // panel.
                 CFG.ObjSNID.SerialNumber = TreeHelper.GetPPKComplexID(PPKId);
-                RubiconConnection.RubiconConnection.SendCommand(CFG, 0, command);
+                RubiconConnection.SendCommand(CFG, 0, command);
             }
         }
 

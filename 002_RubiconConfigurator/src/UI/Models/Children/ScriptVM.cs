@@ -1,18 +1,14 @@
 using Prism.Commands;
 using Prism.Services.Dialogs;
 
-using ResourceLibrary.Resources;
 using ResourceLibrary.Utils;
 
-using RubiconConnection;
 
-using RubiconConfigurator.UI.Controls.Converters;
 using RubiconConfigurator.UI.Helpers;
 
 using SolsaRio;
 using SolsaRio.Configurations;
 using SolsaRio.Configurations.Areas;
-using SolsaRio.Configurations.Channels;
 using SolsaRio.Configurations.Devices.NetDevices;
 using SolsaRio.Configurations.Scripts;
 using SolsaRio.ConfigFiles;
@@ -418,7 +414,7 @@ namespace RubiconConfigurator.UI.Models.Children
         }
         #endregion
 
-        protected override Task<ICmdResponce<Script>> readConfiguration() => Read.OneScript((FileIDS)CFG.FileID);
+        protected override Task<ICmdResponce<Script>> readConfiguration() => RubiconConnection.Read.OneScript((FileIDS)CFG.FileID);
 
         public override void UpdateNameInDictionary()
         {

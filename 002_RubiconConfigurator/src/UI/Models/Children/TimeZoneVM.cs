@@ -1,6 +1,5 @@
 using Prism.Commands;
 
-using RubiconConnection;
 
 using RubiconConfigurator.UI.Helpers;
 
@@ -97,7 +96,7 @@ namespace RubiconConfigurator.UI.Models.Children
         }
 
         protected override void OnUpdate() => initTimeIntervalCollection();
-        protected override Task<ICmdResponce<TimeZone>> readConfiguration() => Read.OneTimeZone((FileIDS)CFG.FileID);
+        protected override Task<ICmdResponce<TimeZone>> readConfiguration() => RubiconConnection.Read.OneTimeZone((FileIDS)CFG.FileID);
         public override IFilepackable GetFile() => new TimeZoneFile(CFG);
         public override void UpdateNameInDictionary()
         {

@@ -137,7 +137,7 @@ namespace RubiconConfigurator.UI.Models.Children
             if (snElement is null)
                 return;
 
-            DialogWindowService.ShowAddAUWireSettings(snElement.CFG, snElement.Type, (IDialogResult res) =>
+            DialogWindowService.ShowAddAUWireSettings(snElement.DeviceCFG, snElement.Type, (IDialogResult res) =>
             {
                 if (res.Result != ButtonResult.OK)
                     return;

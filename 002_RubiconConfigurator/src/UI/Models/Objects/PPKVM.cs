@@ -110,6 +110,14 @@ namespace RubiconConfigurator.UI.Models.Objects
         {
         }
 
+        /// <summary>
+        /// Without a model the panel starts as UNSUPPORTED, as a new configuration folder does in
+        /// ConfigManager.
+        /// </summary>
+        public PPKVM(uint serialNumber) : this(serialNumber, PPKType.UNSUPPORTED)
+        {
+        }
+
         public PPKVM(PPKSettings cfg)
         {
             ID = Guid.NewGuid();
@@ -254,6 +262,23 @@ namespace RubiconConfigurator.UI.Models.Objects
             // failed write leaves the device without a configuration.
             await RubiconConnection.RemoveAllConfigurations();
             await RubiconConnection.WriteConfiguration(this.GetConfigInfo());
+        }
+
+        /// <summary>
+        /// Removes the whole configuration from the panel after the user answers Yes; the local
+        /// files stay.
+        /// </summary>
+        protected override async void RemoveConfiguration()
+        {
+            var allow = false;
+            DialogWindowService.ShowConfirmDialog(string.Format(Notifications.DeleteFromPPKPattern, Name), res =>
+                {
+                    allow = res.Result == ButtonResult.Yes;
+                },
+                System.Windows.Forms.MessageBoxButtons.YesNo,
+                System.Windows.Forms.MessageBoxIcon.Exclamation);
+            if (!allow) return;
+            await RubiconConnection.RemoveAllConfigurations();
         }
 
         public override void UpdateNameInDictionary()
@@ -779,17 +804,25 @@ namespace RubiconConfigurator.UI.Models.Objects
             get => CFG.PPKVersion;
             set
             {
-                CFG.PPKVersion = value;
-                // PPK3P_2L panels always use CAN; ConnectionType reports CAN for that version
-                // whatever is stored.
-                if (value == PPKType.PPK3P_2L)
+                // The new version is applied only if the version check dialog returns OK; "Version"
+                // is raised either way, so a bound selector falls back to the stored value.
+                DialogWindowService.ShowChangeVersionDialog(value, Counter.Calculate, res =>
                 {
-                    ConnectionType = ConnectionKind.Can;
-                }
-                Utils.ShowAndHideVisualTree(this, value);
-                RaisePropertyChanged("Version");
-                RaisePropertyChanged("Statistic");
-                RaisePropertyChanged("CFG");
+                    if (res.Result == ButtonResult.OK)
+                    {
+                        CFG.PPKVersion = value;
+                        // PPK3P_2L panels always use CAN; ConnectionType reports CAN for that version
+                        // whatever is stored.
+                        if (value == PPKType.PPK3P_2L)
+                        {
+                            ConnectionType = ConnectionKind.Can;
+                        }
+                        Utils.ShowAndHideVisualTree(this, value);
+                        RaisePropertyChanged("Statistic");
+                        RaisePropertyChanged("CFG");
+                    }
+                    RaisePropertyChanged("Version");
+                });
             }
         }
         public ConnectionKind ConnectionType

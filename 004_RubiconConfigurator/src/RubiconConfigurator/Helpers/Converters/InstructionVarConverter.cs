@@ -1,3 +1,4 @@
+using SolsaRio.Enums;
 using SolsaRio.Enums.Script;
 using System;
 using System.Globalization;

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
 using SolsaRio.Enums;
+using SolsaRio.Extensions;
 using SolsaRio.Configurations.Devices.IPDevices;
 
 using Prism.Commands;
@@ -84,9 +85,9 @@ namespace RubiconConfigurator.UI.Models.Objects.Children
 			get { return _selectedPPK; }
 			set
 			{
-				// Choosing the owning panel itself clears the selection instead of referencing
-				// itself. Note that no change notification is raised on this path.
-				if(value.ID.Equals(PPKId))
+				// Choosing the owning panel itself (or no panel, as when the list is refreshed) clears
+				// the selection. Note that no change notification is raised on this path.
+				if(value == null || value.ID.Equals(PPKId))
 					_selectedPPK = null;
 				else
 				{

@@ -1,5 +1,4 @@
 using RubiconConfigurator.UI.Helpers;
-using RubiconConfigurator.UI.Models.Objects.SU.Tablo;
 using SolsaRio.Devices;
 
 namespace RubiconConfigurator.UI.Models.Objects.SU
@@ -9,7 +8,7 @@ namespace RubiconConfigurator.UI.Models.Objects.SU
     /// </summary>
     internal class KD2VM : NetDeviceVM
     {
-        public KD2VM(KD2 cfg, RS485VM parent) : base(cfg, parent)
+        public KD2VM(KD2 cfg, RS485VM parent) : base(cfg, parent.PPKId)
         {
             init();
         }
@@ -23,7 +22,7 @@ namespace RubiconConfigurator.UI.Models.Objects.SU
             UpdateNameInDictionary();
 
         }
-        protected override void GetHelp()
+        public override void GetHelp()
         {
             // Opens the help target from the resources with the shell's default handler.
             System.Diagnostics.Process.Start(ResourceLibrary.Properties.Notifications.HelpKD2);

@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 
 using SolsaRio;
 using SolsaRio.Enums;
-using SolsaRio.Requestucts;
+using SolsaRio.RequestStructs;
 using SolsaRio.Configurations;
 using SolsaRio.Interfaces;
 using SolsaRio.Configurations.Devices.NetDevices;
@@ -18,7 +18,6 @@ using Prism.Commands;
 
 using ResourceLibrary.Utils;
 
-using RubiconConfigurator.InteractionService.Default;
 using RubiconConfigurator.UI;
 using RubiconConfigurator.UI.Helpers;
 using RubiconConfigurator.UI.Models.Interfaces;

@@ -143,7 +143,7 @@ namespace RubiconConfigurator.UI.Models.Objects.SU
             // before binding.
             if (!SelectedDevice.Binded)
             {
-                DialogWindowService.ShowRkBindingDialog(SelectedDevice, _cfg, RubiconConnection, RkBindingCmdType.Bind, res =>
+                DialogWindowService.ShowRkBindingDialog(SelectedDevice, _cfg, RubiconConnection, RkBindingCmdType.Binding, res =>
                 {
                     if (res.Result != ButtonResult.OK) return;
                     bool bindingState = res.Parameters.GetValue<bool>("BindingState");
@@ -171,7 +171,7 @@ namespace RubiconConfigurator.UI.Models.Objects.SU
                     return;
                 }
 
-                DialogWindowService.ShowRkBindingDialog(SelectedDevice, _cfg, RubiconConnection, RkBindingCmdType.Erase, res =>
+                DialogWindowService.ShowRkBindingDialog(SelectedDevice, _cfg, RubiconConnection, RkBindingCmdType.ResetRequest, res =>
                 {
                     if (res.Result != ButtonResult.OK) return;
                     bool bindingState = res.Parameters.GetValue<bool>("BindingState");

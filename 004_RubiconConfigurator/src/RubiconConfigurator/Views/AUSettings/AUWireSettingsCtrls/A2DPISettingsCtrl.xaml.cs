@@ -1,4 +1,3 @@
-using RubiconConfigurator.ViewModels.AUWireSettingsCtrls;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,4 +1,3 @@
-using RubiconConfigurator.ViewModels.AUWireSettingsCtrls;
 using System.Windows.Controls;
 
 namespace RubiconConfigurator.Views.AUSettings.AUWireSettingsCtrls

@@ -1,0 +1,4 @@
+using System.Runtime.CompilerServices;
+
+// The panel stand-in (stubs/PPKStandIn) frames its replies with the library's own frame constants and parser.
+[assembly: InternalsVisibleTo("PPKStandIn")]
