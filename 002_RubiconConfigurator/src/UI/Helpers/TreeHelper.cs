@@ -284,8 +284,8 @@ namespace RubiconConfigurator.UI.Helpers
 		}
 
 		/// <summary>
-		/// A wire on an A16 belongs to the controller itself, so the controller's HID is returned.
-		/// A wire on an A6 belongs to the KA2 that holds it, and gives null if no KA2 holds it.
+		/// A wire on the panel (PPK) belongs to the controller itself, so the controller's HID is returned.
+		/// A wire on a KA2 belongs to the KA2 that holds it, and gives null if no KA2 holds it.
 		/// </summary>
 		public static HID GetHID(Guid ppkid, RubiconVisualObjectBase selectedSu)
 		{
@@ -297,9 +297,9 @@ namespace RubiconConfigurator.UI.Helpers
 			{
 				switch (wire.ParentType)
 				{
-					case NetDevType.A16:
+					case NetDevType.PPK:
 						return ppk.IPCFG.HID;
-					case NetDevType.A6:
+					case NetDevType.KA2:
 						NetDeviceVM parentDevice = ppk.RS485.Children.FirstOrDefault(ch => (ch as KA2VM)?.Children.Contains(wire) == true);
 						return parentDevice?.CFG.HID;
 				}
@@ -324,8 +324,8 @@ namespace RubiconConfigurator.UI.Helpers
 		}
 
 		/// <summary>
-		/// Finds an addressable device by line and address. On an A16 only lines 1 and 2 are valid,
-		/// but on an A6 any line other than 1 means wire 2. An unknown device type or KA2 gives
+		/// Finds an addressable device by line and address. On the panel (PPK) only lines 1 and 2 are valid,
+		/// but on a KA2 any line other than 1 means wire 2. An unknown device type or a KA2 not in the tree gives
 		/// null.
 		/// </summary>
 		public static SNElement GetAU(Guid ppkId, HID deviceId, byte line, byte addr)
@@ -334,13 +334,13 @@ namespace RubiconConfigurator.UI.Helpers
 			WireSettings cfg = null;
 			switch (deviceId.DeviceType)
 			{
-				case NetDevType.A16:
+				case NetDevType.PPK:
 					if (line == 1)
 						cfg = ppk.AddressWiresVm.Wire1.CFG;
 					else if (line == 2)
 						cfg = ppk.AddressWiresVm.Wire2.CFG;
 					break;
-				case NetDevType.A6:
+				case NetDevType.KA2:
 					KA2VM ka2 = _ppks[ppkId].RS485.Children.OfType<KA2VM>().FirstOrDefault(d => d.CFG.HID.Equals(deviceId));
 					if (ka2 != null)
 						cfg = line == 1 ? ka2.AddressWires.Wire1.CFG : ka2.AddressWires.Wire2.CFG;

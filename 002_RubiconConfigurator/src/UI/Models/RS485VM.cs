@@ -199,59 +199,59 @@ namespace RubiconConfigurator.UI.Models
         {
             switch ((NetDevType)devType)
             {
-                case NetDevType.SKS_HS_01:
+                case NetDevType.SKSHS01:
                     createSU<SKSHS01VM, SKSHS01>();
                     break;
 
-                case NetDevType.SKS_HS_02:
+                case NetDevType.SKSHS02:
                     createSU<SKSHS02VM, SKSHS02>();
                     break;
 
-                case NetDevType.SKS_HS_04:
+                case NetDevType.SKSHS04:
                     createSU<SKSHS04VM, SKSHS04>();
                     break;
 
-                case NetDevType.SKS_HS_16:
+                case NetDevType.SKSHS16:
                     createSU<SKSHS16VM, SKSHS16>();
                     break;
 
-                case NetDevType.SCUIU01:
+                case NetDevType.SKIU01:
                     createSU<SKIU01VM, SKIU01>();
                     break;
 
-                case NetDevType.SU01ppd:
+                case NetDevType.PPD01:
                     createSU<PPD01VM, PPD>();
                     break;
 
-                case NetDevType.SCUIU02:
+                case NetDevType.SKIU02:
                     createSU<SKIU02VM, SKIU02>();
                     break;
 
-                case NetDevType.PUO03r:
+                case NetDevType.PUO3R:
                     createSU<PU03rVM, PUO03r>();
                     break;
 
-                case NetDevType.PUO03:
+                case NetDevType.PUO3:
                     createSU<PUO03VM, PU03>();
                     break;
 
-                case NetDevType.BIS01:
+                case NetDevType.BIS_01:
                     createSU<BIS01VM, BIS01>();
                     break;
 
-                case NetDevType.BISR:
+                case NetDevType.BIS:
                     createSU<BISRVM, BISR>();
                     break;
 
-                case NetDevType.KA_2:
+                case NetDevType.KA2:
                     createSU<KA2VM, KA2>();
                     break;
 
-                case NetDevType.KD_2:
+                case NetDevType.KD2:
                     createSU<NetKD2VM, KD2>();
                     break;
 
-                case NetDevType.SCU_IU_06:
+                case NetDevType.SKIU06:
                     createSU<SKIU06VM, SKIU06>();
                     break;
 
@@ -259,11 +259,11 @@ namespace RubiconConfigurator.UI.Models
                     createSU<TIVM, TI>();
                     break;
 
-                case NetDevType.RK_LADOGA:
+                case NetDevType.RK:
                     createSU<RkLadogaVM, RkLadoga>();
                     break;
 
-                case NetDevType.IU_BP_01:
+                case NetDevType.IBP12:
                     createSU<IBPVM, IBP>();
                     break;
 
@@ -271,7 +271,7 @@ namespace RubiconConfigurator.UI.Models
                     createSU<RvoSKUP, SKUP>();
                     break;
 
-                case NetDevType.PPO:
+                case NetDevType.PPO01:
                     createSU<PPOVM, PPO>();
                     break;
             }

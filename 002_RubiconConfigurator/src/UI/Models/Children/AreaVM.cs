@@ -336,7 +336,7 @@ namespace RubiconConfigurator.UI.Models.Children
                     if (script == null) continue;
                     // The link carries the panel's complex ID cast to 16 bits, inside the hardware
                     // ID of the graph PPK device type.
-                    var link = new ScriptLink(script.FileID, new HID(NetDevType.NDEVT_MFC_Graph_PPK_01, (ushort)TreeHelper.GetPPKComplexID(PPKId)).ComplexID, "");
+                    var link = new ScriptLink(script.FileID, new HID(NetDevType.PPK, (ushort)TreeHelper.GetPPKComplexID(PPKId)).ComplexID, "");
                     AddChild(new TCOVM(link, PPKId));
                 }
                 RaisePropertyChanged("ScriptsCount");

@@ -124,7 +124,7 @@ namespace RubiconConfigurator.UI.Models.Children
             AUSearchingParams parms = new AUSearchingParams()
             {
                 ExistAUs = AUDevices.Select(au => au.SerialNumber),
-                DeviceName = (ParentType == NetDevType.PPKR) ? "ППК" : "КА2",
+                DeviceName = (ParentType == NetDevType.PPK) ? "ППК" : "КА2",
                 WireNumber = WireNumber,
                 HID = TreeHelper.GetHID(PPKId, this),
                 Connection = TreeHelper.GetConnection(PPKId),

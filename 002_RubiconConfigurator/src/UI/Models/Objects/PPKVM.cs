@@ -378,7 +378,7 @@ namespace RubiconConfigurator.UI.Models.Objects
             // ComplexID is built from only the low 16 bits of the serial number, so two serial
             // numbers that differ only above bit 15 give the same ComplexID and share name
             // entries.
-            ComplexID = new HID(NetDevType.PPKNet, (ushort)SerialNumber).ComplexID;
+            ComplexID = new HID(NetDevType.PPK, (ushort)SerialNumber).ComplexID;
             // Observer lists must exist before the event handlers are attached and before
             // initChildren subscribes the children.
             _observers = new List<IObserver<Msg>>();
@@ -415,7 +415,7 @@ namespace RubiconConfigurator.UI.Models.Objects
             {
                 CommonSettingsVm = new CommonSettingsVM(ID);
                 PeripheryVm = new PeripheryVM(ID);
-                AddressWiresVm = new AddressWiresVM(ID, NetDevType.PPKNet);
+                AddressWiresVm = new AddressWiresVM(ID, NetDevType.PPK);
                 RS485 = new RS485VM(ID);
                 Rs232Vm = new RS232VM(ID);
                 EthernetVm = new EthernetVM(ID);
@@ -649,7 +649,7 @@ namespace RubiconConfigurator.UI.Models.Objects
             RaisePropertyChanged("SerialNumber");
             // ComplexID is rebuilt from the new serial number here, but the name entries keyed by
             // the old ComplexID in initChildren and UpdateNameInDictionary stay as they were.
-            ComplexID = new HID(NetDevType.PPKNet, (ushort)SerialNumber).ComplexID;
+            ComplexID = new HID(NetDevType.PPK, (ushort)SerialNumber).ComplexID;
         }
 
         private void updateReferences(uint newSN)

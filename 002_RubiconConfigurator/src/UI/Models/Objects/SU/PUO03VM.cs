@@ -44,10 +44,10 @@ namespace RubiconConfigurator.UI.Models.Objects.SU
             // Process.Start.
             switch (CFG.Type)
             {
-	            case NetDevType.PU03:
+	            case NetDevType.PUO3:
 		            path = Notifications.HelpPUO03;
 		            break;
-	            case NetDevType.PU03r:
+	            case NetDevType.PUO3R:
 		            path = Notifications.HelpPUO03r;
 		            break;
             }
