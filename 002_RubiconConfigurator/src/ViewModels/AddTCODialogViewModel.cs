@@ -45,7 +45,7 @@ namespace RubiconConfigurator.ViewModels
 			// sequence, not a cancel.
 			IEnumerable<ushort> areas = TCOs.Where(a => a.IsChecked).Select(e => e.Value);
 			DialogParameters p = new DialogParameters();
-			p.Add(TCOType == TCOType.Scripts ? "Scripts" : "Areas", areas);
+			p.Add(TCOType == TCOType.TCO_SCRIPT ? "Scripts" : "Areas", areas);
 			RequestClose?.Invoke(new DialogResult(ButtonResult.OK, p));
 		}
 
@@ -74,7 +74,7 @@ namespace RubiconConfigurator.ViewModels
 			}
 			else if (parameters.ContainsKey("Scripts"))
 			{
-				TCOType = TCOType.Scripts;
+				TCOType = TCOType.TCO_SCRIPT;
 				IEnumerable<ComboBoxItem<ushort>> scripts = parameters.GetValue<IEnumerable<Script>>("Scripts").Select(s => new ComboBoxItem<ushort>(s.ID, s.Name));
 				TCOs = new ObservableCollection<ComboBoxItem<ushort>>(scripts);
 			}

@@ -89,7 +89,7 @@ namespace RubiconConfigurator.ViewModels
 			private string _codeString;
 			private ulong? _code;
 
-			public ReaderSettings ReaderSettings { get; set; }
+			public ReaderType ReaderSettings { get; set; }
 			public SNID Reader { get; set; }
 
 			public ulong? Code
@@ -102,13 +102,13 @@ namespace RubiconConfigurator.ViewModels
 					{
 						switch (ReaderSettings)
 						{
-							case ReaderSettings.Wiegand_26:
+							case ReaderType.Wiegand:
 								CodeString = SolsaRio.Utils.Utils.GetWiegand26String(value.Value);
 								break;
-							case ReaderSettings.Wiegand_42:
+							case ReaderType.Wiegand44:
 								CodeString = SolsaRio.Utils.Utils.GetWiegand44String(value.Value);
 								break;
-							case ReaderSettings.iButton:
+							case ReaderType.IButton:
 								CodeString = SolsaRio.Utils.Utils.GetIButtonString(value.Value);
 								break;
 						}
@@ -125,15 +125,15 @@ namespace RubiconConfigurator.ViewModels
 			Readers = readers;
 			Users = parameters.GetValue<IEnumerable<User>>("Users");
 
-			Element = new SelectedReaderElement { ReaderSettings = parameters.GetValue<ReaderSettings>("ReaderInterface") };
+			Element = new SelectedReaderElement { ReaderSettings = parameters.GetValue<ReaderType>("ReaderInterface") };
 
 			// Only iButton and Wiegand 26 can open this dialog; any other interface throws.
 			switch (Element.ReaderSettings)
 			{
-				case ReaderSettings.iButton:
+				case ReaderType.IButton:
 					Title = "Считать код iButton";
 					break;
-				case ReaderSettings.Wiegand_26:
+				case ReaderType.Wiegand:
 					Title = "Считать код Wiegand 26";
 					break;
 				default: throw new ArgumentException($"ReaderInterface: '{Element.ReaderSettings}' is not supported.");
@@ -193,11 +193,11 @@ namespace RubiconConfigurator.ViewModels
 			StringBuilder info = new StringBuilder();
 			switch (Element.ReaderSettings)
 			{
-				case ReaderSettings.iButton:
+				case ReaderType.IButton:
 					info.Append("Приложите контактный ключ к считывателю");
 					break;
-				case ReaderSettings.Wiegand_26:
-				case ReaderSettings.Wiegand_42:
+				case ReaderType.Wiegand:
+				case ReaderType.Wiegand44:
 					info.Append("Приложите бесконтактную карту к считывателю");
 					break;
 			}
@@ -220,7 +220,7 @@ namespace RubiconConfigurator.ViewModels
 		{
 			ulong code = 0;
 			string error = string.Empty;
-			ReaderSettings readerSettings = ReaderSettings.iButton;
+			ReaderType readerSettings = ReaderType.IButton;
 
 			// Events from other devices are ignored; both the ID and the serial number must match
 			// the reader.
@@ -232,16 +232,16 @@ namespace RubiconConfigurator.ViewModels
 
 			switch (ev.Command)
 			{
-				case CMDCODE.IButton:
-					readerSettings = ReaderSettings.iButton;
+				case CMDCODE.ACCODE_IBUTTON_READ:
+					readerSettings = ReaderType.IButton;
 					code = ev.GetIButtonFromAdditional(out error);
 					break;
-				case CMDCODE.Wiegand26:
-					readerSettings = ReaderSettings.Wiegand_26;
+				case CMDCODE.ACCODE_WIEGAND26_READ:
+					readerSettings = ReaderType.Wiegand;
 					code = ev.GetWiegandFromAdditional(out error);
 					break;
-				case CMDCODE.Wiegand44:
-					readerSettings = ReaderSettings.Wiegand_42;
+				case CMDCODE.ACCODE_WIEGAND44_READ:
+					readerSettings = ReaderType.Wiegand44;
 					code = ev.GetWiegandFromAdditional(out error);
 					break;
 				default:
@@ -258,7 +258,7 @@ namespace RubiconConfigurator.ViewModels
 			OnReadCode(readerSettings, code, error);
 		}
 
-		public void OnReadCode(ReaderSettings readerSettings, ulong code, string error)
+		public void OnReadCode(ReaderType readerSettings, ulong code, string error)
 		{
 			// Called from the read callback; every outcome is posted to the UI thread. An error
 			// takes priority over a type mismatch, and both set Code to 0.
@@ -270,13 +270,13 @@ namespace RubiconConfigurator.ViewModels
 
 					switch (Element.ReaderSettings)
 					{
-						case ReaderSettings.iButton:
+						case ReaderType.IButton:
 							info = $"Тип идентификатора не соответствует iButton!";
 							break;
-						case ReaderSettings.Wiegand_26:
+						case ReaderType.Wiegand:
 							info = $"Тип идентификатора не соответствует Wiegand 26!";
 							break;
-						case ReaderSettings.Wiegand_42:
+						case ReaderType.Wiegand44:
 							info = $"Тип идентификатора не соответствует Wiegand 42!";
 							break;
 					}

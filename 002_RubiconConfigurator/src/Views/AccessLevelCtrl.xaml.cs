@@ -2,6 +2,8 @@ using System;
 using System.Windows.Controls;
 using System.Windows.Data;
 using RubiconConfigurator.UI.Models;
+using RubiconConfigurator.UI.Models.Children;
+using SolsaRio.Configurations.Areas;
 
 namespace RubiconConfigurator.Views
 {
@@ -19,5 +21,11 @@ namespace RubiconConfigurator.Views
 
         private void onSourceUpdated(object sender, DataTransferEventArgs e) =>
             (DataContext as RubiconVisualObjectBase)?.RaiseChangesCommand.Execute(e.TargetObject);
+
+        /// <summary>
+        /// The area chosen for the edited rule gives the rule its shown name.
+        /// </summary>
+        private void ComboArea_OnSelectionChanged(object sender, SelectionChangedEventArgs e) =>
+            (DataContext as AccessLevelVM)?.AreaChanged.Execute(((ComboBox)sender).SelectedItem as Area);
     }
 }

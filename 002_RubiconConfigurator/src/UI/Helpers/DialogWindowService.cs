@@ -186,7 +186,7 @@ namespace RubiconConfigurator.UI.Helpers
             showDialog(CreateInstruction, parameters, callback);
         }
 
-        public static void ShowReaderDialog(IEnumerable<ComboBoxItem<SNID>> readers, IEnumerable<User> users, ReaderSettings readerInterface, SNID defaultReader, Action<IDialogResult> callback)
+        public static void ShowReaderDialog(IEnumerable<ComboBoxItem<SNID>> readers, IEnumerable<User> users, ReaderType readerInterface, SNID defaultReader, Action<IDialogResult> callback)
         {
             showDialog(CardReaderDialog, new DialogParameters
             {

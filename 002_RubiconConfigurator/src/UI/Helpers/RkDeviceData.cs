@@ -51,7 +51,7 @@ namespace RubiconConfigurator.UI.Helpers
 		}
 
 		/// <summary>
-		/// The defaults are address 1, one device, 5 retries, N9600 and Type30; this is also called
+		/// The defaults are address 1, one device, 5 retries, INTERVAL_NOT and PD_RK; this is also called
 		/// to reset.
 		/// </summary>
 		internal void SetDefaultParams()
@@ -59,8 +59,8 @@ namespace RubiconConfigurator.UI.Helpers
 			Address = 1;
 			Count = 1;
 			Retry = 5;
-			Interval = TimingInterval.N9600;
-			Type = RieltaType.Type30;
+			Interval = TimingInterval.INTERVAL_NOT;
+			Type = RieltaType.PD_RK;
 		}
 	}
 }

@@ -28,21 +28,21 @@ namespace RubiconConfigurator.UI.Helpers
 		{
 			switch (condition)
 			{
-				case CompareCondition.Cfg:
+				case CompareCondition.CfgSize:
 					return calculateCfgSize();
-				case CompareCondition.Net:
+				case CompareCondition.NetDeviceCount:
 					return calculateNetDevices();
-				case CompareCondition.AU:
+				case CompareCondition.Ka2Count:
 					return calculateKA2();
-				case CompareCondition.Areas:
+				case CompareCondition.AreaCount:
 					return calculateAreas();
-				case CompareCondition.TCO:
+				case CompareCondition.NodeCount:
 					return calculateNodes();
-				case CompareCondition.Users:
+				case CompareCondition.UserCount:
 					return calculateUsers();
-				case CompareCondition.Files:
+				case CompareCondition.FileCount:
 					return calculateFileCount();
-				case CompareCondition.ScriptInstructions:
+				case CompareCondition.ScriptInstrCount:
 					return calculateScriptInstructions();
 				default:
 					return Int32.MaxValue;

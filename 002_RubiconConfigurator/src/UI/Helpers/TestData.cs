@@ -30,7 +30,7 @@ namespace RubiconConfigurator.UI.Helpers
 
         public List<PPKVM> PPKs => new List<PPKVM>
         {
-            new PPKVM(552, PPKType.OPSHS)
+            new PPKVM(552, PPKType.PPK_E)
         };
 
         public List<Models.RubiconVisualObjectBase> UnsavedObjects => new List<Models.RubiconVisualObjectBase>();

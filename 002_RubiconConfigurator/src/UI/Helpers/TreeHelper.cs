@@ -74,7 +74,7 @@ namespace RubiconConfigurator.UI.Helpers
 		}
 
 		/// <summary>
-		/// Only pass rules have a free-ID lookup; any other file ID, or an unknown controller,
+		/// Only scripts have a free-ID lookup; any other file ID, or an unknown controller,
 		/// gives null.
 		/// </summary>
 		public static ushort? GetEmptyID(Guid ppkid, FileIDS fileId)
@@ -84,7 +84,7 @@ namespace RubiconConfigurator.UI.Helpers
 			PPKVM ppk = _ppks[ppkid];
 			switch (fileId)
 			{
-				case FileIDS.PASS_RULES:
+				case FileIDS.SCRIPTS:
 					return ppk.Scripts.GetEmptyID();
 
 				default:
@@ -101,7 +101,7 @@ namespace RubiconConfigurator.UI.Helpers
 		}
 
 		/// <summary>
-		/// Collects FV1 and FV3 nodes from every area of the controller. An unknown controller
+		/// Collects the reader nodes from every area of the controller. An unknown controller
 		/// gives an empty list rather than an exception.
 		/// </summary>
 		public static IEnumerable<ComboBoxItem<SNID>> GetReaders(Guid ppkid)
@@ -113,7 +113,7 @@ namespace RubiconConfigurator.UI.Helpers
 			List<Area> cfgs = sourcePpk.AreasVm.Configs;
 			foreach (Area cfg in cfgs)
 			{
-				IEnumerable<TCO> readers = cfg.TCOs.Where(tco => tco.TCOType == TCOType.FV1 || tco.TCOType == TCOType.FV3);
+				IEnumerable<TCO> readers = cfg.TCOs.Where(tco => tco.TCOType == TCOType.READER);
 				foreach (TCO item in readers)
 				{
 					items.Add(new ComboBoxItem<SNID>(item.ObjSNID, item.ToString()));
@@ -201,17 +201,17 @@ namespace RubiconConfigurator.UI.Helpers
 		}
 
 		/// <summary>
-		/// Only the FV3_FV4 and WIEGAND interfaces map to a stored reader; any other value gives
+		/// Only the IButton and Wiegand reader types map to a stored reader; any other value gives
 		/// null.
 		/// </summary>
-		public static SNID GetReaderSnid(Guid ppkId, ReaderSettings readerInterface)
+		public static SNID GetReaderSnid(Guid ppkId, ReaderType readerInterface)
 		{
 			PPKVM ppk = _ppks[ppkId];
 			switch (readerInterface)
 			{
-				case ReaderSettings.FV3_FV4:
+				case ReaderType.IButton:
 					return ppk.CommonSettingsVm.CFG.IButtonReader;
-				case ReaderSettings.WIEGAND:
+				case ReaderType.Wiegand:
 					return ppk.CommonSettingsVm.CFG.WiegandReader;
 			}
 

@@ -46,11 +46,11 @@ namespace RubiconConfigurator.UI.Helpers
             var rs485 = ppkvm.RS485;
             if (ss == null || ais == null || ip == null || rs232 == null || smss == null || perefery == null || rs485 == null) return;
 
-            // Models not listed here leave visibility as it was. Only OPS sets the RS485 section,
+            // Models not listed here leave visibility as it was. Only PPK_T sets the RS485 section,
             // so the other models keep whatever value it had before.
             switch (version)
             {
-                case PPKType.OPSHS_LA_NET:
+                case PPKType.PPK_M:
                     ais.Visibility = Visibility.Visible;
                     rs232.Visibility = Visibility.Collapsed;
                     ip.Visibility = Visibility.Collapsed;
@@ -58,7 +58,7 @@ namespace RubiconConfigurator.UI.Helpers
                     smss.Visibility = Visibility.Collapsed;
                     perefery.Visibility = Visibility.Collapsed;
                     break;
-                case PPKType.OPSHS:
+                case PPKType.PPK_E:
                     ais.Visibility = Visibility.Visible;
                     rs232.Visibility = Visibility.Visible;
                     ip.Visibility = Visibility.Visible;
@@ -66,7 +66,7 @@ namespace RubiconConfigurator.UI.Helpers
                     smss.Visibility = Visibility.Visible;
                     perefery.Visibility = Visibility.Visible;
                     break;
-                case PPKType.OPS:
+                case PPKType.PPK_T:
                     ais.Visibility = Visibility.Collapsed;
                     rs232.Visibility = Visibility.Visible;
                     ip.Visibility = Visibility.Visible;
@@ -75,7 +75,7 @@ namespace RubiconConfigurator.UI.Helpers
                     perefery.Visibility = Visibility.Collapsed;
                     rs485.Visibility = Visibility.Collapsed;
                     break;
-                case PPKType.OPSHS_LA_USPN:
+                case PPKType.PPK_E_9:
                     ais.Visibility = Visibility.Collapsed;
                     rs232.Visibility = Visibility.Visible;
                     ip.Visibility = Visibility.Visible;

@@ -25,7 +25,7 @@ namespace RubiconConfigurator.UI.Models
 
         #region Properties
 
-        public override FileIDS FileID => FileIDS.AISettingsFileID_4352;
+        public override FileIDS FileID => FileIDS.AI_CONF;
         public override bool CanDelete => false;
 
         public bool IsReplyByCurrent

@@ -20,7 +20,7 @@ namespace RubiconConfigurator.UI.Models
     internal sealed class CalendarVM : RubiconObject<Calendar, SolsaRio.Configurations.CalendarAndTimeZones.TimeZone, TimeZoneVM>
     {
         #region Свойства
-        public override FileIDS FileID => FileIDS.TIMEZONE_CALENDAR;
+        public override FileIDS FileID => FileIDS.CALENDAR_FILE;
         public override bool CanDelete => false;
         #endregion
         #region .ctor

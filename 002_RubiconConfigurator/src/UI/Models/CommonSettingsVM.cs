@@ -30,7 +30,7 @@ namespace RubiconConfigurator.UI.Models
     {
         public override bool CanDelete => false;
 
-        public override FileIDS FileID => FileIDS.FILEID_CONFIG_INF;
+        public override FileIDS FileID => FileIDS.CommonSettings;
 
         /// <summary> Команда, вызываемая при изменении пароля </summary>
         DelegateCommand<string> _passwordChanged;

@@ -61,7 +61,7 @@ namespace RubiconConfigurator.UI.Models
 			{
 				// createNewConfiguration never returns null. It also creates the folder when the
 				// folder is missing.
-				PPKSettings cfg = createNewConfiguration(id) ?? new PPKSettings(PPKType.UNSUPPORTED);
+				PPKSettings cfg = createNewConfiguration(id) ?? new PPKSettings(PPKType.Unknown);
 				RubiconConfigInfo rc = new RubiconConfigInfo(cfg)
 				{
 					RubiconConfig = cfg
@@ -229,7 +229,7 @@ namespace RubiconConfigurator.UI.Models
 				Directory.CreateDirectory(path);
 			}
 
-			PPKSettings cfg = new PPKSettings(PPKType.UNSUPPORTED) { SDCardPath = path, SerialNumber = serial };
+			PPKSettings cfg = new PPKSettings(PPKType.Unknown) { SDCardPath = path, SerialNumber = serial };
 
 			readFromXML(cfg);
 
@@ -441,12 +441,12 @@ namespace RubiconConfigurator.UI.Models
 
 			switch (id)
 			{
-				case FileIDS.FILE_NETDEV_DATA: //20481..24575
-				case FileIDS.FILE_ACLEVELS_DATA://24576..24831
-				case FileIDS.FILE_TZONES_DATA://25089..25104
-				case FileIDS.FILE_AREA_DATA: // 16385..20479
-				case FileIDS.FILE_SCRIPTS_DATA: // 12289..14335
-				case FileIDS.FILE_IPDEV_DATA:
+				case FileIDS.NET_DEVICES: //20481..24575
+				case FileIDS.ACCESSLEVELS://24576..24831
+				case FileIDS.TIMEZONES://25089..25104
+				case FileIDS.AREAS: // 16385..20479
+				case FileIDS.SCRIPTS: // 12289..14335
+				case FileIDS.IP_DEVICES:
 					{
 						(ushort from, ushort to) = getIds(id);
 						// The range from getIds has its upper bound included. Only files that are
@@ -469,27 +469,27 @@ namespace RubiconConfigurator.UI.Models
 			ushort to = 0;
 			switch (fileId)
 			{
-				case FileIDS.FILE_NETDEV_DATA:
+				case FileIDS.NET_DEVICES:
 					from = 20481;
 					to = 24575;
 					break;
-				case FileIDS.FILE_IPDEV_DATA:
+				case FileIDS.IP_DEVICES:
 					from = 28673;
 					to = 32767;
 					break;
-				case FileIDS.FILE_AREA_DATA:
+				case FileIDS.AREAS:
 					from = 16385;
 					to = 20479;
 					break;
-				case FileIDS.FILE_ACLEVELS_DATA:
+				case FileIDS.ACCESSLEVELS:
 					from = 24576;
 					to = 24831;
 					break;
-				case FileIDS.FILE_TZONES_DATA:
+				case FileIDS.TIMEZONES:
 					from = 25089;
 					to = 25104;
 					break;
-				case FileIDS.FILE_SCRIPTS_DATA:
+				case FileIDS.SCRIPTS:
 					from = 12289;
 					to = 14335;
 					break;
@@ -603,38 +603,38 @@ namespace RubiconConfigurator.UI.Models
 			// Because of that, the assignment must come before any read, and reading two panels at
 			// the same time would mix up their folders.
 			_dir = ppk.SDCardPath;
-			rc.CommonSettings = Read<CommonSettings>(FileIDS.FILE_COMMON_CFG);
+			rc.CommonSettings = Read<CommonSettings>(FileIDS.CommonSettings);
 			// A missing file is replaced with an empty object here, because the next line assigns
 			// into its Devices or TimeZones. CommonSettings has no such fallback and may be null.
-			rc.RS485Settings = Read<RS485Settings>(FileIDS.FILE_RS485_CFG) ?? new RS485Settings();
-			rc.RS485Settings.Devices = ReadFile<NetDevice>(FileIDS.FILE_NETDEV_DATA).ToList();
-			rc.AreasList = ReadFile<Area>(FileIDS.FILE_AREA_DATA).ToList();
-			rc.UsersList = ReadFile<User>(FileIDS.FILE_USER_DATA).ToList();
-			rc.AccessLevels = ReadFile<AccessLevel>(FileIDS.FILE_ACLEVELS_DATA).ToList();
+			rc.RS485Settings = Read<RS485Settings>(FileIDS.RS485_CONF) ?? new RS485Settings();
+			rc.RS485Settings.Devices = ReadFile<NetDevice>(FileIDS.NET_DEVICES).ToList();
+			rc.AreasList = ReadFile<Area>(FileIDS.AREAS).ToList();
+			rc.UsersList = ReadFile<User>(FileIDS.USERDB_FILE).ToList();
+			rc.AccessLevels = ReadFile<AccessLevel>(FileIDS.ACCESSLEVELS).ToList();
 			
-			rc.Calendar = Read<Calendar>(FileIDS.FILE_CALENDAR) ?? new Calendar();
-			rc.Calendar.TimeZones = ReadFile<TimeZone>(FileIDS.FILE_TZONES_DATA).ToList();
+			rc.Calendar = Read<Calendar>(FileIDS.CALENDAR_FILE) ?? new Calendar();
+			rc.Calendar.TimeZones = ReadFile<TimeZone>(FileIDS.TIMEZONES).ToList();
 			
 			// Optional files are read only for the panel types that have them. Properties for any
 			// other type keep whatever value they held before.
-			if (rc.PPKVersion == PPKType.IP) rc.PeripheryConf = Read<PeripheryConf>(FileIDS.FILE_PERIF_CFG);
+			if (rc.PPKVersion == PPKType.PPK_E) rc.PeripheryConf = Read<PeripheryConf>(FileIDS.PERIPHERY_CONF);
 
-			if (rc.PPKVersion == PPKType.IP || rc.PPKVersion == PPKType.PALADIN)
+			if (rc.PPKVersion == PPKType.PPK_E || rc.PPKVersion == PPKType.PPK_E_9 || rc.PPKVersion == PPKType.PPK_T)
 			{
-				rc.RS232Settings = Read<RS232Settings>(FileIDS.FILE_RS232_CFG);
-				rc.IPDeviceSettings = Read<IPDeviceSettings>(FileIDS.FILE_IPDEV_CFG);
-				rc.IpDevices = ReadFile<IpPpk>(FileIDS.FILE_IPDEV_DATA).ToList();
-				rc.SMSCommands = Read<SMSCommands>(FileIDS.FILE_SMSCMDS_CFG);
-				rc.UdpSettings = Read<UDPServerSettings>(FileIDS.FILE_UDPSERV_CFG);
+				rc.RS232Settings = Read<RS232Settings>(FileIDS.RS232CONF);
+				rc.IPDeviceSettings = Read<IPDeviceSettings>(FileIDS.IP_CONF);
+				rc.IpDevices = ReadFile<IpPpk>(FileIDS.IP_DEVICES).ToList();
+				rc.SMSCommands = Read<SMSCommands>(FileIDS.SMS_FILE);
+				rc.UdpSettings = Read<UDPServerSettings>(FileIDS.UDP_CONF);
 			}
 
-			if (rc.PPKVersion == PPKType.IP || rc.PPKVersion == PPKType.OSDP
-			                                || rc.PPKVersion == PPKType.PALADIN)
+			if (rc.PPKVersion == PPKType.PPK_E || rc.PPKVersion == PPKType.PPK_M
+			                                || rc.PPKVersion == PPKType.PPK_E_9 || rc.PPKVersion == PPKType.PPK_T)
 			{
-				rc.AISettings = Read<AISettings>(FileIDS.FILE_AISET_CFG);
-				rc.WireSettings1 = Read<WireSettings>(FileIDS.FILE_WIRESET1_CFG);
-				rc.WireSettings2 = Read<WireSettings>(FileIDS.FILE_WIRESET2_CFG);
-				rc.Scripts = ReadFile<Script>(FileIDS.FILE_SCRIPTS_DATA).ToList();
+				rc.AISettings = Read<AISettings>(FileIDS.AI_CONF);
+				rc.WireSettings1 = Read<WireSettings>(FileIDS.WIRE1);
+				rc.WireSettings2 = Read<WireSettings>(FileIDS.WIRE2);
+				rc.Scripts = ReadFile<Script>(FileIDS.SCRIPTS).ToList();
 			}
 		}
 
@@ -650,9 +650,9 @@ namespace RubiconConfigurator.UI.Models
 
 			// All users live in one database file, not a range of ids, so this path skips the
 			// range scan.
-			if (fileid == FileIDS.FILE_USER_DATA)
+			if (fileid == FileIDS.USERDB_FILE)
 			{
-				var path = Path.Combine(_dir, string.Format("{0:x}.rcf", (ushort)FileIDS.FILE_USER_DATA));
+				var path = Path.Combine(_dir, string.Format("{0:x}.rcf", (ushort)FileIDS.USERDB_FILE));
 				var file = readFile<UserDBFile>(path);
 				// OfType drops every user when T is not User, leaving an empty sequence.
 				return file != null ? file.Users.OfType<T>() : list;
@@ -694,38 +694,38 @@ namespace RubiconConfigurator.UI.Models
 			IConfigFile<ConfigObjectBase> file = null;
 			switch (fileID)
 			{
-				case FileIDS.FILE_COMMON_CFG:
+				case FileIDS.CommonSettings:
 					file = readFile<CommonSettingsFile>(path);
 					break;
-				case FileIDS.FILE_RS485_CFG:
+				case FileIDS.RS485_CONF:
 					file = readFile<RS485SettingsFile>(path);
 					break;
-				case FileIDS.FILE_RS232_CFG:
+				case FileIDS.RS232CONF:
 					file = readFile<RS232SettingsFile>(path);
 					break;
-				case FileIDS.FILE_IPDEV_CFG:
+				case FileIDS.IP_CONF:
 					file = readFile<IPDeviceSettingsFile>(path);
 					break;
-				case FileIDS.FILE_UDPSERV_CFG:
+				case FileIDS.UDP_CONF:
 					file = readFile<UDPServerSettingsFile>(path);
 					break;
-				case FileIDS.FILE_USER_DATA:
+				case FileIDS.USERDB_FILE:
 					file = readFile<UserDBFile>(path);
 					break;
-				case FileIDS.FILE_CALENDAR:
+				case FileIDS.CALENDAR_FILE:
 					file = readFile<CalendarFile>(path);
 					break;
-				case FileIDS.FILE_SMSCMDS_CFG:
+				case FileIDS.SMS_FILE:
 					file = readFile<SMSCommandsFile>(path);
 					break;
-				case FileIDS.FILE_WIRESET1_CFG:
-				case FileIDS.FILE_WIRESET2_CFG:
+				case FileIDS.WIRE1:
+				case FileIDS.WIRE2:
 					file = readFile<WireSettingsFile>(path);
 					break;
-				case FileIDS.FILE_AISET_CFG:
+				case FileIDS.AI_CONF:
 					file = readFile<AISettingsFile>(path);
 					break;
-				case FileIDS.FILE_PERIF_CFG:
+				case FileIDS.PERIPHERY_CONF:
 					file = readFile<PeripheryConfFile>(path);
 					break;
 				default:

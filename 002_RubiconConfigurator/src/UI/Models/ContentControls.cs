@@ -143,6 +143,11 @@ namespace RubiconConfigurator.UI.Models
                     return initCtrl(SKUPCtrl);
                 case RkLadogaVM ladoga:
                     return initCtrl(RKLadogaCtrl);
+                case KD2VM kd2Device:
+                    return initCtrl(KD2Ctrl);
+                // The panel as a line device: its own data and its two address wires, as a KA2 has.
+                case NetPPKVM netPpk:
+                    return initCtrl(KA2Ctrl);
                 default:
                     return null;
             }

@@ -28,7 +28,7 @@ namespace RubiconConfigurator.UI.Models
     /// </summary>
     sealed class EthernetVM : RubiconObject<IPDeviceSettings, SolsaRio.Configurations.Devices.IPDevices.IpPpk, IpDeviceVM>
     {
-        public override FileIDS FileID { get { return FileIDS.FILEID_ETHERNET_IPDEVICE; } }
+        public override FileIDS FileID { get { return FileIDS.IP_CONF; } }
         public override bool CanDelete { get { return false; } }
 
         DelegateCommand<string> _setDefaultProperties;
@@ -138,8 +138,9 @@ namespace RubiconConfigurator.UI.Models
                     break;
             }
             // One notification for CFG refreshes every bound field, whichever group was reset; an
-            // unknown key changes nothing but still raises it.
+            // unknown key changes nothing but still raises it. The reset values are unsaved changes.
             RaisePropertyChanged(nameof(CFG));
+            RaiseChanges();
         }
 
         async void readIpDevices()
@@ -148,7 +149,7 @@ namespace RubiconConfigurator.UI.Models
             // and the node is then marked as saved and written.
             var ipDevices = (await RubiconConnection.Read.IPDevices()).ToList();
             UpdateIpDevices(ipDevices);
-            ConfigManager.Delete(PPKId, FileIDS.FILEID_BASE_IPDEVICE1);
+            ConfigManager.Delete(PPKId, FileIDS.IP_DEVICES);
             ConfigManager.Save(PPKId, ipDevices);
             StateContext.ChangeState(ObjectState.SAVED_WRITED);
         }
@@ -185,7 +186,7 @@ namespace RubiconConfigurator.UI.Models
             // Pending edits are saved locally first so that Configs holds the current values
             // before the write.
             App.ChangedObjects.SaveChanges<IpDeviceVM>(PPKId);
-            await RubiconConnection.WriteConfiguration(FileIDS.FILEID_BASE_IPDEVICE1, Configs);
+            await RubiconConnection.WriteConfiguration(FileIDS.IP_DEVICES, Configs);
             // Children are marked as written only after the write call has been awaited.
             foreach (var child in this.Children)
                 child.StateContext.ChangeState(ObjectState.SAVED_WRITED);

@@ -16,7 +16,7 @@ namespace RubiconConfigurator.UI.Models
     internal sealed class PeripheryVM : RubiconObject<PeripheryConf>
     {
         public override bool CanDelete => false;
-        public override FileIDS FileID => FileIDS.PeripheryFileID_4176;
+        public override FileIDS FileID => FileIDS.PERIPHERY_CONF;
 
         public PeripheryVM(Guid ppkid) : base(new PeripheryConf(), ppkid)
         {

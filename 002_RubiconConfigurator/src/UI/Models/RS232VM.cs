@@ -20,7 +20,7 @@ namespace RubiconConfigurator.UI.Models
     /// </summary>
     internal sealed class RS232VM : RubiconObject<RS232Settings>
     {
-        public override FileIDS FileID => FileIDS.FILEID_RS232;
+        public override FileIDS FileID => FileIDS.RS232CONF;
 
         public override bool CanDelete => false;
 

@@ -50,7 +50,7 @@ namespace RubiconConfigurator.UI.Models
 
         #region Overrided Properties
 
-        public override FileIDS FileID => FileIDS.RS485_NET_DEVICES;
+        public override FileIDS FileID => FileIDS.RS485_CONF;
 
         #endregion Overrided Properties
 
@@ -66,10 +66,10 @@ namespace RubiconConfigurator.UI.Models
                 // Reading the item source also sets SpeedInfoVisibility, so the info panel only
                 // updates when bindings fetch Speeds.
                 var type = TreeHelper.GetPPKType(this.PPKId);
-                SpeedInfoVisibility = type == PPKType.RIO69 ? Visibility.Visible : Visibility.Collapsed;
-                // RIO69 panels get the full speed list; every other panel type gets only the first
+                SpeedInfoVisibility = type == PPKType.PPK_E_9 ? Visibility.Visible : Visibility.Collapsed;
+                // PPK_E_9 panels get the full speed list; every other panel type gets only the first
                 // two entries of ItemSources.Speeds.
-                return TreeHelper.GetPPKType(PPKId) == PPKType.RIO69 ? ItemSources.Speeds : ItemSources.Speeds.Take(2);
+                return TreeHelper.GetPPKType(PPKId) == PPKType.PPK_E_9 ? ItemSources.Speeds : ItemSources.Speeds.Take(2);
             }
         }
 
@@ -315,7 +315,7 @@ namespace RubiconConfigurator.UI.Models
             // deleted locally do not stay on the panel.
             await RubiconConnection.RemoveConfiguration((FileIDS)36960);
             await RubiconConnection.WriteConfiguration((FileIDS)36960, Configs);
-            await RubiconConnection.WriteConfiguration(FileIDS.RS485_NET_DEVICES, CFG);
+            await RubiconConnection.WriteConfiguration(FileIDS.RS485_CONF, CFG);
             // Children are marked written only after all three awaits finish; a failed write
             // leaves them marked unwritten.
             foreach (var netDevice in Children.Where(c => c.StateContext.NotWrited))

@@ -22,7 +22,7 @@ namespace RubiconConfigurator.UI.Models
     internal sealed class SMSCommandsVM : RubiconObject<SMSCommands>
     {
         #region Свойства
-        public override FileIDS FileID => FileIDS.SMS_COMMANDS;
+        public override FileIDS FileID => FileIDS.SMS_FILE;
         public override bool CanDelete => false;
 
         #region SMSCommands

@@ -258,22 +258,22 @@ namespace RubiconConfigurator.UI.Models
 			AdditionalParams.Clear();
 			switch (CFG.Usecase)
 			{
-				case TCUsecase.HORN:
+				case TCUsecase.RESET_INPUT:
 					createChecks(0, "Отключить звук", "Выполнить сброс");
 					break;
-				case TCUsecase.ALARM_BUTTON:
+				case TCUsecase.ALARM_INPUT:
 					createChecks(0, "Задержка взятия", "Задержка тревоги", "Устройство с 24 часовой охраной", "Тихая тревога", "Выдавать неисправности на взятом", "Сигнал проникновение");
 					break;
-				case TCUsecase.FIRE_SENSOR:
-				case TCUsecase.SMOKE_SENSOR:
-				case TCUsecase.SMOKE_SENSOR_WITH_FIRELOCK_OUTPUT:
-				case TCUsecase.HEAT_SENSOR:
-				case TCUsecase.FLAME_SENSOR:
-				case TCUsecase.FIRE_SECURITY:
-				case TCUsecase.AUTO_MODE:
-				case TCUsecase.SPNLC:
+				case TCUsecase.FIRE1_OUTPUT:
+				case TCUsecase.FIRE2_OUTPUT:
+				case TCUsecase.EVACUATION_OUTPUT:
+				case TCUsecase.ALARM_OUTPUT:
+				case TCUsecase.FAILURE_OUTPUT:
+				case TCUsecase.EXTINGUISH_OUTPUT:
+				case TCUsecase.ARM_OUTPUT:
+				case TCUsecase.UNIVERSAL_OUTPUT:
 					createChecks(0, "Звуковой выход", "Выход инвертирован");
-					if (CFG.Usecase == TCUsecase.SPNLC)
+					if (CFG.Usecase == TCUsecase.UNIVERSAL_OUTPUT)
 						createChecks(1,
 							"Реагировать на \"Пожар 2 (Пожар)\"",
 							"Реагировать на \"Пожар 1 (Внимание)\"",
@@ -289,7 +289,7 @@ namespace RubiconConfigurator.UI.Models
 							"Реагировать на \"Неисправность\"",
 							"Реагировать на \"Технологический сигнал\"");
 					break;
-				case TCUsecase.FIREWATER_LOCK:
+				case TCUsecase.ANNUNCIATOR:
 					createChecks(0, "Звуковой выход");
 					createChecks(1,
 						"Реагировать на \"Пожар 2 (Пожар)\"",
@@ -306,10 +306,10 @@ namespace RubiconConfigurator.UI.Models
 						"Реагировать на \"Неисправность\"",
 						"Реагировать на \"Технологический сигнал\"");
 					break;
-				case TCUsecase.BYTE:
+				case TCUsecase.READER:
 					createChecks(0, "Взятие области под охрану", "Снятие области с охраны", "Взять/снять подобласти по уровню доступа");
 					break;
-				case TCUsecase.CODE_KEYBOARD:
+				case TCUsecase.ACCESS_POINT:
 					createChecks(0,
 						"Взятие области под охрану",
 						"Снятие области с охраны",
@@ -323,13 +323,13 @@ namespace RubiconConfigurator.UI.Models
 						"Сигнал проникновение",
 						"Взять/снять подобласти по уровню доступа");
 					break;
-				case TCUsecase.KEYBOARD_SWITCH:
+				case TCUsecase.BUTTON_ARM:
 					createChecks(0, "Взятие области под охрану", "Снятие области с охраны", "Режим переключения");
 					break;
-				case TCUsecase.AIS:
+				case TCUsecase.REMOTE_CONTROL_INPUT:
 					createChecks(0, "Принудительно", "Без задержки");
 					break;
-				case TCUsecase.SOUAE:
+				case TCUsecase.LAUNCH_CANCELED_INPUT:
 					createChecks(0, "Только приостанавливать эвакуацию", "Сбрасывать таймер эвакуации", "Только предотвратить пуск");
 					break;
 			}
@@ -384,35 +384,35 @@ namespace RubiconConfigurator.UI.Models
 			switch (cmd)
 			{
 				case "Reset":
-					code = CMDCODE.RESET;
+					code = CMDCODE.CMDCODE_RESET;
 					break;
 				case "On":
-					code = CMDCODE.ON;
+					code = CMDCODE.CMDCODE_TURN_ON;
 					break;
 				case "Off":
-					code = CMDCODE.OFF;
+					code = CMDCODE.CMDCODE_TURN_OFF;
 					break;
 				case "Disable":
-					code = CMDCODE.DISABLE;
+					code = CMDCODE.CMDCODE_DISABLE;
 					break;
 				case "Enable":
-					code = CMDCODE.ENABLE;
+					code = CMDCODE.CMDCODE_ENABLE;
 					break;
 				case "Open":
-					code = CMDCODE.OPEN;
+					code = CMDCODE.ACCODE_OPEN_DOOR;
 					break;
 				case "Block":
-					code = CMDCODE.BLOCK;
+					code = CMDCODE.ACCODE_BLOCK;
 					break;
 				case "Release":
-					code = CMDCODE.RELEASE;
+					code = CMDCODE.ACCODE_RELEASE;
 					break;
 			}
 			if (code == 0)
 				return;
 
 			// Manual start of fire extinguishing is refused with a warning in place of sending ON.
-			if (CFG.Usecase == TCUsecase.FIRE_SECURITY && code == CMDCODE.ON)
+			if (CFG.Usecase == TCUsecase.EXTINGUISH_OUTPUT && code == CMDCODE.CMDCODE_TURN_ON)
 			{
 				MessageBox.Show("Запрещен запуск АСПТ в ручном режиме!", "Внимание!", MessageBoxButton.OK,
 					MessageBoxImage.Hand);

@@ -22,7 +22,7 @@ namespace RubiconConfigurator.UI.Models
     internal class UsersVM : RubiconVirtualObject<User, UserVM>
     {
         #region Свойства
-        public override FileIDS FileID => FileIDS.USER_DATA_BASE;
+        public override FileIDS FileID => FileIDS.USERDB_FILE;
         public override bool CanDelete => false;
         #endregion
 

@@ -105,6 +105,13 @@ namespace SolsaRio.Enums
         SCRIPTCODE_OPERATOR_SET,
         SCRIPTCODE_PAUSE,
         SCRIPTCODE_RESTARTED,
-        SCRIPTCODE_STARTED
+        SCRIPTCODE_STARTED,
+        NOCOMMAND,
+        SET_PASS,
+        SET_PASS_RULES,
+        RESET_PASS_RULES,
+        SetSimTimer,
+        SetScriptTimer,
+        ExecuteScript
     }
 }

@@ -7,6 +7,7 @@ namespace SolsaRio.Enums
         PPK_E_9,
         PPK_M,
         PPK_T,
-        Unknown
+        Unknown,
+        ZDV
     }
 }

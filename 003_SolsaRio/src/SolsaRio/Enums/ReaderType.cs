@@ -3,6 +3,7 @@ namespace SolsaRio.Enums
     public enum ReaderType
     {
         IButton,
-        Wiegand
+        Wiegand,
+        Wiegand44
     }
 }

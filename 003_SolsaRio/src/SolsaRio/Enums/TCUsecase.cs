@@ -29,6 +29,7 @@ namespace SolsaRio.Enums
         SOUND_AND_LIGHT_OUTPUT,
         TECHNO_INPUT,
         UNIVERSAL_OUTPUT,
-        UNUSED = 0
+        UNUSED = 0,
+        Toggled = 28
     }
 }

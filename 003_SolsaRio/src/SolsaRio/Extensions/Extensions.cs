@@ -53,6 +53,8 @@ namespace SolsaRio.Extensions
                     return "ППК-Р";
                 case PPKType.PPK_T:
                     return "ППК-Т";
+                case PPKType.ZDV:
+                    return "ЗДВ";
                 default:
                     return "Неизвестная версия [0x" + ((int)version).ToString("x") + "]";
             }
@@ -374,6 +376,12 @@ namespace SolsaRio.Extensions
                 case CMDCODE.SCRIPT_CODES: return "Скрипт остановлен";
                 case CMDCODE.SCRIPTCODE_STARTED: return "Скрипт запущен";
                 case CMDCODE.SCRIPTCODE_RESTARTED: return "Скрипт перезапущен";
+                case CMDCODE.SET_PASS: return "Назначен пропуск";
+                case CMDCODE.SET_PASS_RULES: return "Установлены правила прохода";
+                case CMDCODE.RESET_PASS_RULES: return "Сброшены правила прохода";
+                case CMDCODE.SetSimTimer: return "Установить таймер симуляции";
+                case CMDCODE.SetScriptTimer: return "Установить таймер скрипта";
+                case CMDCODE.ExecuteScript: return "Выполнить скрипт";
                 // Unknown command codes are shown in hex without leading zeros, e.g. 0x1f rather
                 // than 0x001f.
                 default: return string.Format("Неизвестное событие [0x{0}]", ((ushort)code).ToString("x"));

@@ -400,30 +400,30 @@ namespace RubiconConfigurator.UI.Models.Children
 
         private void sendCommand(string cmd)
         {
-            // Unknown command names stay at NO and nothing is sent.
-            CMDCODE command = CMDCODE.CMD_AREA_ACTION_NO;
+            // Unknown command names stay at NOCOMMAND and nothing is sent.
+            CMDCODE command = CMDCODE.NOCOMMAND;
             switch (cmd)
             {
                 case "Reset":
-                    command = CMDCODE.CMD_AREA_ACTION_RESET;
+                    command = CMDCODE.CMDCODE_RESET;
                     break;
                 case "Arm":
-                    command = CMDCODE.CMD_AREA_ACTION_USER_ARM;
+                    command = CMDCODE.CMDCODE_ARM;
                     break;
                 case "Disarm":
-                    command = CMDCODE.CMD_AREA_ACTION_USER_DISARM;
+                    command = CMDCODE.CMDCODE_DISARM;
                     break;
                 case "Bypass":
-                    command = CMDCODE.CMD_AREA_ACTION_DISABLE_CTRL;
+                    command = CMDCODE.CMDCODE_DISABLE;
                     break;
                 case "Onduty":
-                    command = CMDCODE.CMD_AREA_ACTION_ENABLE_CTRL;
+                    command = CMDCODE.CMDCODE_ENABLE;
                     break;
                 default:
                     break;
             }
 
-            if (command != CMDCODE.CMD_AREA_ACTION_NO)
+            if (command != CMDCODE.NOCOMMAND)
             {
                 // The serial number is set before sending so the command reaches the current
                 // panel.

@@ -134,7 +134,7 @@ namespace RubiconConfigurator.UI.Models.Children
         /// </summary>
         public override object Clone()
         {
-            var id = TreeHelper.GetEmptyID(PPKId, FileIDS.SCRIPT_EDITABLE);
+            var id = TreeHelper.GetEmptyID(PPKId, FileIDS.SCRIPTS);
             if (!id.HasValue)
                 return null;
             Script cfg = new Script(id.Value, CFG.GetData());
@@ -211,12 +211,12 @@ namespace RubiconConfigurator.UI.Models.Children
         {
             switch (instruction.Type)
             {
-                case InstructionType.OPERATION:
-                case InstructionType.EXPECTATION:
+                case InstructionType.Command:
+                case InstructionType.Condition:
                     instruction.ObjectName = getObjectName(instruction.Ndid);
                     instruction.OperatorName = instruction.Evcode == 0 ? "нет" : ((CMDCODE)instruction.Evcode).GetString();
                     break;
-                case InstructionType.WAIT:
+                case InstructionType.Label:
                     instruction.ObjectName = instruction.Label.ToString();
                     instruction.OperatorName = "-";
                     break;
@@ -232,10 +232,10 @@ namespace RubiconConfigurator.UI.Models.Children
             var id = instruction.Ndid.ID;
             switch (instruction.Type)
             {
-                case InstructionType.OPERATION:
+                case InstructionType.Command:
                     switch (instruction.ArgType)
                     {
-                        case ArgumentType.Number:
+                        case ArgumentType.Constant:
                             if (instruction.Argument > 0 && instruction.Ndid.ID != 0)
                                 return instruction.Argument.ToString();
                             // Objects whose high byte is 42, 47 or 56 always show the numeric
@@ -245,16 +245,16 @@ namespace RubiconConfigurator.UI.Models.Children
                             if (instruction.Ndid.ID != 0)
                                 return "-";
                             return instruction.Argument.ToString();
-                        case ArgumentType.Script:
+                        case ArgumentType.Variable:
                             return getObjectName(instruction.NdidOper);
                         case ArgumentType.Usecase:
                             return "Техн. средство: " + instruction.Usecase.GetString();
                     }
                     break;
-                case InstructionType.EXPECTATION:
+                case InstructionType.Condition:
                     switch (instruction.ArgType)
                     {
-                        case ArgumentType.Number:
+                        case ArgumentType.Constant:
                         case ArgumentType.Usecase:
                             // A high byte of 0x40 marks an area, so an area status is shown; other
                             // objects show a TCO status.
@@ -267,11 +267,11 @@ namespace RubiconConfigurator.UI.Models.Children
                                 else
                                     return getTcoStatus(instruction.TcoStatus);
                             }
-                        case ArgumentType.Script:
+                        case ArgumentType.Variable:
                             return getObjectName(instruction.NdidOper);
                     }
                     break;
-                case InstructionType.WAIT:
+                case InstructionType.Label:
                     return "-";
             }
             return null;
@@ -347,8 +347,8 @@ namespace RubiconConfigurator.UI.Models.Children
             return tco.ToString();
         }
         /// <summary>
-        /// Lines above 2 are always treated as AnalogManual. For lines 1 and 2 the type comes from
-        /// the matching KA2 device's wire settings; if no KA2 device matches, AnalogManual is the
+        /// Lines above 2 always get AUType.NONE. For lines 1 and 2 the type comes from
+        /// the matching KA2 device's wire settings; if no KA2 device matches, NONE is the
         /// fallback.
         /// </summary>
         private AUType getAUType(ushort id, ushort nd)
@@ -356,7 +356,7 @@ namespace RubiconConfigurator.UI.Models.Children
             ushort snid = id;
             byte line = snid.AddrGetLineNumber();
             if (line > 2)
-                return AUType.AnalogManual;
+                return AUType.NONE;
             byte address = snid.GetAddressFromSNID();
             foreach(NetDevice dev in TreeHelper.GetNetDeviceConfigs(PPKId))
             {
@@ -368,7 +368,7 @@ namespace RubiconConfigurator.UI.Models.Children
                     else
                         continue;
             }
-            return AUType.AnalogManual;
+            return AUType.NONE;
         }
         private HID getHID(NDID ndid)
         {

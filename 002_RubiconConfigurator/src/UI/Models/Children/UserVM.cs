@@ -303,7 +303,7 @@ namespace RubiconConfigurator.UI.Models.Children
 			// parse as a byte is ignored.
 			if (!byte.TryParse(val, out var _iter))
 				return;
-			ReaderSettings readerInterface = (ReaderSettings)_iter;
+			ReaderType readerInterface = (ReaderType)_iter;
 			var snid = TreeHelper.GetReaderSnid(PPKId, readerInterface);
 			// With no reader of that interface on the panel the dialog is not shown.
 			if (snid == null)
@@ -322,14 +322,14 @@ namespace RubiconConfigurator.UI.Models.Children
 				TreeHelper.SetReader(PPKId, readerElement.Reader);
 				switch (readerInterface)
 				{
-					case ReaderSettings.KEY:
+					case ReaderType.IButton:
 						// The flag is set before the code so that the flag stays set even when the
 						// dialog returned no code.
 						HasTouchMemory = true;
 						if (readerElement.Code != null)
 							CFG.TouchMemory = readerElement.Code.Value;
 						break;
-					case ReaderSettings.WIEGAND:
+					case ReaderType.Wiegand:
 						HasWiegand = true;
 						if (readerElement.Code != null)
 							CFG.Wiegand = (uint)readerElement.Code;
@@ -339,6 +339,7 @@ namespace RubiconConfigurator.UI.Models.Children
 						return;
 				}
 				RaisePropertyChanged(nameof(CFG));
+				RaiseChanges();
 			});
 		}
 
@@ -346,6 +347,7 @@ namespace RubiconConfigurator.UI.Models.Children
 		{
 			CFG.SetDefaultName();
 			RaisePropertyChanged(nameof(Name));
+			RaiseChanges();
 		}
 
         /// <summary>

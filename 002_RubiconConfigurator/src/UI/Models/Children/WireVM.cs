@@ -80,7 +80,7 @@ namespace RubiconConfigurator.UI.Models.Children
             byte id = Helper.FindEmptyId(AUDevices.Select(a => a.Address));
             // Placeholder description and serial number 1 until the user edits them or a search
             // replaces the list.
-            SNElement newSE = new SNElement(AUType.KZU)
+            SNElement newSE = new SNElement(AUType.NONE)
             {
                 Address = id,
                 Description = "name",
@@ -231,7 +231,7 @@ namespace RubiconConfigurator.UI.Models.Children
         /// <summary>
         /// Any wire number other than 1 maps to the second loop's file.
         /// </summary>
-        public override SolsaRio.Enums.FileIDS FileID => (WireNumber == 1) ? SolsaRio.Enums.FileIDS.ADDRESS_WIRE_1_FILE_ID : SolsaRio.Enums.FileIDS.ADDRESS_WIRE_2_FILE_ID;
+        public override SolsaRio.Enums.FileIDS FileID => (WireNumber == 1) ? SolsaRio.Enums.FileIDS.WIRE1 : SolsaRio.Enums.FileIDS.WIRE2;
 
         protected override System.Threading.Tasks.Task<ICmdResponce<WireSettings>> readConfiguration()
         {

@@ -24,7 +24,7 @@ namespace RubiconConfigurator.UI.Models.Objects
     {
         #region RubiconVirtualObjectBase Implementation
 
-        public override FileIDS FileID => FileIDS.AccessLevels;
+        public override FileIDS FileID => FileIDS.ACCESSLEVELS;
         public override bool CanDelete => false;
 
         public AccessLevelsVM(System.Guid ppkid) : base(ppkid) => init();

@@ -111,10 +111,10 @@ namespace RubiconConfigurator.UI.Models.Objects
         }
 
         /// <summary>
-        /// Without a model the panel starts as UNSUPPORTED, as a new configuration folder does in
+        /// Without a model the panel starts as Unknown, as a new configuration folder does in
         /// ConfigManager.
         /// </summary>
-        public PPKVM(uint serialNumber) : this(serialNumber, PPKType.UNSUPPORTED)
+        public PPKVM(uint serialNumber) : this(serialNumber, PPKType.Unknown)
         {
         }
 
@@ -224,13 +224,13 @@ namespace RubiconConfigurator.UI.Models.Objects
             var id = string.Empty;
             switch (CFG.PPKVersion)
             {
-                case PPKType.PPK3P_2L:
+                case PPKType.PPK_M:
                     id = Notifications.HelpPPKM;
                     break;
-                case PPKType.PPK3P_EMB:
+                case PPKType.PPK_E:
                     id = Notifications.HelpPPKE;
                     break;
-                case PPKType.PPK3P_LE:
+                case PPKType.PPK_T:
                     id = Notifications.HelpPPKT;
                     break;
             }
@@ -752,13 +752,13 @@ namespace RubiconConfigurator.UI.Models.Objects
             {
                 // Each read of Statistic recounts all object types and writes the counts into
                 // CFG.Statistic before returning it.
-                CFG.Statistic.Area.Value = Counter.Calculate(CompareCondition.Area);
-                CFG.Statistic.Cfg.Value = Counter.Calculate(CompareCondition.Cfg);
-                CFG.Statistic.Nets.Value = Counter.Calculate(CompareCondition.Nets);
-                CFG.Statistic.Node.Value = Counter.Calculate(CompareCondition.Node);
-                CFG.Statistic.User.Value = Counter.Calculate(CompareCondition.User);
-                CFG.Statistic.File.Value = Counter.Calculate(CompareCondition.File);
-                CFG.Statistic.KA2.Value = Counter.Calculate(CompareCondition.KA2);
+                CFG.Statistic.Area.Value = Counter.Calculate(CompareCondition.AreaCount);
+                CFG.Statistic.Cfg.Value = Counter.Calculate(CompareCondition.CfgSize);
+                CFG.Statistic.Nets.Value = Counter.Calculate(CompareCondition.NetDeviceCount);
+                CFG.Statistic.Node.Value = Counter.Calculate(CompareCondition.NodeCount);
+                CFG.Statistic.User.Value = Counter.Calculate(CompareCondition.UserCount);
+                CFG.Statistic.File.Value = Counter.Calculate(CompareCondition.FileCount);
+                CFG.Statistic.KA2.Value = Counter.Calculate(CompareCondition.Ka2Count);
                 return CFG.Statistic;
             }
         }
@@ -811,9 +811,9 @@ namespace RubiconConfigurator.UI.Models.Objects
                     if (res.Result == ButtonResult.OK)
                     {
                         CFG.PPKVersion = value;
-                        // PPK3P_2L panels always use CAN; ConnectionType reports CAN for that version
+                        // PPK_M panels always use CAN; ConnectionType reports CAN for that version
                         // whatever is stored.
-                        if (value == PPKType.PPK3P_2L)
+                        if (value == PPKType.PPK_M)
                         {
                             ConnectionType = ConnectionKind.Can;
                         }
@@ -827,7 +827,7 @@ namespace RubiconConfigurator.UI.Models.Objects
         }
         public ConnectionKind ConnectionType
         {
-            get => Version == PPKType.PPK3P_2L ? ConnectionKind.Can : CFG.ConnectionType;
+            get => Version == PPKType.PPK_M ? ConnectionKind.Can : CFG.ConnectionType;
             set { CFG.ConnectionType = value; RaisePropertyChanged(); }
         }
         public IDeviceConnection RubiconConnection => CFG.Connection;

@@ -24,7 +24,7 @@ namespace RubiconConfigurator.UI.Models.Objects
     {
         #region RubiconVisualObjectBase Implementation
 
-        public override FileIDS FileID => FileIDS.UDP;
+        public override FileIDS FileID => FileIDS.UDP_CONF;
         /// <summary>
         /// The node can't be removed from the tree.
         /// </summary>

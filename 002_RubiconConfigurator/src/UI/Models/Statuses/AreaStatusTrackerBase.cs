@@ -22,9 +22,9 @@ namespace RubiconConfigurator.UI.Models.Statuses
         {
             switch (Status.ExtinguichingState)
             {
-                case EXTINGUISHINGSTATE.ABORT:
-                case EXTINGUISHINGSTATE.COMPLETEV:
-                case EXTINGUISHINGSTATE.COMPLETEP:
+                case EXTINGUISHINGSTATE.EVACUATION:
+                case EXTINGUISHINGSTATE.END_OF_EXTINGUICHING:
+                case EXTINGUISHINGSTATE.EXTINGUICHING:
                     return "AreaFire.png";
             }
             switch (Status.FireState)
@@ -34,19 +34,19 @@ namespace RubiconConfigurator.UI.Models.Statuses
             }
             switch (Status.AlarmState)
             {
-                case AlarmState.Burgular:
-                case AlarmState.Hold:
-                case AlarmState.Silent:
+                case AlarmState.BURGLARY:
+                case AlarmState.ALARM:
+                case AlarmState.SILENTALARM:
                     return "AreaAlarm.png";
             }
             switch (Status.TroubleState)
             {
-                case TroubleState.Fine: 
+                case TroubleState.NORM: 
                     // With no trouble, armed status comes before not ready, and not ready before
                     // bypass.
                     if (Status.AutomaticsOn || Status.AlarmEnabled) return "AreaArmed.png";
                     if (Status.NotReady) return "AreaNotReady.png";
-                    if (Status.Bypass != BypassState.Normal) return "AreaBypass.png";
+                    if (Status.Bypass != BypassState.NOT) return "AreaBypass.png";
                     return "AreaDisarmed.png";
                 default: return "AreaFault.png";
             }
@@ -60,25 +60,25 @@ namespace RubiconConfigurator.UI.Models.Statuses
         {
             string state = "";
             if (Status.ErrorStatus) return "Ошибка конфигурации (попробуйте записать область)";
-            if (Status.ExtinguichingState != EXTINGUISHINGSTATE.NORMAL)
+            if (Status.ExtinguichingState != EXTINGUISHINGSTATE.AUTO_OFF)
             {
                 // State is still empty here, so this check only keeps the pattern the same in
                 // every block.
                 if (state != "") state += ", ";
-                if (Status.ExtinguichingState == EXTINGUISHINGSTATE.COMPLETEV)
+                if (Status.ExtinguichingState == EXTINGUISHINGSTATE.END_OF_EXTINGUICHING)
                 {
                     state += "Пожаротушение закончено";
                 }
-                else if (Status.ExtinguichingState == EXTINGUISHINGSTATE.ABORT)
+                else if (Status.ExtinguichingState == EXTINGUISHINGSTATE.EVACUATION)
                 {
                     state += "Идет эвакуация";
                 }
-                else if (Status.ExtinguichingState == EXTINGUISHINGSTATE.COMPLETEP)
+                else if (Status.ExtinguichingState == EXTINGUISHINGSTATE.EXTINGUICHING)
                 {
                     state += "Идет пожаротушение";
                 }
             }
-            if (Status.FireState != FireState.OK)
+            if (Status.FireState != FireState.NORM)
             {
                 if (state != "") state += ", ";
                 if (Status.FireState == FireState.ATTENTION)
@@ -90,23 +90,23 @@ namespace RubiconConfigurator.UI.Models.Statuses
                     state += "Пожар 2 (Пожар)";
                 }
             }
-            if (Status.AlarmState != AlarmState.No)
+            if (Status.AlarmState != AlarmState.NORM)
             {
                 if (state != "") state += ", ";
-                if (Status.AlarmState == AlarmState.Burgular)
+                if (Status.AlarmState == AlarmState.BURGLARY)
                 {
                     state += "Проникновение";
                 }
-                else if (Status.AlarmState == AlarmState.Hold)
+                else if (Status.AlarmState == AlarmState.ALARM)
                 {
                     state += "Тревога";
                 }
-                else if (Status.AlarmState == AlarmState.Silent)
+                else if (Status.AlarmState == AlarmState.SILENTALARM)
                 {
                     state += "Тихая тревога";
                 }
             }
-            if (Status.TroubleState != TroubleState.Fine)
+            if (Status.TroubleState != TroubleState.NORM)
             {
                 if (state != "") state += ", ";
                 state += "Есть неисправности";
@@ -136,7 +136,7 @@ namespace RubiconConfigurator.UI.Models.Statuses
                 if (state != "") state += ", ";
                 state += "Сброс (попытка восстановления)";
             }
-            if (Status.Bypass != BypassState.Normal)
+            if (Status.Bypass != BypassState.NOT)
             {
                 if (state != "") state += ", ";
                 state += "Есть в ремонте (обходе)";

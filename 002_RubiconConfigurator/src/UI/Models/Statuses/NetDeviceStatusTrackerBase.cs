@@ -24,9 +24,9 @@ namespace RubiconConfigurator.UI.Models.Statuses
         {
             switch (Status.TroubleState)
             {
-                case TroubleState.Fine:
+                case TroubleState.NORM:
                     return "Rs485DeviceNorm.png";
-                case TroubleState.ConnectionLost: return "Rs485DeviceDisconnected.png"; 
+                case TroubleState.LOSTCONNECTION: return "Rs485DeviceDisconnected.png"; 
                 default: return "Rs485DeviceFault.png";
             }
         }
@@ -37,18 +37,18 @@ namespace RubiconConfigurator.UI.Models.Statuses
             if (Status.ErrorStatus) return "Ошибка конфигурации (попробуйте записать сетевое устройство)";
             // Trouble values other than the three listed add nothing, so the hint can still read
             // "Норма".
-            if (Status.TroubleState != TroubleState.Fine)
+            if (Status.TroubleState != TroubleState.NORM)
             {
                 if (state != "") state += ", ";
-                if (Status.TroubleState == TroubleState.Warning)
+                if (Status.TroubleState == TroubleState.WARNING)
                 {
                     state += "Предупреждение";
                 }
-                else if (Status.TroubleState == TroubleState.Fault)
+                else if (Status.TroubleState == TroubleState.TROUBLE)
                 {
                     state += "Неисправность";
                 }
-                else if (Status.TroubleState == TroubleState.ConnectionLost)
+                else if (Status.TroubleState == TroubleState.LOSTCONNECTION)
                 {
                     state += "Нет связи";
                 }
@@ -60,6 +60,6 @@ namespace RubiconConfigurator.UI.Models.Statuses
         /// <summary>
         /// Adds the error code text in parentheses, or nothing when there is no error.
         /// </summary>
-        protected override string GetInfo() => ErrorCode != ERRORCODE.NONE ? " (" + ErrorCode.GetString() + ")" : "";
+        protected override string GetInfo() => ErrorCode != ERRORCODE.CODE_NOT_USED ? " (" + ErrorCode.GetString() + ")" : "";
     }
 }

@@ -26,9 +26,9 @@ namespace RubiconConfigurator.UI.Models.Statuses
                 // Same priority as for an area: extinguishing, fire, alarm, then trouble.
                 switch (Status.ExtinguichingState)
                 {
-                    case EXTINGUISHINGSTATE.ABORT:
-                    case EXTINGUISHINGSTATE.COMPLETEV:
-                    case EXTINGUISHINGSTATE.COMPLETEP:
+                    case EXTINGUISHINGSTATE.EVACUATION:
+                    case EXTINGUISHINGSTATE.END_OF_EXTINGUICHING:
+                    case EXTINGUISHINGSTATE.EXTINGUICHING:
                         return "AreaFireLink.png";
                 }
                 switch (Status.FireState)
@@ -38,17 +38,17 @@ namespace RubiconConfigurator.UI.Models.Statuses
                 }
                 switch (Status.AlarmState)
                 {
-                    case AlarmState.Burgular:
-                    case AlarmState.Hold:
-                    case AlarmState.Silent:
+                    case AlarmState.BURGLARY:
+                    case AlarmState.ALARM:
+                    case AlarmState.SILENTALARM:
                         return "AreaAlarmLink.png";
                 }
                 switch (Status.TroubleState)
                 {
-                    case TroubleState.Fine: 
+                    case TroubleState.NORM: 
                     if (Status.AutomaticsOn || Status.AlarmEnabled) return "AreaArmedLink.png";
                     if (Status.NotReady) return "AreaNotReadyLink.png";
-                    if (Status.Bypass != BypassState.Normal) return "AreaBypassLink.png";
+                    if (Status.Bypass != BypassState.NOT) return "AreaBypassLink.png";
                     return "AreaDisarmedLink.png";
                     default: return "AreaFaultLink.png";
                 }
@@ -62,30 +62,30 @@ namespace RubiconConfigurator.UI.Models.Statuses
             {
                 // For other objects bypass comes first, so a bypassed object shows the bypass icon
                 // even while it is in fire or alarm.
-                if (Status.Bypass != BypassState.Normal) return "TcoBypass.png";
+                if (Status.Bypass != BypassState.NOT) return "TcoBypass.png";
                 if (Status.FireState == FireState.FIRE) return "TcoFire.png";
                 if (Status.FireState == FireState.ATTENTION) return "TcoAttention.png";
                 switch (Status.AlarmState)
                 {
-                    case AlarmState.Burgular:
-                    case AlarmState.Hold:
-                    case AlarmState.Silent:
+                    case AlarmState.BURGLARY:
+                    case AlarmState.ALARM:
+                    case AlarmState.SILENTALARM:
                         return "TcoAlarm.png";
                 }
                 switch (Status.TroubleState)
                 {
                     // With no trouble: not ready, then on, then the access point state, where
                     // blocked and released each have an icon.
-                    case TroubleState.Fine:            
+                    case TroubleState.NORM:            
                         if (Status.NotReady) return "TcoNotReady.png";
                         if (Status.OnOff) return "TcoOn.png";
-                        if (Status.APState != AccessPointState.NORMAL)
+                        if (Status.APState != AccessPointState.NORM)
                             return Status.APState == AccessPointState.BLOCKED ? "TcoBlocked.png" : "TcoReleased.png";
                         return "TcoNorm.png";
                     default: 
                         // A lost connection has its own icon; every other trouble uses the fault
                         // icon.
-                        return Status.TroubleState == TroubleState.ConnectionLost ?  "TcoDisconnected.png" : "TcoFault.png";
+                        return Status.TroubleState == TroubleState.LOSTCONNECTION ?  "TcoDisconnected.png" : "TcoFault.png";
                 }
             } 
         }
@@ -99,7 +99,7 @@ namespace RubiconConfigurator.UI.Models.Statuses
             string state = "";
             if (Status.ErrorStatus) return "Ошибка конфигурации (попробуйте записать область)";
 
-            if (Status.FireState != FireState.OK)
+            if (Status.FireState != FireState.NORM)
             {
                 if (state != "") state += ", ";
                 // Here the attention level reads only "Пожар", while the fire level reads "Пожар
@@ -113,62 +113,62 @@ namespace RubiconConfigurator.UI.Models.Statuses
                     state += "Пожар 2";
                 }
             }
-            if (Status.AlarmState != AlarmState.No)
+            if (Status.AlarmState != AlarmState.NORM)
             {
                 if (state != "") state += ", ";
-                if (Status.AlarmState == AlarmState.Burgular)
+                if (Status.AlarmState == AlarmState.BURGLARY)
                 {
                     state += "Проникновение";
                 }
-                else if (Status.AlarmState == AlarmState.Hold)
+                else if (Status.AlarmState == AlarmState.ALARM)
                 {
                     state += "Тревога";
                 }
-                else if (Status.AlarmState == AlarmState.Silent)
+                else if (Status.AlarmState == AlarmState.SILENTALARM)
                 {
                     state += "Тихая тревога";
                 }
             }
-            if (Status.TroubleState != TroubleState.Fine)
+            if (Status.TroubleState != TroubleState.NORM)
             {
                 if (state != "") state += ", ";
-                if (Status.TroubleState == TroubleState.Warning)
+                if (Status.TroubleState == TroubleState.WARNING)
                 {
                     state += "Предупреждение";
                 }
-                else if (Status.TroubleState == TroubleState.Fault)
+                else if (Status.TroubleState == TroubleState.TROUBLE)
                 {
                     state += "Неисправность";
                 }
-                else if (Status.TroubleState == TroubleState.ConnectionLost)
+                else if (Status.TroubleState == TroubleState.LOSTCONNECTION)
                 {
                     state += "Нет связи";
                 }
             }
-            if (Status.APState != AccessPointState.NORMAL)
+            if (Status.APState != AccessPointState.NORM)
             {
                 if (state != "") state += ", ";
                 if (Status.APState == AccessPointState.BLOCKED)
                 {
                     state += "Заблокирована";
                 }
-                else if (Status.APState == AccessPointState.RELEASED)
+                else if (Status.APState == AccessPointState.DEBLOCKED)
                 {
                     state += "Разблокирована";
                 }
             }
-            if (Status.Bypass != BypassState.Normal)
+            if (Status.Bypass != BypassState.NOT)
             {
                 if (state != "") state += ", ";
-                if (Status.Bypass == BypassState.Repair)
+                if (Status.Bypass == BypassState.DISABLE)
                 {
                     state += "В ремонте";
                 }
-                else if (Status.Bypass == BypassState.BypassTemporary)
+                else if (Status.Bypass == BypassState.DISABLE_BY_ARM)
                 {
                     state += "Обойден до снятия";
                 }
-                else if (Status.Bypass == BypassState.Bypass)
+                else if (Status.Bypass == BypassState.DISABLE_BY_RESTORE)
                 {
                     state += "Обойден до восстановления";
                 }
@@ -202,7 +202,7 @@ namespace RubiconConfigurator.UI.Models.Statuses
 
         protected override string GetInfo()
         {
-            return ErrorCode != ERRORCODE.NONE ? " (" + ErrorCode.GetString() + ")" : string.Empty;
+            return ErrorCode != ERRORCODE.CODE_NOT_USED ? " (" + ErrorCode.GetString() + ")" : string.Empty;
         }
     }
 }

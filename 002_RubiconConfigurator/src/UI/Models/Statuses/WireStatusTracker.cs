@@ -16,14 +16,14 @@ namespace RubiconConfigurator.UI.Models.Statuses
         /// Any trouble other than Fine shows the fault icon; the hint and info come only from the
         /// error code.
         /// </summary>
-        protected override string GetImage() => Status.TroubleState != TroubleState.Fine ? "AddressWireFault.png" : "AddressWireNorm.png";
+        protected override string GetImage() => Status.TroubleState != TroubleState.NORM ? "AddressWireFault.png" : "AddressWireNorm.png";
 
         protected override string GetHint()
         {
             // The hint shows the error text itself rather than a status list.
-            return ErrorCode != ERRORCODE.NONE ? ErrorCode.GetString() : "Норма";
+            return ErrorCode != ERRORCODE.CODE_NOT_USED ? ErrorCode.GetString() : "Норма";
         }
 
-        protected override string GetInfo() => ErrorCode != ERRORCODE.NONE ? " (" + ErrorCode.GetString() + ")" : string.Empty;
+        protected override string GetInfo() => ErrorCode != ERRORCODE.CODE_NOT_USED ? " (" + ErrorCode.GetString() + ")" : string.Empty;
     }
 }

@@ -10,19 +10,19 @@ namespace RubiconConfigurator.Views.ScriptInstructions
     public partial class AreaInstructionCtrl : UserControl
     {
         /// <summary>
-        /// Panel for area instructions. InstructionType defaults to Outside until bound, so the
-        /// Usecase row is shown. The XAML collapses that row only when InstructionType is Inside.
+        /// Panel for area instructions. InstructionType defaults to Command until bound, so the
+        /// Usecase row is shown. The XAML collapses that row only when InstructionType is Condition.
         /// </summary>
         public static readonly System.Windows.DependencyProperty InstructionTypeProperty =
             System.Windows.DependencyProperty.Register(nameof(InstructionType), typeof(InstructionType),
-                typeof(AreaInstructionCtrl), new System.Windows.PropertyMetadata(InstructionType.Outside));
+                typeof(AreaInstructionCtrl), new System.Windows.PropertyMetadata(InstructionType.Command));
 
         /// <summary>
-        /// ObjectType defaults to Event until a binding supplies the real type.
+        /// ObjectType defaults to SYSTEMCLOCK until a binding supplies the real type.
         /// </summary>
         public static readonly System.Windows.DependencyProperty ObjectTypeProperty =
             System.Windows.DependencyProperty.Register(nameof(ObjectType), typeof(ConfigType),
-                typeof(AreaInstructionCtrl), new System.Windows.PropertyMetadata(ConfigType.Event));
+                typeof(AreaInstructionCtrl), new System.Windows.PropertyMetadata(ConfigType.SYSTEMCLOCK));
         public AreaInstructionCtrl()
         {
             InitializeComponent();

@@ -74,27 +74,27 @@ namespace RubiconConfigurator.Views.ScriptInstructions
 
         /// <summary>
         /// Resets the editable fields to the defaults for the current object type, overwriting
-        /// whatever was entered or loaded. Simulation gets no defaults.
+        /// whatever was entered or loaded. SCRIPT gets no defaults.
         /// </summary>
         private void onChange()
         {
             switch (ObjectType)
             {
-                case ConfigType.Event:
+                case ConfigType.SYSTEMCLOCK:
                     Action = 0x520;
                     break;
-                case ConfigType.Area:
-                    Action = InstructionType == InstructionType.Inside ? (ushort) 0x561 : (ushort) 0x1;
-                    // 0x4000 is the lowest id that getObjectType maps to Area.
+                case ConfigType.ZONE:
+                    Action = InstructionType == InstructionType.Condition ? (ushort) 0x561 : (ushort) 0x1;
+                    // 0x4000 is the lowest id that getObjectType maps to ZONE.
                     Area = 0x4000;
                     break;
                 case ConfigType.TCO:
-                    Evcode = InstructionType == InstructionType.Inside ? (ushort) 0x561 : (ushort) 0x1;
+                    Evcode = InstructionType == InstructionType.Condition ? (ushort) 0x561 : (ushort) 0x1;
                     break;
                 case ConfigType.VAR:
                     VarID = 0;
                     ArgumentVarType = 0;
-                    Action = InstructionType == InstructionType.Inside ? (ushort) 0x561 : (ushort) 0x571;
+                    Action = InstructionType == InstructionType.Condition ? (ushort) 0x561 : (ushort) 0x571;
                     break;
             }
         }
@@ -182,8 +182,8 @@ namespace RubiconConfigurator.Views.ScriptInstructions
             _scriptValidator = new ScriptValidator();
             _tcoValidator = new TCOValidator();
             InstructionInstance = new Instruction();
-            // This runs onChange, so a new view starts with the Event default Action.
-            ObjectType = ConfigType.Event;
+            // This runs onChange, so a new view starts with the SYSTEMCLOCK default Action.
+            ObjectType = ConfigType.SYSTEMCLOCK;
         }
 
         public void Init(Instruction instruction)
@@ -196,11 +196,11 @@ namespace RubiconConfigurator.Views.ScriptInstructions
             InstructionType = instruction.Type;
             switch (ObjectType)
             {
-                case ConfigType.Area:
+                case ConfigType.ZONE:
                     Area = InstructionInstance.Ndid.ID;
                     Usecase = InstructionInstance.Usecase;
                     Action = InstructionInstance.Evcode;
-                    if (InstructionInstance.Type == InstructionType.Outside)
+                    if (InstructionInstance.Type == InstructionType.Command)
                         Usecase = InstructionInstance.Usecase;
                     break;
                 case ConfigType.TCO:
@@ -221,8 +221,8 @@ namespace RubiconConfigurator.Views.ScriptInstructions
                         ? ((byte) InstructionInstance.NdidOper.ID).ToString()
                         : InstructionInstance.Argument.ToString();
                     break;
-                case ConfigType.Event:
-                case ConfigType.Simulation:
+                case ConfigType.SYSTEMCLOCK:
+                case ConfigType.SCRIPT:
                     Action = InstructionInstance.Evcode;
                     Script = InstructionInstance.Ndid.ID;
                     ArgType = InstructionInstance.ArgType;
@@ -232,20 +232,20 @@ namespace RubiconConfigurator.Views.ScriptInstructions
         }
 
         /// <summary>
-        /// Area is tested first. Ids 0x3001 to 0x37FF are Simulation, and 0 is Event. High bytes
+        /// ZONE is tested first. Ids 0x3001 to 0x37FF are SCRIPT, and 0 is SYSTEMCLOCK. High bytes
         /// 0x2A, 0x2F and 0x38 mean VAR, so 0x2F10 is VAR. Every other id, such as 0x3000, falls to
         /// TCO.
         /// </summary>
         private ConfigType getObjectType(ushort id)
         {
             if (id >= 0x4000 && id <= 0x4FFF)
-                return ConfigType.Area;
+                return ConfigType.ZONE;
 
             if (id >= 0x3001 && id <= 0x37FF)
-                return ConfigType.Simulation;
+                return ConfigType.SCRIPT;
 
             if (id == 0)
-                return ConfigType.Event;
+                return ConfigType.SYSTEMCLOCK;
 
             var i = id >> 8;
             if (i == 0x2A || i == 0x2F ||  i == 0x38)
@@ -261,13 +261,13 @@ namespace RubiconConfigurator.Views.ScriptInstructions
             InstructionInstance.Evcode = Action;
             switch (ObjectType)
             {
-                case ConfigType.Area:
+                case ConfigType.ZONE:
                     InstructionInstance.Ndid.ID = Area;
-                    if (InstructionInstance.Type == InstructionType.Outside)
+                    if (InstructionInstance.Type == InstructionType.Command)
                     {
                         InstructionInstance.Usecase = Usecase;
                         // Toggled gets a constant argument, and every other use case gets a
-                        // variable one. Inside instructions keep their previous Usecase and
+                        // variable one. Condition instructions keep their previous Usecase and
                         // ArgType.
                         InstructionInstance.ArgType = InstructionInstance.Usecase != TCUsecase.Toggled
                             ? ArgumentType.Variable
@@ -295,8 +295,8 @@ namespace RubiconConfigurator.Views.ScriptInstructions
                             InstructionInstance.NdidOper.ID = (ushort) ((ArgumentVarType << 8) | byte.Parse(ArgumentValue));
                     }
                     break;
-                case ConfigType.Event:
-                case ConfigType.Simulation:
+                case ConfigType.SYSTEMCLOCK:
+                case ConfigType.SCRIPT:
                     result = _scriptValidator.Validate(this);
                     if (result.IsValid)
                     {

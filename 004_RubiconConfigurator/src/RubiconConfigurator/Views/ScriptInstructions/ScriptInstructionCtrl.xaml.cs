@@ -15,14 +15,14 @@ namespace RubiconConfigurator.Views.ScriptInstructions
         /// </summary>
         public static readonly System.Windows.DependencyProperty InstructionTypeProperty =
             System.Windows.DependencyProperty.Register(nameof(InstructionType), typeof(InstructionType),
-                typeof(ScriptInstructionCtrl), new System.Windows.PropertyMetadata(InstructionType.Outside));
+                typeof(ScriptInstructionCtrl), new System.Windows.PropertyMetadata(InstructionType.Command));
 
         /// <summary>
-        /// Both properties keep their defaults, Outside and Event, until bound.
+        /// Both properties keep their defaults, Command and SYSTEMCLOCK, until bound.
         /// </summary>
         public static readonly System.Windows.DependencyProperty ObjectTypeProperty =
             System.Windows.DependencyProperty.Register(nameof(ObjectType), typeof(ConfigType),
-                typeof(ScriptInstructionCtrl), new System.Windows.PropertyMetadata(ConfigType.Event));
+                typeof(ScriptInstructionCtrl), new System.Windows.PropertyMetadata(ConfigType.SYSTEMCLOCK));
         public ScriptInstructionCtrl()
         {
             InitializeComponent();

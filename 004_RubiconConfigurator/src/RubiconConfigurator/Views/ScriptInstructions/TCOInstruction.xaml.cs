@@ -11,16 +11,16 @@ namespace RubiconConfigurator.Views.ScriptInstructions
     {
         /// <summary>
         /// Panel that shows the remote control object name read-only. Its XAML reads neither
-        /// InstructionType nor ObjectType. Both keep their defaults, Outside and Event, until
+        /// InstructionType nor ObjectType. Both keep their defaults, Command and SYSTEMCLOCK, until
         /// bound.
         /// </summary>
         public static readonly System.Windows.DependencyProperty InstructionTypeProperty =
             System.Windows.DependencyProperty.Register(nameof(InstructionType), typeof(InstructionType),
-                typeof(TCOInstruction), new System.Windows.PropertyMetadata(InstructionType.Outside));
+                typeof(TCOInstruction), new System.Windows.PropertyMetadata(InstructionType.Command));
 
         public static readonly System.Windows.DependencyProperty ObjectTypeProperty =
             System.Windows.DependencyProperty.Register(nameof(ObjectType), typeof(ConfigType),
-                typeof(TCOInstruction), new System.Windows.PropertyMetadata(ConfigType.Event));
+                typeof(TCOInstruction), new System.Windows.PropertyMetadata(ConfigType.SYSTEMCLOCK));
         public TCOInstruction()
         {
             InitializeComponent();

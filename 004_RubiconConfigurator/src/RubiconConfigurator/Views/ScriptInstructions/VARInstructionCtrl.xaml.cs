@@ -15,14 +15,14 @@ namespace RubiconConfigurator.Views.ScriptInstructions
         /// </summary>
         public static readonly System.Windows.DependencyProperty InstructionTypeProperty =
             System.Windows.DependencyProperty.Register(nameof(InstructionType), typeof(InstructionType),
-                typeof(VARInstructionCtrl), new System.Windows.PropertyMetadata(InstructionType.Outside));
+                typeof(VARInstructionCtrl), new System.Windows.PropertyMetadata(InstructionType.Command));
 
         /// <summary>
         /// The argument-type combo is enabled only while the Variable radio button is checked.
         /// </summary>
         public static readonly System.Windows.DependencyProperty ObjectTypeProperty =
             System.Windows.DependencyProperty.Register(nameof(ObjectType), typeof(ConfigType),
-                typeof(VARInstructionCtrl), new System.Windows.PropertyMetadata(ConfigType.Event));
+                typeof(VARInstructionCtrl), new System.Windows.PropertyMetadata(ConfigType.SYSTEMCLOCK));
         public VARInstructionCtrl()
         {
             InitializeComponent();
