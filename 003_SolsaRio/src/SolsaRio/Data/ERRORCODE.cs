@@ -2,6 +2,7 @@ namespace SolsaRio.Data
 {
     public enum ERRORCODE : ushort
     {
+        CODE_NOT_USED = 0,
         CODE_ALARM,
         CODE_ALARM_ACCELEROMETER_ERROR,
         CODE_ALARM_ANGLE,
@@ -52,7 +53,6 @@ namespace SolsaRio.Data
         CODE_NOISE,
         CODE_NOISE_IN_THE_ROOM,
         CODE_NOT_CALIBRATED,
-        CODE_NOT_USED,
         CODE_OFF,
         CODE_ON,
         CODE_OPEN,
