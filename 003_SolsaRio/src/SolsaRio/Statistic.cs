@@ -39,6 +39,9 @@ namespace SolsaRio
             User = new MaxMinObject {Name = "Кол-во пользователей", Condition = CompareCondition.UserCount};
 
             Version = version;
+            // The limits are those of the panel version, as the version-change check uses them.
+            foreach (var item in new[] { Cfg, Nets, KA2, Area, File, Node, User })
+                item.Max = RubiconManager.GetMax(version, item.Condition);
         }
     }
 }

@@ -43,6 +43,7 @@ namespace RubiconConfigurator.UI.Helpers
 		public void Remove(Guid ppk)
 		{
 			_objects.Remove(ppk);
+			HasUnsavedObjects = _objects.Any();
 		}
 
 		public void Add(Guid ppk, RubiconObjectBase obj)
@@ -110,8 +111,8 @@ namespace RubiconConfigurator.UI.Helpers
 				foreach(var o in _objects[ppk])
 				{
 					o.ApplyChanges();
+					o.Save(true);
 				}
-				ConfigManager.Save(ppk, _objects[ppk].OfType<IGetConfig>().Select(c=>c.Config));
 			}
 			_objects.Clear();
 		}

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using RubiconConfigurator.UI.Helpers.Extensions;
 using SolsaRio;
+using SolsaRio.Configurations;
 using SolsaRio.Data;
 using SolsaRio.Enums;
 using SolsaRio.Extensions;
@@ -91,10 +92,10 @@ namespace RubiconConfigurator.UI.Helpers
 					User = string.Empty;
 				else
 				{
-					// The user key puts the user number above bit 32 and the controller's device
-					// ID in the low 32 bits, so the same user number on different controllers does
-					// not clash.
-					UInt64 userSerial = (UInt64) _event.UserNum << 32 | _event.DeviceID;
+					// The user key puts the user number above bit 32 and the controller's complex
+					// ID (from the event's serial number) in the low 32 bits, as UserVM names users,
+					// so the same user number on different controllers does not clash.
+					UInt64 userSerial = (UInt64) _event.UserNum << 32 | new HID(NetDevType.PPK, (ushort)_event.DeviceID).ComplexID;
 					if (_userNames.TryGetValue(userSerial, out String name))
 						User = name;
 					else
@@ -142,7 +143,7 @@ namespace RubiconConfigurator.UI.Helpers
 					// The user number is read in machine byte order, which is little-endian on
 					// Windows.
 					UInt16 userNumber = BitConverter.ToUInt16(_event.AdditionParams, 2);
-					UInt64 userSerial = (UInt64) userNumber << 32 | _event.DeviceID;
+					UInt64 userSerial = (UInt64) userNumber << 32 | new HID(NetDevType.PPK, (ushort)_event.DeviceID).ComplexID;
 					if (!_userNames.TryGetValue(userSerial, out result))
 						result = "Пользователь " + userNumber;
 					result = ": " + result;

@@ -44,6 +44,8 @@ namespace RubiconConfigurator.UI.Helpers
 					return calculateFileCount();
 				case CompareCondition.ScriptInstrCount:
 					return calculateScriptInstructions();
+				case CompareCondition.AUCount:
+					return calculateAU();
 				default:
 					return Int32.MaxValue;
 			}
@@ -56,6 +58,14 @@ namespace RubiconConfigurator.UI.Helpers
 		{
 			if (Ppkvm.Scripts == null) return 0;
 			return Ppkvm.Scripts.Configs.SelectMany(s => s.Instructions).Count();
+		}
+
+		/// <summary>
+		/// Address devices on the panel's own two address wires.
+		/// </summary>
+		private int calculateAU()
+		{
+			return Ppkvm.AddressWiresVm.Wire1.CFG.AUDevices.Count + Ppkvm.AddressWiresVm.Wire2.CFG.AUDevices.Count;
 		}
 
 		private int calculateFileCount()

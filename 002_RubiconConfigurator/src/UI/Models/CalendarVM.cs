@@ -49,6 +49,7 @@ namespace RubiconConfigurator.UI.Models
         protected override void OnRemoveChild(TimeZoneVM child)
         {
             CFG.TimeZones.Remove(child.CFG);
+            Configs.Remove(child.CFG);
             ConfigManager.Delete(PPKId, child.CFG.FileID);
         }
 

@@ -271,7 +271,7 @@ namespace RubiconConfigurator.UI.Models
 
         /// <summary>
         /// A wire under a KA2 device marks the KA2 as changed instead of itself, so saving the KA2
-        /// picks up the wire edit; if no KA2 is found, nothing is marked.
+        /// picks up the wire edit; if no KA2 is found, nothing is marked. A TCO marks its area the same way.
         /// </summary>
         protected override void RaiseChanges(object prop = null)
         {
@@ -284,6 +284,9 @@ namespace RubiconConfigurator.UI.Models
                 ka2.StateContext.ChangeState(ObjectState.NOTSAVED);
                 App.ChangedObjects.Add(PPKId, ka2);
             }
+            // a technical means has no file of its own: it is saved in its area's file
+            else if (this is TCOVM)
+                TreeHelper.GetAreas(PPKId).FirstOrDefault(a => a.ContainsChild(ID))?.RaiseChanges();
             else
             {
                 StateContext.ChangeState(ObjectState.NOTSAVED);
@@ -343,6 +346,8 @@ namespace RubiconConfigurator.UI.Models
 
             child.UnSubscriber?.Dispose();
             InternalChildren.Remove(child);
+            // A removed node's pending edits must not write its file back on the next save.
+            App.ChangedObjects.Remove(PPKId, child);
             OnRemoveChild(child);
         }
 

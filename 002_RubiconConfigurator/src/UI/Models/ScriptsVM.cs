@@ -37,9 +37,10 @@ namespace RubiconConfigurator.UI.Models
 
         public ushort GetEmptyID()
         {
-            var sn = Configs.Select(s => s.ID);
-            // Picks a free script ID from the IDs already used in Configs.
-            return Helper.FindEmptyId(sn);
+            // Picks a free script number from those already used in Configs; script N has the ID
+            // 0x3000 + N (ID_SCRIPT_0 is script 1).
+            var sn = Configs.Select(s => (ushort)(s.ID & 0xfff));
+            return (ushort)((ushort)FileIDS.ID_SCRIPT_0 - 1 + Helper.FindEmptyId(sn));
         }
         #region Индексаторы
 

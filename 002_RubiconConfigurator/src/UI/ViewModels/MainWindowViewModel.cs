@@ -28,8 +28,8 @@ namespace RubiconConfigurator.UI.ViewModels
         }
 
         /// <summary>
-        /// Returns true to close at once when CanExitApp gives null, which it does for Cancel; for
-        /// Yes or No it runs OnAppExit with that choice and returns false.
+        /// Returns true (MainWindow then cancels its closing) when CanExitApp gives null, which it does
+        /// for Cancel; for Yes or No it runs OnAppExit with that choice and returns false.
         /// </summary>
         public bool GetCanClose()
         {

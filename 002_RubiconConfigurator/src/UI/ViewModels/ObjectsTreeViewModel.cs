@@ -68,12 +68,12 @@ namespace RubiconConfigurator.UI.ViewModels
         public DelegateCommand CopySettingsCommand => _copySettingsCommand ?? (_copySettingsCommand = new DelegateCommand(copySettings));
 
         /// <summary>
-        /// ObservesProperty re-evaluates CanExecute whenever Selected changes, so read and write
-        /// are enabled only for a connected selection.
+        /// ObservesProperty re-evaluates CanExecute whenever Selected or its Connected flag changes,
+        /// so read and write are enabled only for a connected selection.
         /// </summary>
-        public DelegateCommand ReadConfiguration => _readConfiguration ?? (_readConfiguration = new DelegateCommand(readConfiguration, connected).ObservesProperty(() => Selected));
+        public DelegateCommand ReadConfiguration => _readConfiguration ?? (_readConfiguration = new DelegateCommand(readConfiguration, connected).ObservesProperty(() => Selected.Connected));
 
-        public DelegateCommand WriteConfiguration => _writeConfiguration ?? (_writeConfiguration = new DelegateCommand(writeConfiguration, connected).ObservesProperty(() => Selected));
+        public DelegateCommand WriteConfiguration => _writeConfiguration ?? (_writeConfiguration = new DelegateCommand(writeConfiguration, connected).ObservesProperty(() => Selected.Connected));
 
         public DelegateCommand<bool?> OnAppExit => _onAppExit ?? (_onAppExit = new DelegateCommand<bool?>(onAppExit));
         

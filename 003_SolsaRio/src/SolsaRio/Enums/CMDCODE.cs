@@ -2,6 +2,10 @@ namespace SolsaRio.Enums
 {
     public enum CMDCODE : ushort
     {
+        // Codes the script editor writes as raw numbers (InstructionView): 0x1 area/TCO command,
+        // 0x520 timer of the own script, 0x561 "equal" condition, 0x571 "set" operator. Zero is no
+        // command (a log record with code 0 carries a status).
+        CMDCODE_ARM = 0x1,
         AC_CODES,
         ACCODE_ACCESS_ALLOWED,
         ACCODE_ACCESS_DENY,
@@ -27,7 +31,6 @@ namespace SolsaRio.Enums
         ACCODE_WIEGAND44_READ,
         ACCODE_WRONG,
         CMDCODE_ADD_GROUP,
-        CMDCODE_ARM,
         CMDCODE_ARM_FAULT,
         CMDCODE_CHANGE_GROUP,
         CMDCODE_CHANGED_ACCESS_LEVEL,
@@ -89,7 +92,7 @@ namespace SolsaRio.Enums
         LEDCODE_NOT_READY,
         LEDCODE_START,
         SCRIPT_CODES,
-        SCRIPTCODE_CONDITION_EQUAL,
+        SCRIPTCODE_CONDITION_EQUAL = 0x561,
         SCRIPTCODE_CONDITION_LESS,
         SCRIPTCODE_CONDITION_LESS_OR_EQUAL,
         SCRIPTCODE_CONDITION_MORE,
@@ -102,7 +105,7 @@ namespace SolsaRio.Enums
         SCRIPTCODE_OPERATOR_MINUS,
         SCRIPTCODE_OPERATOR_MULTIPLY,
         SCRIPTCODE_OPERATOR_PLUS,
-        SCRIPTCODE_OPERATOR_SET,
+        SCRIPTCODE_OPERATOR_SET = 0x571,
         SCRIPTCODE_PAUSE,
         SCRIPTCODE_RESTARTED,
         SCRIPTCODE_STARTED,
@@ -111,7 +114,7 @@ namespace SolsaRio.Enums
         SET_PASS_RULES,
         RESET_PASS_RULES,
         SetSimTimer,
-        SetScriptTimer,
+        SetScriptTimer = 0x520,
         ExecuteScript
     }
 }

@@ -287,6 +287,14 @@ namespace RubiconConfigurator.UI.Models.Children
         protected override void OnRemoveChild(TCOVM child)
         {
             CFG.RemoveTCO(child.CFG);
+            // A removed area link leaves both graphs; each is rebuilt from the links when next read.
+            if (child.CFG is AreaLink link)
+            {
+                Vertex = null;
+                if (TreeHelper.GetArea(PPKId, link.Area.AreaID) is AreaVM linked)
+                    linked.Vertex = null;
+                RaisePropertyChanged(nameof(ChildAreaLinks));
+            }
             RaiseChanges();
         }
 
@@ -323,8 +331,11 @@ namespace RubiconConfigurator.UI.Models.Children
                     // The cached vertex is extended in place, so the graph shows the new link
                     // without being rebuilt.
                     Vertex.AddChild(new Vertex(area.CFG.AreaID, area.Name));
+                    // The linked area's cached graph lacks this new parent; it is rebuilt when next read.
+                    area.Vertex = null;
                 }
                 RaisePropertyChanged("TCOCount");
+                RaisePropertyChanged(nameof(ChildAreaLinks));
             }
             else if (res.Parameters.ContainsKey("Scripts"))
             {

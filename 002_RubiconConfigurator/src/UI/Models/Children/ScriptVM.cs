@@ -388,9 +388,9 @@ namespace RubiconConfigurator.UI.Models.Children
         }
 
         /// <summary>
-        /// Moves only the view list; the configuration list keeps its order. Moves past either end,
-        /// and unknown directions, change nothing in the list. Changes are still raised for an
-        /// unknown direction.
+        /// Moves the instruction in the view list and in the configuration list alike. Moves past
+        /// either end, and unknown directions, change nothing in the list. Changes are still raised
+        /// for an unknown direction.
         /// </summary>
         private void moveScript(string direction)
         {
@@ -410,6 +410,8 @@ namespace RubiconConfigurator.UI.Models.Children
                     Instructions.Move(index, index + 1);
                     break;
             }
+            CFG.Instructions.Remove(SelectedInstruction.Instruction);
+            CFG.Instructions.Insert(Instructions.IndexOf(SelectedInstruction), SelectedInstruction.Instruction);
             RaiseChanges();
         }
         #endregion

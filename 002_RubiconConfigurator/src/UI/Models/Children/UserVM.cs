@@ -212,6 +212,11 @@ namespace RubiconConfigurator.UI.Models.Children
 
 		protected override void OnUpdate()
 		{
+			// A user read from the panel goes into the panel's user list, whose object the node keeps
+			// editing.
+			var users = TreeHelper.GetPPK(PPKId).Users;
+			users.UpdateUser(CFG);
+			CFG = users.Configs.FirstOrDefault(u => u.Number == CFG.Number) ?? CFG;
 			// Rebuilt from scratch so that levels removed from the configuration do not stay in
 			// the list.
 			UserAccessLevels.Clear();
@@ -267,9 +272,7 @@ namespace RubiconConfigurator.UI.Models.Children
 			if (UserAccessLevels.Contains(al))
 				UserAccessLevels.Remove(al);
 
-			// The check uses FileID while the removal uses ID, so the two must match for the level
-			// to be removed from the configuration.
-			if (!CFG.AccessLevels.Contains(al.FileID))
+			if (!CFG.AccessLevels.Contains((ushort)al.ID))
 				return;
 			CFG.AccessLevels.Remove((ushort)al.ID);
 			RaiseChanges();

@@ -142,7 +142,8 @@ namespace RubiconConfigurator.UI.Models.Children
                 if (res.Result != ButtonResult.OK)
                     return;
 
-                object auSetts = res.Parameters.GetValue<object>("AUSettings");
+                var auSetts = res.Parameters.GetValue<SolsaRio.AUSettings.AW2DeviceConfig>("AUSettings");
+                snElement.DeviceCFG.SetValue(auSetts.AUDeviceConfig);
                 RaiseChanges();
             });
         }
@@ -370,13 +371,13 @@ namespace RubiconConfigurator.UI.Models.Children
 
         /// <summary>
         /// Loop 1 status is the entry with object ID 0xA000, loop 2 the one with 0xB000, both with
-        /// the serial number equal to this panel's complex ID. No match leaves the current status
-        /// as it is.
+        /// the serial number equal to the complex ID of the device holding the loop (the panel or
+        /// a KA2). No match leaves the current status as it is.
         /// </summary>
         public void ShowStatuses(IEnumerable<RequestedStatus> statusesCollection)
         {
             var statuses = statusesCollection.ToList();
-            var ppkid = TreeHelper.GetPPKComplexID(PPKId);
+            var ppkid = TreeHelper.GetHID(PPKId, this).ComplexID;
             // Статус шлейфов
             if (WireNumber == 1)
             {

@@ -40,7 +40,7 @@ using Calendar = SolsaRio.Configurations.CalendarAndTimeZones.Calendar;
 namespace RubiconConfigurator.UI.Models.Objects
 {
 
-    internal sealed class PPKVM : RubiconVisualObjectBase, IObservable<Msg>, IObservable<bool>, ICloneable
+    internal sealed class PPKVM : RubiconVisualObjectBase, IChildren, IDeletable, IObservable<Msg>, IObservable<bool>, ICloneable
     {
         public static readonly Logger _logger = LogManager.GetCurrentClassLogger();
         private DelegateCommand _syncTime;
@@ -138,6 +138,7 @@ namespace RubiconConfigurator.UI.Models.Objects
             {
                 ConfigManager.DeleteConfiguration(CFG);
                 TreeHelper.Remove(PPKId);
+                App.ChangedObjects.Remove(PPKId);
             }
         }
 
@@ -300,6 +301,8 @@ namespace RubiconConfigurator.UI.Models.Objects
         {
             CFG = configInfo.RubiconConfig;
             CommonSettingsVm.Update(configInfo.CommonSettings);
+            // The connection's handshake PIN follows the loaded common settings, as in the constructor.
+            CFG.RootPin = CommonSettingsVm.CFG.RootPin;
             PeripheryVm.Update(configInfo.PeripheryConf);
             AddressWiresVm.Update(configInfo.AISettings);
             AddressWiresVm.Wire1.Update(configInfo.WireSettings1);
@@ -654,6 +657,14 @@ namespace RubiconConfigurator.UI.Models.Objects
 
         private void updateReferences(uint newSN)
         {
+            // TCOs in every area that point to this panel by its old 16-bit serial are pointed at the
+            // new one.
+            foreach (var tco in AreasVm.Children.SelectMany(a => a.Children).Where(t => t.CFG.DeviceID.SerialNumber.Equals((ushort)SerialNumber)))
+            {
+                tco.CFG.DeviceID = new HID(NetDevType.PPK, (ushort)newSN);
+                tco.RaiseChangesCommand.Execute(null);
+                tco.RefreshView();
+            }
         }
 
         private void openCfgFolder()

@@ -18,13 +18,12 @@ using RubiconConfigurator.UI.Models.Children;
 namespace RubiconConfigurator.UI.Models.Objects.Children
 {
 	/// <summary>
-	/// View model for a networked panel entry. Edits are made on a byte-copy working configuration
-	/// and copied back into CFG by ApplyChanges.
+	/// View model for a networked panel entry. Edits go straight into CFG (the area table through
+	/// views over its bytes), so saving stores them as they are.
 	/// </summary>
 	internal sealed class IpDeviceVM : RubiconObject<IpPpk>
 	{
 		private ObservableCollection<NdidView> _ndids;
-		private IpPpk _tempCFG;
 		/// <summary>
 		/// Static, so every instance shares one panel list; refreshPPKs rebuilds it for all of
 		/// them.
@@ -121,15 +120,6 @@ namespace RubiconConfigurator.UI.Models.Objects.Children
 			UpdateNameInDictionary();
 		}
 
-		public override void ApplyChanges()
-		{
-			// A fresh array copy keeps CFG from sharing a buffer with the working configuration.
-			byte[] tmp = _tempCFG.GetData();
-			byte[] cfgData = new byte[tmp.Length];
-			SolsaRio.Utils.Utils.CopyArray(_tempCFG.GetData(), cfgData, 0, 0);
-			CFG.SetData(cfgData);
-		}
-
 		/// <summary>
 		/// тупой костыль для обновления данных в объекте ipDevice
 		/// </summary>
@@ -163,13 +153,6 @@ namespace RubiconConfigurator.UI.Models.Objects.Children
 
 		private void initNdids()
 		{
-			byte[] tmp = CFG.GetData();
-			byte[] cfgData = new byte[tmp.Length];
-			SolsaRio.Utils.Utils.CopyArray(tmp, cfgData, 0, 0);
-			// Working copy built from a separate byte array so edits to it do not reach CFG until
-			// ApplyChanges.
-			_tempCFG = new IpPpk(cfgData);
-
 			// The views are filled only on the first call. Later calls only zero the IDs of the
 			// existing views and do not reload them from CFG.
 			if(Ndids.Count == 0)
@@ -192,7 +175,10 @@ namespace RubiconConfigurator.UI.Models.Objects.Children
 		{
 			if(CFG == null) return;
 			RemoteIP = CFG.RemoteIp.ToString();
-			initNdids();
+			// The views already over CFG are kept: only a change of the remote panel zeroes their
+			// IDs.
+			if(Ndids.Count == 0)
+				initNdids();
 		}
 
 		private void refreshPPKs()
