@@ -8,10 +8,10 @@ namespace SolsaRio.Configurations.Scripts
     /// layout of ExtendedStatus: byte 0 holds fire (bits 0-1), alarm (2-3), trouble (4-5) and
     /// extinguishing (6-7); byte 1 bits 0-1 hold the bypass state.
     /// </summary>
-    public sealed class AreaStatus
+    public class AreaStatus
     {
-        private readonly byte[] _data;
-        private readonly int _index;
+        protected readonly byte[] _data;
+        protected readonly int _index;
 
         public AreaStatus(byte[] data, int index)
         {

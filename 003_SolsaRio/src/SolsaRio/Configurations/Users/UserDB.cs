@@ -9,7 +9,7 @@ namespace SolsaRio.Configurations.Users
   /// <summary>
   /// Пользователь системы.
   /// </summary>
-  public sealed class UserDB : ConfigObjectBase
+  public class UserDB : ConfigObjectBase
   {
 		/// <summary>
 		/// используются ли 2-хбайтные номера метки
@@ -61,7 +61,7 @@ namespace SolsaRio.Configurations.Users
     /// <summary>
     /// Номера меток доступа.
     /// </summary>
-    public List<ushort> AccessLevels { get; private set; }
+    public List<ushort> AccessLevels { get; private set; } = new List<ushort>();
 
 
     #endregion AC FLAGS / Internal Opertions
@@ -380,7 +380,7 @@ namespace SolsaRio.Configurations.Users
         SolsaRioUtils.ToBcd(PhoneNumber).CopyTo(buf, offset);
         offset += 8;
       }
-      if (!string.IsNullOrEmpty(Name) & Name != DefaultName)
+      if ((UserFlags & UserFlag.AC_FLAG_NAME_PRESENT) == UserFlag.AC_FLAG_NAME_PRESENT)
       {
         SolsaRioUtils.SetName(Name, false).CopyTo(buf, offset);
       }
