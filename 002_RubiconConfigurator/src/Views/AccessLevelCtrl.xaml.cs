@@ -1,6 +1,4 @@
-using System;
 using System.Windows.Controls;
-using System.Windows.Data;
 using RubiconConfigurator.UI.Models;
 using RubiconConfigurator.UI.Models.Children;
 using SolsaRio.Configurations.Areas;
@@ -15,12 +13,7 @@ namespace RubiconConfigurator.Views
         public AccessLevelCtrl()
         {
             InitializeComponent();
-            // An edit written back to the node marks it changed; the edited element goes along.
-            AddHandler(Binding.SourceUpdatedEvent, new EventHandler<DataTransferEventArgs>(onSourceUpdated));
         }
-
-        private void onSourceUpdated(object sender, DataTransferEventArgs e) =>
-            (DataContext as RubiconVisualObjectBase)?.RaiseChangesCommand.Execute(e.TargetObject);
 
         /// <summary>
         /// The area chosen for the edited rule gives the rule its shown name.

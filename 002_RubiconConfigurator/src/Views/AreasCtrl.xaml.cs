@@ -1,7 +1,4 @@
-using System;
 using System.Windows.Controls;
-using System.Windows.Data;
-using RubiconConfigurator.UI.Models;
 
 namespace RubiconConfigurator.Views
 {
@@ -13,11 +10,6 @@ namespace RubiconConfigurator.Views
         public AreasCtrl()
         {
             InitializeComponent();
-            // An edit written back to the node marks it changed; the edited element goes along.
-            AddHandler(Binding.SourceUpdatedEvent, new EventHandler<DataTransferEventArgs>(onSourceUpdated));
         }
-
-        private void onSourceUpdated(object sender, DataTransferEventArgs e) =>
-            (DataContext as RubiconVisualObjectBase)?.RaiseChangesCommand.Execute(e.TargetObject);
     }
 }

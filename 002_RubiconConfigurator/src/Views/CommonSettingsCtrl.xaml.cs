@@ -1,7 +1,5 @@
-using System;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Data;
 using RubiconConfigurator.UI.Models;
 
 namespace RubiconConfigurator.Views
@@ -14,12 +12,7 @@ namespace RubiconConfigurator.Views
         public CommonSettingsCtrl()
         {
             InitializeComponent();
-            // An edit written back to the node marks it changed; the edited element goes along.
-            AddHandler(Binding.SourceUpdatedEvent, new EventHandler<DataTransferEventArgs>(onSourceUpdated));
         }
-
-        private void onSourceUpdated(object sender, DataTransferEventArgs e) =>
-            (DataContext as RubiconVisualObjectBase)?.RaiseChangesCommand.Execute(e.TargetObject);
 
         /// <summary>
         /// Only a PIN the user types goes to the node; clearing the box for another node does not.

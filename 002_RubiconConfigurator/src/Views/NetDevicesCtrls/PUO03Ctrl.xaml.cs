@@ -1,6 +1,4 @@
 using System.Windows.Controls;
-using System.Windows.Data;
-using RubiconConfigurator.UI.Models;
 
 namespace RubiconConfigurator.Views.NetDevicesCtrls
 {
@@ -12,14 +10,6 @@ namespace RubiconConfigurator.Views.NetDevicesCtrls
         public PUO03Ctrl()
         {
             InitializeComponent();
-        }
-
-        /// <summary>
-        /// An edited value marks the node changed, so that saving applies and stores it.
-        /// </summary>
-        private void onSourceUpdated(object sender, DataTransferEventArgs e)
-        {
-            (DataContext as RubiconVisualObjectBase)?.RaiseChangesCommand.Execute(null);
         }
     }
 }

@@ -1,7 +1,5 @@
 using SolsaRio.SNIDs;
 using System.Windows.Controls;
-using System.Windows.Data;
-using RubiconConfigurator.UI.Models;
 
 namespace RubiconConfigurator.Views.IPDeviceCtrls
 {
@@ -16,14 +14,6 @@ namespace RubiconConfigurator.Views.IPDeviceCtrls
         public IpPPKSettingsCtrl()
         {
             InitializeComponent();
-        }
-
-        /// <summary>
-        /// An edited value marks the node changed, so that saving applies and stores it.
-        /// </summary>
-        private void onSourceUpdated(object sender, DataTransferEventArgs e)
-        {
-            (DataContext as RubiconVisualObjectBase)?.RaiseChangesCommand.Execute(null);
         }
     }
 }
