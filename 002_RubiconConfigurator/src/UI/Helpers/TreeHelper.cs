@@ -249,6 +249,14 @@ namespace RubiconConfigurator.UI.Helpers
 			parent?.RemoveChild(id);
 		}
 
+		/// <summary>
+		/// The parent of a node read alone from the panel takes the node's new config into its list.
+		/// </summary>
+		public static void ReplaceConfig(Guid ppkId, Guid id, ConfigObjectBase old, ConfigObjectBase cfg)
+		{
+			findParent(_ppks[ppkId].Children, id)?.ReplaceConfig(old, cfg);
+		}
+
 		public static IEnumerable<PPKVM> GetPPKs() => _ppks.Values;
 		/// <summary>
 		/// Every controller except the given one, for example as targets for copying.

@@ -56,6 +56,7 @@ namespace RubiconConfigurator.UI.Models
             // On a failed read the local config and state are left unchanged.
             if (!responce.IsSuccessful) return;
 
+            TreeHelper.ReplaceConfig(PPKId, ID, CFG, responce.Result);
             Update(responce.Result);
             StateContext.ChangeState(ObjectState.SAVED_WRITED);
             // Saved without changing state, so the SAVED_WRITED state set just above is kept.
@@ -158,7 +159,10 @@ namespace RubiconConfigurator.UI.Models
 
             var responce = await readConfiguration();
             if (responce.IsSuccessful)
+            {
+                TreeHelper.ReplaceConfig(PPKId, ID, CFG, responce.Result);
                 Update(responce.Result);
+            }
 
             Save(false);
             StateContext.ChangeState(ObjectState.SAVED_WRITED);
@@ -295,6 +299,11 @@ namespace RubiconConfigurator.UI.Models
         }
 
         public virtual void RemoveChild(Guid id)
+        {
+            // Inherit me
+        }
+
+        public virtual void ReplaceConfig(ConfigObjectBase old, ConfigObjectBase cfg)
         {
             // Inherit me
         }
@@ -461,6 +470,17 @@ namespace RubiconConfigurator.UI.Models
         public override bool ContainsChild(Guid id)
         {
             return InternalChildren.Any(ch => ch.ID.Equals(id));
+        }
+
+        /// <summary>
+        /// A child read alone from the panel gets a new config object; the list takes it in place
+        /// of the old one, so saving and writing the list send what was read.
+        /// </summary>
+        public override void ReplaceConfig(ConfigObjectBase old, ConfigObjectBase cfg)
+        {
+            var index = Configs.IndexOf(old as TChild);
+            if (index >= 0 && cfg is TChild child)
+                Configs[index] = child;
         }
     }   
 }

@@ -212,11 +212,6 @@ namespace RubiconConfigurator.UI.Models.Children
 
 		protected override void OnUpdate()
 		{
-			// A user read from the panel goes into the panel's user list, whose object the node keeps
-			// editing.
-			var users = TreeHelper.GetPPK(PPKId).Users;
-			users.UpdateUser(CFG);
-			CFG = users.Configs.FirstOrDefault(u => u.Number == CFG.Number) ?? CFG;
 			// Rebuilt from scratch so that levels removed from the configuration do not stay in
 			// the list.
 			UserAccessLevels.Clear();
