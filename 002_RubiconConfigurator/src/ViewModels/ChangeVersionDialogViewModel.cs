@@ -81,7 +81,7 @@ namespace RubiconConfigurator.ViewModels
         /// </summary>
         public bool CanCloseDialog()
         {
-            return true;
+            return CalculationFinished;
         }
 
         /// <summary>
