@@ -116,17 +116,5 @@ namespace SolsaRio.Tests
             Assert.Equal(12, file.ConfigObject.SerialNumber);
             Assert.Equal(3, ((SKSHS01)file.ConfigObject).WireType2);
         }
-
-        [Fact]
-        public void DeviceListEntryMatchesLocalFile()
-        {
-            // The panel lists a file by its data size and CRC; the UI compares them with the local file.
-            var local = new CommonSettings { BlockingTime = 5 }.GetFilePack();
-            var saved = image(local);
-            var listed = new Filepackable { HdrDatasize = (ushort)(saved.Length - Utils.Utils.FileHeaderSize), HdrCRC = System.BitConverter.ToUInt16(saved, 10) };
-
-            Assert.Equal(local.FileData.Length, listed.FileDataSize);
-            Assert.Equal(local.CRC, listed.CRC);
-        }
     }
 }

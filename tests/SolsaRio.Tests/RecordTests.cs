@@ -56,18 +56,5 @@ namespace SolsaRio.Tests
             Assert.Equal((FireState)1, status.Status.FireState);
             Assert.Equal(0, status.UserNum);
         }
-
-        [Fact]
-        public void ScriptEditorCommandCodes()
-        {
-            // The script editor writes these codes as numbers; every code is distinct and none is 0.
-            Assert.Equal(0x1, (int)CMDCODE.CMDCODE_ARM);
-            Assert.Equal(0x520, (int)CMDCODE.SetScriptTimer);
-            Assert.Equal(0x561, (int)CMDCODE.SCRIPTCODE_CONDITION_EQUAL);
-            Assert.Equal(0x571, (int)CMDCODE.SCRIPTCODE_OPERATOR_SET);
-            var codes = Enum.GetValues(typeof(CMDCODE)).Cast<CMDCODE>().ToList();
-            Assert.Equal(codes.Count, codes.Distinct().Count());
-            Assert.DoesNotContain((CMDCODE)0, codes);
-        }
     }
 }

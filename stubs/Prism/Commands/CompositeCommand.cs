@@ -12,7 +12,6 @@ namespace Prism.Commands
     {
         #region Fields
         private readonly List<ICommand> _commands = new List<ICommand>();
-        private readonly object _lock = new object();
         // See DelegateCommandBase: CanExecuteChanged is raised on the context the command was made on.
         private readonly SynchronizationContext _context = SynchronizationContext.Current;
         #endregion
@@ -27,26 +26,16 @@ namespace Prism.Commands
         /// </summary>
         public void RegisterCommand(ICommand command)
         {
-            if (command == null)
-                throw new ArgumentNullException(nameof(command));
-            if (command == this)
-                throw new ArgumentException("A CompositeCommand cannot be registered with itself.", nameof(command));
-            lock (_lock)
-            {
-                if (_commands.Contains(command))
-                    return;
-                _commands.Add(command);
-            }
+            if (_commands.Contains(command))
+                return;
+            _commands.Add(command);
             command.CanExecuteChanged += onRegisteredCanExecuteChanged;
             raiseCanExecuteChanged();
         }
 
         public void UnregisterCommand(ICommand command)
         {
-            bool removed;
-            lock (_lock)
-                removed = _commands.Remove(command);
-            if (!removed)
+            if (!_commands.Remove(command))
                 return;
             command.CanExecuteChanged -= onRegisteredCanExecuteChanged;
             raiseCanExecuteChanged();
@@ -57,8 +46,7 @@ namespace Prism.Commands
         /// </summary>
         public bool CanExecute(object parameter)
         {
-            ICommand[] commands = snapshot();
-            return commands.Length > 0 && commands.All(c => c.CanExecute(parameter));
+            return _commands.Count > 0 && _commands.All(c => c.CanExecute(parameter));
         }
 
         /// <summary>
@@ -66,18 +54,12 @@ namespace Prism.Commands
         /// </summary>
         public void Execute(object parameter)
         {
-            foreach (ICommand command in snapshot())
+            foreach (ICommand command in _commands.ToArray())
                 command.Execute(parameter);
         }
         #endregion
 
         #region Private methods
-        private ICommand[] snapshot()
-        {
-            lock (_lock)
-                return _commands.ToArray();
-        }
-
         private void onRegisteredCanExecuteChanged(object sender, EventArgs e) => raiseCanExecuteChanged();
 
         private void raiseCanExecuteChanged()

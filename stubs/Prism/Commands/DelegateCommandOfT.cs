@@ -1,7 +1,6 @@
 // Stand-in for Prism (not served by the package registry here): a command that passes its
 // parameter, typed as T, to a delegate.
 using System;
-using System.Linq.Expressions;
 
 namespace Prism.Commands
 {
@@ -9,7 +8,7 @@ namespace Prism.Commands
     {
         #region Fields
         private readonly Action<T> _execute;
-        private Func<T, bool> _canExecute;
+        private readonly Func<T, bool> _canExecute;
         #endregion
 
         #region Constructors
@@ -29,25 +28,6 @@ namespace Prism.Commands
 
         public bool CanExecute(T parameter) => _canExecute(parameter);
 
-        /// <summary>
-        /// Re-queries CanExecute whenever the property in the expression changes.
-        /// </summary>
-        public DelegateCommand<T> ObservesProperty<TProperty>(Expression<Func<TProperty>> propertyExpression)
-        {
-            ObservesPropertyCore(propertyExpression);
-            return this;
-        }
-
-        /// <summary>
-        /// Uses the boolean property as CanExecute (for any parameter) and re-queries it whenever it changes.
-        /// </summary>
-        public DelegateCommand<T> ObservesCanExecute(Expression<Func<bool>> canExecuteExpression)
-        {
-            Func<bool> canExecute = canExecuteExpression.Compile();
-            _canExecute = _ => canExecute();
-            ObservesPropertyCore(canExecuteExpression);
-            return this;
-        }
         #endregion
 
         #region Protected methods

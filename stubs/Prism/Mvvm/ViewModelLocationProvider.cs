@@ -8,7 +8,6 @@ namespace Prism.Mvvm
     public static class ViewModelLocationProvider
     {
         private static readonly Dictionary<string, Type> _registrations = new Dictionary<string, Type>();
-        private static readonly object _lock = new object();
 
         /// <summary>
         /// Creates view models; PrismApplication points it at the container.
@@ -19,8 +18,7 @@ namespace Prism.Mvvm
 
         public static void Register(string viewTypeName, Type viewModelType)
         {
-            lock (_lock)
-                _registrations[viewTypeName] = viewModelType;
+            _registrations[viewTypeName] = viewModelType;
         }
 
         /// <summary>
@@ -37,11 +35,8 @@ namespace Prism.Mvvm
 
         internal static Type GetViewModelType(Type viewType)
         {
-            lock (_lock)
-            {
-                if (_registrations.TryGetValue(viewType.ToString(), out Type registered))
-                    return registered;
-            }
+            if (_registrations.TryGetValue(viewType.ToString(), out Type registered))
+                return registered;
             return viewType.Assembly.GetType(conventionName(viewType.FullName), false);
         }
 

@@ -23,33 +23,9 @@ namespace Prism.Unity
         #endregion
 
         #region IContainerRegistry
-        public IContainerRegistry Register<T>()
-        {
-            _container.RegisterType<T>();
-            return this;
-        }
-
-        public IContainerRegistry Register<TFrom, TTo>() where TTo : TFrom
-        {
-            _container.RegisterType<TFrom, TTo>();
-            return this;
-        }
-
         public IContainerRegistry RegisterSingleton<T>()
         {
             _container.RegisterType<T>(new ContainerControlledLifetimeManager());
-            return this;
-        }
-
-        public IContainerRegistry RegisterSingleton<TFrom, TTo>() where TTo : TFrom
-        {
-            _container.RegisterType<TFrom, TTo>(new ContainerControlledLifetimeManager());
-            return this;
-        }
-
-        public IContainerRegistry RegisterInstance<T>(T instance)
-        {
-            _container.RegisterInstance(instance);
             return this;
         }
 

@@ -24,20 +24,12 @@ namespace Prism.Services.Dialogs
         #endregion
 
         #region Public methods
-        public void Show(string name, IDialogParameters parameters, Action<IDialogResult> callback) =>
-            showWindow(name, parameters, callback, true);
-
-        public void ShowDialog(string name, IDialogParameters parameters, Action<IDialogResult> callback) =>
-            showWindow(name, parameters, callback, false);
-        #endregion
-
-        #region Private methods
         /// <summary>
         /// Resolves the view registered under <paramref name="name"/>, gives it its view model, calls
-        /// OnDialogOpened and shows it. RequestClose closes the window if CanCloseDialog allows; closing
+        /// OnDialogOpened and shows it modally. RequestClose closes the window if CanCloseDialog allows; closing
         /// by the window's X asks CanCloseDialog too and hands ButtonResult.None to the callback.
         /// </summary>
-        private void showWindow(string name, IDialogParameters parameters, Action<IDialogResult> callback, bool modeless)
+        public void ShowDialog(string name, IDialogParameters parameters, Action<IDialogResult> callback)
         {
             if (!_container.IsRegistered(typeof(object), name))
                 throw new InvalidOperationException($"No dialog is registered under the name '{name}'.");
@@ -105,10 +97,7 @@ namespace Prism.Services.Dialogs
                 finish();
             };
 
-            if (modeless)
-                window.Show();
-            else
-                window.ShowDialog();
+            window.ShowDialog();
         }
         #endregion
     }

@@ -7,11 +7,6 @@ namespace Prism.Services.Dialogs
     public interface IDialogService
     {
         /// <summary>
-        /// Shows the dialog without blocking; <paramref name="callback"/> gets the result when it closes.
-        /// </summary>
-        void Show(string name, IDialogParameters parameters, Action<IDialogResult> callback);
-
-        /// <summary>
         /// Shows the dialog modally; <paramref name="callback"/> gets the result before this returns.
         /// </summary>
         void ShowDialog(string name, IDialogParameters parameters, Action<IDialogResult> callback);
