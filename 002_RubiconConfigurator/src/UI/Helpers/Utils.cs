@@ -46,8 +46,7 @@ namespace RubiconConfigurator.UI.Helpers
             var rs485 = ppkvm.RS485;
             if (ss == null || ais == null || ip == null || rs232 == null || smss == null || perefery == null || rs485 == null) return;
 
-            // Models not listed here leave visibility as it was. Only PPK_T sets the RS485 section,
-            // so the other models keep whatever value it had before.
+            // Models not listed here leave visibility as it was.
             switch (version)
             {
                 case PPKType.PPK_M:
@@ -57,6 +56,7 @@ namespace RubiconConfigurator.UI.Helpers
                     ss.Visibility = Visibility.Visible;
                     smss.Visibility = Visibility.Collapsed;
                     perefery.Visibility = Visibility.Collapsed;
+                    rs485.Visibility = Visibility.Visible;
                     break;
                 case PPKType.PPK_E:
                     ais.Visibility = Visibility.Visible;
@@ -65,6 +65,7 @@ namespace RubiconConfigurator.UI.Helpers
                     ss.Visibility = Visibility.Visible;
                     smss.Visibility = Visibility.Visible;
                     perefery.Visibility = Visibility.Visible;
+                    rs485.Visibility = Visibility.Visible;
                     break;
                 case PPKType.PPK_T:
                     ais.Visibility = Visibility.Collapsed;
@@ -82,6 +83,7 @@ namespace RubiconConfigurator.UI.Helpers
                     ss.Visibility = Visibility.Visible;
                     smss.Visibility = Visibility.Visible;
                     perefery.Visibility = Visibility.Collapsed;
+                    rs485.Visibility = Visibility.Visible;
                     break;
             }
         }

@@ -615,27 +615,26 @@ namespace RubiconConfigurator.UI.Models
 			rc.Calendar = Read<Calendar>(FileIDS.CALENDAR_FILE) ?? new Calendar();
 			rc.Calendar.TimeZones = ReadFile<TimeZone>(FileIDS.TIMEZONES).ToList();
 			
-			// Optional files are read only for the panel types that have them. Properties for any
-			// other type keep whatever value they held before.
-			if (rc.PPKVersion == PPKType.PPK_E) rc.PeripheryConf = Read<PeripheryConf>(FileIDS.PERIPHERY_CONF);
+			// Optional files are read for the panel types whose tree shows their sections
+			// (Utils.ShowAndHideVisualTree; a type it has no case for, such as PPK or Unknown, shows
+			// every section). Properties for any other type keep whatever value they held before.
+			bool showsAll = rc.PPKVersion != PPKType.PPK_E && rc.PPKVersion != PPKType.PPK_M
+			                && rc.PPKVersion != PPKType.PPK_E_9 && rc.PPKVersion != PPKType.PPK_T;
+			if (showsAll || rc.PPKVersion == PPKType.PPK_E) rc.PeripheryConf = Read<PeripheryConf>(FileIDS.PERIPHERY_CONF);
 
-			if (rc.PPKVersion == PPKType.PPK_E || rc.PPKVersion == PPKType.PPK_E_9 || rc.PPKVersion == PPKType.PPK_T)
+			if (rc.PPKVersion != PPKType.PPK_M)
 			{
 				rc.RS232Settings = Read<RS232Settings>(FileIDS.RS232CONF);
 				rc.IPDeviceSettings = Read<IPDeviceSettings>(FileIDS.IP_CONF);
 				rc.IpDevices = ReadFile<IpPpk>(FileIDS.IP_DEVICES).ToList();
 				rc.SMSCommands = Read<SMSCommands>(FileIDS.SMS_FILE);
-				rc.UdpSettings = Read<UDPServerSettings>(FileIDS.UDP_CONF);
 			}
 
-			if (rc.PPKVersion == PPKType.PPK_E || rc.PPKVersion == PPKType.PPK_M
-			                                || rc.PPKVersion == PPKType.PPK_E_9 || rc.PPKVersion == PPKType.PPK_T)
-			{
-				rc.AISettings = Read<AISettings>(FileIDS.AI_CONF);
-				rc.WireSettings1 = Read<WireSettings>(FileIDS.WIRE1);
-				rc.WireSettings2 = Read<WireSettings>(FileIDS.WIRE2);
-				rc.Scripts = ReadFile<Script>(FileIDS.SCRIPTS).ToList();
-			}
+			rc.UdpSettings = Read<UDPServerSettings>(FileIDS.UDP_CONF);
+			rc.AISettings = Read<AISettings>(FileIDS.AI_CONF);
+			rc.WireSettings1 = Read<WireSettings>(FileIDS.WIRE1);
+			rc.WireSettings2 = Read<WireSettings>(FileIDS.WIRE2);
+			rc.Scripts = ReadFile<Script>(FileIDS.SCRIPTS).ToList();
 		}
 
 		/// <summary>
@@ -772,11 +771,10 @@ namespace RubiconConfigurator.UI.Models
 			do
 			{
 				pakedFiles = getFilesList(dir, from, to);
-				// Each pass rescans the folder starting after the last id found. The loop stops
-				// only when a pass finds nothing, so every file in [from, to] gets listed once per
-				// pass and then again in later passes. For example, with files 5001 and 5002, the
-				// first pass adds both and sets from to 5003. The second pass finds none and the
-				// loop ends.
+				// getFilesList gives ids in ascending order, so each pass rescans the folder starting
+				// after the last id found, and the loop stops when a pass finds nothing. For example,
+				// with files 5001 and 5002, the first pass adds both and sets from to 5003. The second
+				// pass finds none and the loop ends.
 				foreach (RubiconFileInfo file in pakedFiles)
 				{
 					var packable = new Filepackable();
@@ -855,7 +853,8 @@ namespace RubiconConfigurator.UI.Models
 					files.Add(new RubiconFileInfo(uid, 0, (ushort)new FileInfo(filename).Length, 0));
 			}
 
-			return files;
+			// Directory.GetFiles keeps no order; ReadFiles needs the ids ascending.
+			return files.OrderBy(f => f.ID).ToList();
 		}
 
 		#endregion

@@ -49,6 +49,6 @@ namespace SolsaRio.Enums
 		TIMEZONES = 0xF003,
 		SCRIPTS = 0xF004,
 		IP_DEVICES = 0xF005,
-		NET_DEVICES = 0xF006
+		NET_DEVICES = 0x9060
 	}
 }
