@@ -456,6 +456,10 @@ namespace RubiconConfigurator.UI.Models.Objects
                     var key = (ulong)child.FileID << 48 | ComplexID;
                     AllDevicesNames[key] = child.Name;
                 }
+                // The panel's own wires subscribe too, as a KA2's do; the panel is not in the tree yet,
+                // so they subscribe here directly instead of through TreeHelper.
+                AddressWiresVm.Wire1.UnSubscriber = Subscribe((IObserver<bool>)AddressWiresVm.Wire1);
+                AddressWiresVm.Wire2.UnSubscriber = Subscribe((IObserver<bool>)AddressWiresVm.Wire2);
                 _childrenInitialized = true;
             }
             this.ShowAndHideVisualTree(CFG.PPKVersion);
