@@ -169,6 +169,10 @@ namespace RubiconConfigurator.UI.Models.Children
 
                 InternalChildren.Add(new TCOVM(tco, PPKId));
             }
+            // Each technical means subscribes to its panel, as AddChild does; AddChild itself would
+            // add its TCO to CFG again. ClearChildren above disposes the old subscriptions.
+            foreach (var child in Children)
+                child.UnSubscriber = TreeHelper.SubscribeToPPK(PPKId, child);
             RaisePropertyChanged("TCOCount");
             RaisePropertyChanged("ScriptsCount");
         }
