@@ -267,10 +267,12 @@ namespace RubiconConfigurator.UI.Helpers
 		}
 
 		/// <summary>
-		/// Empties both collections together so the dictionary and the tree stay in step.
+		/// Empties both collections together so the dictionary and the tree stay in step; the
+		/// panels taken out stop handling EventService events.
 		/// </summary>
 		public static void Clear()
 		{
+			foreach (PPKVM ppk in _ppks.Values) ppk.UnsubscribeEvents();
 			_ppks.Clear();
 			RubiconObjects.Clear();
 		}
@@ -318,10 +320,11 @@ namespace RubiconConfigurator.UI.Helpers
 
 		/// <summary>
 		/// Removes from the tree first, while the dictionary entry is still there to look it up; an
-		/// unknown ID throws.
+		/// unknown ID throws. The panel taken out stops handling EventService events.
 		/// </summary>
 		public static void Remove(Guid ppkId)
 		{
+			_ppks[ppkId].UnsubscribeEvents();
 			RubiconObjects.Remove(_ppks[ppkId]);
 			_ppks.Remove(ppkId);
 		}

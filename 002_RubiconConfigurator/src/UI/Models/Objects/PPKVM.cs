@@ -398,6 +398,20 @@ namespace RubiconConfigurator.UI.Models.Objects
             PropertyChanged += RvoPPK_PropertyChanged;
         }
 
+        /// <summary>
+        /// A panel taken out of the tree stops handling the events that init subscribed it to.
+        /// </summary>
+        internal void UnsubscribeEvents()
+        {
+            EventService.OnConnected -= onConnected;
+            EventService.OnDisconnected -= onDisconnected;
+            EventService.OnNewLogEvent -= onRaisedNewEvent;
+            EventService.OnNewStatuses -= onNewStatus;
+            EventService.ShowProgress -= onRaiseProgress;
+            EventService.OnRaiseSystemInfo -= EventServiceOnRaisedInfo;
+            EventService.OnMultiHost -= EventService_OnMultiHost;
+        }
+
         private void EventService_OnMultiHost(ulong ppkSn, bool multiHost)
         {
             if (SerialNumber != ppkSn) return;
