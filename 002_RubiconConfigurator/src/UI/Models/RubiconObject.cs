@@ -157,6 +157,18 @@ namespace RubiconConfigurator.UI.Models
             if (StateContext.IsDirty)
                 App.ChangedObjects.Remove(PPKId, this);
 
+            // A technical means has no file of its own: it is read with its area, as it is saved. An
+            // IP device is read with the panel's list of IP devices, as the Ethernet node reads them.
+            switch (this)
+            {
+                case TCOVM _:
+                    TreeHelper.GetAreas(PPKId).FirstOrDefault(a => a.ContainsChild(ID))?.ReadConfiguration();
+                    return;
+                case Objects.Children.IpDeviceVM _:
+                    TreeHelper.GetPPK(PPKId).EthernetVm.ReadIpDevicesCommand.Execute();
+                    return;
+            }
+
             var responce = await readConfiguration();
             if (responce.IsSuccessful)
             {
@@ -173,13 +185,16 @@ namespace RubiconConfigurator.UI.Models
             if (StateContext.IsDirty)
                 App.ChangedObjects.SaveChanges(PPKId);
 
-            // Network devices are written together with the panel's RS485 settings; every other
-            // type is written by its FileID.
+            // Network devices are written together with the panel's RS485 settings and a technical
+            // means with its area; every other type is written by its FileID.
             switch (this)
             {
                 case NetDeviceVM netDevice:
                     var rs485 = TreeHelper.GetRS485CFG(PPKId);
                     await RubiconConnection.WriteNetDevice(netDevice.CFG, rs485);
+                    break;
+                case TCOVM _:
+                    TreeHelper.GetAreas(PPKId).FirstOrDefault(a => a.ContainsChild(ID))?.WriteConfiguration();
                     break;
                 default:
                     await RubiconConnection.WriteConfiguration(FileID, CFG);
