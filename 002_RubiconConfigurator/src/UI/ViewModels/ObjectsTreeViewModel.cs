@@ -322,7 +322,8 @@ namespace RubiconConfigurator.UI.ViewModels
 
         private void connect()
         {
-            if (Selected == null)
+            // A node with no panel (KD2 Std) is left alone, as no selection is.
+            if (Selected == null || Selected.PPKId == Guid.Empty)
                 return;
 
             // Connecting and disconnecting act on the selected object's panel, found by PPKId,
@@ -333,7 +334,7 @@ namespace RubiconConfigurator.UI.ViewModels
 
         private void disconnect()
         {
-            if (Selected == null)
+            if (Selected == null || Selected.PPKId == Guid.Empty)
                 return;
 
             var ppk = TreeHelper.GetPPK(Selected.PPKId);
@@ -342,12 +343,12 @@ namespace RubiconConfigurator.UI.ViewModels
 
         private bool canCheckConfiguration()
         {
-            return Selected != null;
+            return Selected != null && Selected.PPKId != Guid.Empty;
         }
 
         private void checkConfiguration()
         {
-            if (Selected == null)
+            if (Selected == null || Selected.PPKId == Guid.Empty)
                 return;
 
             // Only the first validation error is shown, even when there are several.
