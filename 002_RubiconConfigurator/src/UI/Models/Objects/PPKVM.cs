@@ -398,6 +398,20 @@ namespace RubiconConfigurator.UI.Models.Objects
             PropertyChanged += RvoPPK_PropertyChanged;
         }
 
+        /// <summary>
+        /// A panel taken out of the tree stops handling the events that init subscribed it to.
+        /// </summary>
+        internal void UnsubscribeEvents()
+        {
+            EventService.OnConnected -= onConnected;
+            EventService.OnDisconnected -= onDisconnected;
+            EventService.OnNewLogEvent -= onRaisedNewEvent;
+            EventService.OnNewStatuses -= onNewStatus;
+            EventService.ShowProgress -= onRaiseProgress;
+            EventService.OnRaiseSystemInfo -= EventServiceOnRaisedInfo;
+            EventService.OnMultiHost -= EventService_OnMultiHost;
+        }
+
         private void EventService_OnMultiHost(ulong ppkSn, bool multiHost)
         {
             if (SerialNumber != ppkSn) return;
@@ -456,6 +470,10 @@ namespace RubiconConfigurator.UI.Models.Objects
                     var key = (ulong)child.FileID << 48 | ComplexID;
                     AllDevicesNames[key] = child.Name;
                 }
+                // The panel's own wires subscribe too, as a KA2's do; the panel is not in the tree yet,
+                // so they subscribe here directly instead of through TreeHelper.
+                AddressWiresVm.Wire1.UnSubscriber = Subscribe((IObserver<bool>)AddressWiresVm.Wire1);
+                AddressWiresVm.Wire2.UnSubscriber = Subscribe((IObserver<bool>)AddressWiresVm.Wire2);
                 _childrenInitialized = true;
             }
             this.ShowAndHideVisualTree(CFG.PPKVersion);
