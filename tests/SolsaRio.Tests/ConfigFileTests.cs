@@ -116,5 +116,18 @@ namespace SolsaRio.Tests
             Assert.Equal(12, file.ConfigObject.SerialNumber);
             Assert.Equal(3, ((SKSHS01)file.ConfigObject).WireType2);
         }
+
+        [Fact]
+        public void KD2ReaderInterface()
+        {
+            var device = new KD2();
+            device.AP1.ReaderInterface = ReaderInterface.TouchMemory_IButton;
+            device.AP1.ReaderInterface = ReaderInterface.TouchMemory_IButton26;
+
+            var ap = ((KD2)new NetDevFile(image(device.GetFilePack())).ConfigObject).AP1;
+
+            Assert.Equal(ReaderSettings.IBUTTON26, ap.ReaderSettings);
+            Assert.Equal(ReaderInterface.TouchMemory_IButton26, ap.ReaderInterface);
+        }
     }
 }

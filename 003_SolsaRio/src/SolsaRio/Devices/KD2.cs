@@ -149,14 +149,12 @@ namespace SolsaRio.Devices
             public bool IsWiegand
             {
                 get => ReaderSettings.HasFlag(ReaderSettings.WIEGAND);
-                // Clearing uses XOR, so setting false on a flag that is already clear turns it on.
-                // The same applies to every flag setter below.
                 set
                 {
                     if (value)
                         ReaderSettings |= ReaderSettings.WIEGAND;
                     else
-                        ReaderSettings ^= ReaderSettings.WIEGAND;
+                        ReaderSettings &= ~ReaderSettings.WIEGAND;
                 }
             }
 
@@ -171,7 +169,7 @@ namespace SolsaRio.Devices
                     if (value)
                         ReaderSettings |= ReaderSettings.DENY_PIN_READER1;
                     else
-                        ReaderSettings ^= ReaderSettings.DENY_PIN_READER1;
+                        ReaderSettings &= ~ReaderSettings.DENY_PIN_READER1;
                 }
             }
 
@@ -186,7 +184,7 @@ namespace SolsaRio.Devices
                     if (value)
                         ReaderSettings |= ReaderSettings.REQUIRE_PIN_AND_CARD_READER1;
                     else
-                        ReaderSettings ^= ReaderSettings.REQUIRE_PIN_AND_CARD_READER1;
+                        ReaderSettings &= ~ReaderSettings.REQUIRE_PIN_AND_CARD_READER1;
                 }
             }
             /// <summary>
@@ -200,7 +198,7 @@ namespace SolsaRio.Devices
                     if (value)
                         ReaderSettings |= ReaderSettings.DENY_PIN_READER2;
                     else
-                        ReaderSettings ^= ReaderSettings.DENY_PIN_READER2;
+                        ReaderSettings &= ~ReaderSettings.DENY_PIN_READER2;
                 }
             }
 
@@ -215,7 +213,7 @@ namespace SolsaRio.Devices
                     if (value)
                         ReaderSettings |= ReaderSettings.REQUIRE_PIN_AND_CARD_READER2;
                     else
-                        ReaderSettings ^= ReaderSettings.REQUIRE_PIN_AND_CARD_READER2;
+                        ReaderSettings &= ~ReaderSettings.REQUIRE_PIN_AND_CARD_READER2;
                 }
             }
 
@@ -230,7 +228,7 @@ namespace SolsaRio.Devices
                     if (value)
                         ReaderSettings |= ReaderSettings.FULL_LOAD;
                     else
-                        ReaderSettings ^= ReaderSettings.FULL_LOAD;
+                        ReaderSettings &= ~ReaderSettings.FULL_LOAD;
                 }
             }
             /// <summary>
@@ -252,18 +250,16 @@ namespace SolsaRio.Devices
                     switch (value)
                     {
                         case ReaderInterface.Wiegand26:
-                            ReaderSettings ^= ReaderSettings.IBUTTON26;
+                            ReaderSettings &= ~ReaderSettings.IBUTTON26;
                             ReaderSettings |= ReaderSettings.WIEGAND;
                             break;
                         case ReaderInterface.TouchMemory_IButton26:
-                            ReaderSettings ^= ReaderSettings.WIEGAND;
+                            ReaderSettings &= ~ReaderSettings.WIEGAND;
                             ReaderSettings |= ReaderSettings.IBUTTON26;
                             break;
-                        // Both flags are toggled, not cleared, so the result depends on the
-                        // previous state.
                         default:
-                            ReaderSettings ^= ReaderSettings.WIEGAND;
-                            ReaderSettings ^= ReaderSettings.IBUTTON26;
+                            ReaderSettings &= ~ReaderSettings.WIEGAND;
+                            ReaderSettings &= ~ReaderSettings.IBUTTON26;
                             break;
                     }
                 }
@@ -279,7 +275,7 @@ namespace SolsaRio.Devices
                     if (value)
                         ReaderSettings |= ReaderSettings.READ_LOGS;
                     else
-                        ReaderSettings ^= ReaderSettings.READ_LOGS;
+                        ReaderSettings &= ~ReaderSettings.READ_LOGS;
                 }
             }
 
