@@ -225,12 +225,21 @@ namespace RubiconConfigurator.UI.Helpers
 		}
 
 		/// <summary>
-		/// This always writes the Wiegand slot, whatever interface the reader uses.
+		/// Only the IButton and Wiegand reader types have a stored reader; any other value stores
+		/// nothing.
 		/// </summary>
-		public static void SetReader(Guid ppkId, SNID elemReader)
+		public static void SetReader(Guid ppkId, ReaderType readerInterface, SNID elemReader)
 		{
 			PPKVM ppk = _ppks[ppkId];
-			ppk.CommonSettingsVm.CFG.WiegandReader = elemReader;
+			switch (readerInterface)
+			{
+				case ReaderType.IButton:
+					ppk.CommonSettingsVm.CFG.IButtonReader = elemReader;
+					break;
+				case ReaderType.Wiegand:
+					ppk.CommonSettingsVm.CFG.WiegandReader = elemReader;
+					break;
+			}
 		}
 
 		public static IEnumerable<AccessLevel> GetAccessLevels(Guid ppkId)

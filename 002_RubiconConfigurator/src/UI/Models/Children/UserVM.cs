@@ -317,7 +317,7 @@ namespace RubiconConfigurator.UI.Models.Children
 						"ReaderElement");
 				// The chosen reader is stored for the panel before the code is applied, even when
 				// no code was read.
-				TreeHelper.SetReader(PPKId, readerElement.Reader);
+				TreeHelper.SetReader(PPKId, readerInterface, readerElement.Reader);
 				switch (readerInterface)
 				{
 					case ReaderType.IButton:
