@@ -345,9 +345,7 @@ namespace RubiconConfigurator.UI.Models.Children
                     var script = TreeHelper.GetScript(PPKId, scr);
                     // Scripts no longer in the tree are skipped.
                     if (script == null) continue;
-                    // The link carries the panel's complex ID cast to 16 bits, inside the hardware
-                    // ID of the graph PPK device type.
-                    var link = new ScriptLink(script.FileID, new HID(NetDevType.PPK, (ushort)TreeHelper.GetPPKComplexID(PPKId)).ComplexID, "");
+                    var link = new ScriptLink(script.FileID, TreeHelper.GetPPKComplexID(PPKId), "");
                     AddChild(new TCOVM(link, PPKId));
                 }
                 RaisePropertyChanged("ScriptsCount");
