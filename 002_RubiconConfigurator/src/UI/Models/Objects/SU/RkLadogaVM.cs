@@ -199,13 +199,15 @@ namespace RubiconConfigurator.UI.Models.Objects.SU
         public string BindError { get; set; }
 
         /// <summary>
-        /// The view list is rebuilt from the configuration, but RkAddresses is not recalculated
-        /// here.
+        /// The view list and the free addresses are rebuilt from the configuration.
         /// </summary>
         protected override void OnUpdate()
         {
             RkDevices.Clear();
             RkDevices.AddRange(_cfg.Devices);
+            var range = Enumerable.Range(1, 31).Select(d=>(byte)d).Except(RkDevices.Select(d => d.Address));
+            RkAddresses = new SortedObservableCollection<byte>(range);
+            RaisePropertyChanged(nameof(RkAddresses));
         }
     }
 }
