@@ -145,7 +145,8 @@ namespace RubiconConfigurator.UI.Models
                     return initCtrl(RKLadogaCtrl);
                 case KD2VM kd2Device:
                     return initCtrl(KD2Ctrl);
-                // The panel as a line device: its own data and its two address wires, as a KA2 has.
+                // The panel as a line device: its own data and its two address wires; KA2Ctrl hides the
+                // wires' settings, which only a KA2 holds.
                 case NetPPKVM netPpk:
                     return initCtrl(KA2Ctrl);
                 default:
