@@ -164,6 +164,11 @@ namespace RubiconConfigurator.UI.Helpers
 
 		public static IEnumerable<AreaVM> GetAreas(Guid ppkId) => _ppks[ppkId].AreasVm.Children;
 
+		/// <summary>
+		/// The area holding a technical means; it is read, written and saved in that area's file.
+		/// </summary>
+		public static AreaVM GetAreaByTCOID(Guid ppkId, Guid tcoId) => GetAreas(ppkId).FirstOrDefault(a => a.ContainsChild(tcoId));
+
 		public static Script GetScript(Guid ppkId, ushort scriptId)
 		{
 			PPKVM ppk = _ppks[ppkId];

@@ -162,7 +162,7 @@ namespace RubiconConfigurator.UI.Models
             switch (this)
             {
                 case TCOVM _:
-                    TreeHelper.GetAreas(PPKId).FirstOrDefault(a => a.ContainsChild(ID))?.ReadConfiguration();
+                    TreeHelper.GetAreaByTCOID(PPKId, ID)?.ReadConfiguration();
                     return;
                 case Objects.Children.IpDeviceVM _:
                     TreeHelper.GetPPK(PPKId).EthernetVm.ReadIpDevicesCommand.Execute();
@@ -194,7 +194,7 @@ namespace RubiconConfigurator.UI.Models
                     await RubiconConnection.WriteNetDevice(netDevice.CFG, rs485);
                     break;
                 case TCOVM _:
-                    TreeHelper.GetAreas(PPKId).FirstOrDefault(a => a.ContainsChild(ID))?.WriteConfiguration();
+                    TreeHelper.GetAreaByTCOID(PPKId, ID)?.WriteConfiguration();
                     break;
                 default:
                     await RubiconConnection.WriteConfiguration(FileID, CFG);
@@ -305,7 +305,7 @@ namespace RubiconConfigurator.UI.Models
             }
             // a technical means has no file of its own: it is saved in its area's file
             else if (this is TCOVM)
-                TreeHelper.GetAreas(PPKId).FirstOrDefault(a => a.ContainsChild(ID))?.RaiseChanges();
+                TreeHelper.GetAreaByTCOID(PPKId, ID)?.RaiseChanges();
             else
             {
                 StateContext.ChangeState(ObjectState.NOTSAVED);
