@@ -73,11 +73,18 @@ namespace RubiconConfigurator.UI.Models.Objects.SU
         private void init()
         {
             RkDevices = new ObservableCollection<RkDevice>(_cfg.Devices);
-            // Only addresses 1 to 31 are offered, minus those already taken by devices in the
-            // configuration; with all 31 taken the list starts empty.
-            var range = Enumerable.Range(1, 31).Select(d=>(byte)d).Except(RkDevices.Select(d => d.Address));
-            RkAddresses = new SortedObservableCollection<byte>(range);
+            RkAddresses = freeAddresses();
             UpdateNameInDictionary();
+        }
+
+        /// <summary>
+        /// Only addresses 1 to 31 are offered, minus those already taken by devices in the
+        /// configuration; with all 31 taken the list is empty.
+        /// </summary>
+        private SortedObservableCollection<byte> freeAddresses()
+        {
+            var range = Enumerable.Range(1, 31).Select(d=>(byte)d).Except(RkDevices.Select(d => d.Address));
+            return new SortedObservableCollection<byte>(range);
         }
 
         private void showAddingDevicePopup()
@@ -205,8 +212,7 @@ namespace RubiconConfigurator.UI.Models.Objects.SU
         {
             RkDevices.Clear();
             RkDevices.AddRange(_cfg.Devices);
-            var range = Enumerable.Range(1, 31).Select(d=>(byte)d).Except(RkDevices.Select(d => d.Address));
-            RkAddresses = new SortedObservableCollection<byte>(range);
+            RkAddresses = freeAddresses();
             RaisePropertyChanged(nameof(RkAddresses));
         }
     }
