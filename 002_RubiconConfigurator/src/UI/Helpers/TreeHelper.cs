@@ -282,11 +282,16 @@ namespace RubiconConfigurator.UI.Helpers
 
 		/// <summary>
 		/// Empties both collections together so the dictionary and the tree stay in step; the
-		/// panels taken out stop handling EventService events.
+		/// panels taken out close their open connections and stop handling EventService events. A
+		/// panel that isn't connected is left alone, so a reload shows no connection error.
 		/// </summary>
 		public static void Clear()
 		{
-			foreach (PPKVM ppk in _ppks.Values) ppk.UnsubscribeEvents();
+			foreach (PPKVM ppk in _ppks.Values)
+			{
+				if (ppk.RubiconConnection.IsConnected) ppk.Disconnect();
+				ppk.UnsubscribeEvents();
+			}
 			_ppks.Clear();
 			RubiconObjects.Clear();
 		}
@@ -334,10 +339,12 @@ namespace RubiconConfigurator.UI.Helpers
 
 		/// <summary>
 		/// Removes from the tree first, while the dictionary entry is still there to look it up; an
-		/// unknown ID throws. The panel taken out stops handling EventService events.
+		/// unknown ID throws. The panel taken out closes its open connection and stops handling
+		/// EventService events.
 		/// </summary>
 		public static void Remove(Guid ppkId)
 		{
+			if (_ppks[ppkId].RubiconConnection.IsConnected) _ppks[ppkId].Disconnect();
 			_ppks[ppkId].UnsubscribeEvents();
 			RubiconObjects.Remove(_ppks[ppkId]);
 			_ppks.Remove(ppkId);

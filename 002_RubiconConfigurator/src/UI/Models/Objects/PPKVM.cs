@@ -714,6 +714,9 @@ namespace RubiconConfigurator.UI.Models.Objects
             {
                 _connectStateObservers.Add(observer);
             }
+            // A node made while the panel is connected learns the state now; later changes come
+            // from onConnected and onDisconnected.
+            observer.OnNext(Connected);
             return new cn(_connectStateObservers, observer);
         }
         #endregion
