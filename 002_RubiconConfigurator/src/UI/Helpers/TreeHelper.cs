@@ -282,16 +282,11 @@ namespace RubiconConfigurator.UI.Helpers
 
 		/// <summary>
 		/// Empties both collections together so the dictionary and the tree stay in step; the
-		/// panels taken out close their open connections and stop handling EventService events. A
-		/// panel that isn't connected is left alone, so a reload shows no connection error.
+		/// panels taken out close their open connections and stop handling EventService events.
 		/// </summary>
 		public static void Clear()
 		{
-			foreach (PPKVM ppk in _ppks.Values)
-			{
-				if (ppk.RubiconConnection.IsConnected) ppk.Disconnect();
-				ppk.UnsubscribeEvents();
-			}
+			foreach (PPKVM ppk in _ppks.Values) ppk.LeaveTree();
 			_ppks.Clear();
 			RubiconObjects.Clear();
 		}
@@ -344,8 +339,7 @@ namespace RubiconConfigurator.UI.Helpers
 		/// </summary>
 		public static void Remove(Guid ppkId)
 		{
-			if (_ppks[ppkId].RubiconConnection.IsConnected) _ppks[ppkId].Disconnect();
-			_ppks[ppkId].UnsubscribeEvents();
+			_ppks[ppkId].LeaveTree();
 			RubiconObjects.Remove(_ppks[ppkId]);
 			_ppks.Remove(ppkId);
 		}

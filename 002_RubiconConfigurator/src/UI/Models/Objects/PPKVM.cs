@@ -399,10 +399,13 @@ namespace RubiconConfigurator.UI.Models.Objects
         }
 
         /// <summary>
-        /// A panel taken out of the tree stops handling the events that init subscribed it to.
+        /// A panel taken out of the tree closes its open connection and stops handling the events
+        /// that init subscribed it to. A panel that isn't connected is left alone, so no
+        /// connection error shows.
         /// </summary>
-        internal void UnsubscribeEvents()
+        internal void LeaveTree()
         {
+            if (RubiconConnection.IsConnected) Disconnect();
             EventService.OnConnected -= onConnected;
             EventService.OnDisconnected -= onDisconnected;
             EventService.OnNewLogEvent -= onRaisedNewEvent;
