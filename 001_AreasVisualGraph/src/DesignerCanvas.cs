@@ -24,6 +24,11 @@ namespace AreasVisualGraph
         {
             if (d is DesignerCanvas canvas)
             {
+                if (e.OldValue is Vertex old)
+                {
+                    if (canvas.Vertex.Children.Contains(old)) old.Type = VertexType.Child;
+                    else if (canvas.Vertex.Parents.Contains(old)) old.Type = VertexType.Parent;
+                }
                 canvas.UpdateChildren();
             }
         }
