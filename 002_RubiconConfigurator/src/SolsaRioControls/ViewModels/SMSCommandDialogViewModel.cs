@@ -81,7 +81,7 @@ namespace SolsaRioControls.ViewModels
 			// Order matters: setting the area resets the device and command, so the device and
 			// then the command are restored after it.
 			SelectedArea = _areas.Find(a => a.AreaID.Equals(_smsCommand.Area.ID));
-			SelectedTCO = TCOs.FirstOrDefault(t => t.Value.ID.Equals(_smsCommand.TC.ID));
+			SelectedTCO = TCOs?.FirstOrDefault(t => t.Value.ID.Equals(_smsCommand.TC.ID));
 			SelectedCommand = _smsCommand.EvCode;
 
 			RaisePropertyChanged("Areas");
@@ -129,8 +129,15 @@ namespace SolsaRioControls.ViewModels
 				return false;
 			}
 
+			// A command whose area is gone opens with no area chosen.
+			if (SelectedArea == null)
+			{
+				MessageBox.Show("Выберите область", Title, MessageBoxButton.OK, MessageBoxImage.Warning);
+				return false;
+			}
+
 			// Validation also writes the chosen values into the SMSCommand; it only happens once
-			// both checks have passed.
+			// the checks have passed.
 			_smsCommand.Pattern = KeyWord;
 			_smsCommand.Area.ID = SelectedArea.AreaID;
 			// A device with no Value is treated as none, and both TC.ID and TC.ND are cleared.
