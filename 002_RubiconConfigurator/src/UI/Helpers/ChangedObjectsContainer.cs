@@ -105,7 +105,7 @@ namespace RubiconConfigurator.UI.Helpers
 		public void SaveChanges()
 		{
 			// Enumerates the keys without modifying the dictionary; it is cleared only after every
-			// panel is saved. HasUnsavedObjects is not reset here.
+			// panel is saved. HasUnsavedObjects is reset afterwards.
 			foreach(var ppk in _objects.Select(pair => pair.Key))
 			{
 				foreach(var o in _objects[ppk])
@@ -115,6 +115,7 @@ namespace RubiconConfigurator.UI.Helpers
 				}
 			}
 			_objects.Clear();
+			HasUnsavedObjects = false;
 		}
 
 		public void SaveChanges<T>(Guid ppk) where T : RubiconObjectBase
