@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Runtime.CompilerServices;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 
 namespace RubiconConfigurator.UI.Models
@@ -17,9 +18,49 @@ namespace RubiconConfigurator.UI.Models
 
         private PPKVM _ppk { get; }
 
+        private sealed class AddParamsBinder : SerializationBinder
+        {
+            private static readonly HashSet<string> _genericNames = new HashSet<string>
+            {
+                "System.Collections.Generic.Dictionary`2",
+                "System.Collections.Generic.KeyValuePair`2",
+                "System.Collections.Generic.List`1",
+                "System.Collections.Generic.GenericEqualityComparer`1",
+                "System.Collections.Generic.ObjectEqualityComparer`1",
+                "System.Collections.Generic.EnumEqualityComparer`1",
+            };
+
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                var type = Type.GetType(typeName + ", " + assemblyName);
+                if (type == null || !isAllowed(type))
+                    throw new SerializationException(typeName);
+                return type;
+            }
+
+            private static bool isAllowed(Type type)
+            {
+                if (type.IsArray)
+                    return isAllowed(type.GetElementType());
+                if (type.IsGenericType)
+                {
+                    var def = type.GetGenericTypeDefinition();
+                    if (def.Assembly != typeof(Dictionary<,>).Assembly || !_genericNames.Contains(def.FullName))
+                        return false;
+                    foreach (var arg in type.GetGenericArguments())
+                        if (!isAllowed(arg))
+                            return false;
+                    return true;
+                }
+                return type.IsPrimitive || type.IsEnum || type == typeof(object) || type == typeof(string) || type == typeof(decimal)
+                    || type == typeof(DateTime) || type == typeof(TimeSpan) || type == typeof(Guid)
+                    || type == typeof(SolsaRio.RequestStructs.SUVersion) || type.Assembly == typeof(AdditionalParamsManager).Assembly;
+            }
+        }
+
         public AdditionalParamsManager(PPKVM ppk)
         {
-            _binaryFormatter = new BinaryFormatter();
+            _binaryFormatter = new BinaryFormatter { Binder = new AddParamsBinder() };
             _ppk = ppk;
             try
             {
