@@ -441,8 +441,9 @@ namespace RubiconConfigurator.UI.Models.Children
             if (SelectedInstruction == null)
                 return;
 
-            // This reorders only the displayed collection; CFG.Instructions keeps its order.
+            // The displayed collection and CFG.Instructions are reordered in step.
             var ind = Instructions.IndexOf(SelectedInstruction);
+            var moved = SelectedInstruction.Instruction;
 
             switch (direction)
             {
@@ -452,12 +453,16 @@ namespace RubiconConfigurator.UI.Models.Children
                     if (ind == 0)
                         return;
                     Instructions.Move(ind, ind - 1);
+                    CFG.Instructions.Remove(moved);
+                    CFG.Instructions.Insert(ind - 1, moved);
                     break;
 
                 case "Down":
                     if (ind == Instructions.Count - 1)
                         return;
                     Instructions.Move(ind, ind + 1);
+                    CFG.Instructions.Remove(moved);
+                    CFG.Instructions.Insert(ind + 1, moved);
                     break;
             }
 
