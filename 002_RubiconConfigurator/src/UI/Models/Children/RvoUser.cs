@@ -272,7 +272,7 @@ namespace RubiconConfigurator.UI.Models.Children
 
             // The view entry is removed first. The record is changed and flagged only if it held
             // this level.
-            if (!CFG.AccessLevels.Contains(al.FullId))
+            if (!CFG.AccessLevels.Contains((ushort)al.ID))
                 return;
 
             CFG.AccessLevels.Remove((ushort)al.ID);
@@ -331,9 +331,11 @@ namespace RubiconConfigurator.UI.Models.Children
 
                 var rParams = res.Parameters.GetValue<CardReaderDialogViewModel.SelectedReaderElement>("ReaderElement");
 
-                // The chosen reader is stored as the Wiegand reader even when reading an iButton
-                // key.
-                PPK.CommonSettings.CFG.WiegandReader = rParams.Reader;
+                // The chosen reader is stored as the reader for the interface being read.
+                if (readerInterface == ReaderSettings.IBUTTON)
+                    PPK.CommonSettings.CFG.IButtonReader = rParams.Reader;
+                else
+                    PPK.CommonSettings.CFG.WiegandReader = rParams.Reader;
                 switch (readerInterface)
                 {
                     case ReaderSettings.WIEGAND:
