@@ -515,11 +515,11 @@ namespace RubiconConfigurator.UI.Models.Objects
             if (CFG.IsCompareConfig)
             {
                 _logger.Trace("Start to read files");
-                // Files are read only when comparison is on; a failure while showing differences
-                // is logged and connecting goes on.
-                var list = await RubiconConnection.ReadRubiconFiles(1, ushort.MaxValue);
-                _logger.Trace("Files read");
+                // Files are read only when comparison is on; a failure while reading or showing
+                // differences is logged and connecting goes on.
                 try {
+                    var list = await RubiconConnection.ReadRubiconFiles(1, ushort.MaxValue);
+                    _logger.Trace("Files read");
                     Utils.ShowConfigurationDifferences(this, list);
                 } catch (Exception e) {
                     _logger.Warn("ShowConfigurationDifferences " + e.Message);
