@@ -84,8 +84,9 @@ namespace RubiconConfigurator.UI.Models
 			// time-zone nodes.
 			ClearChilds();
 			CFG = this.GetInitCFG<Calendar>(cfg);
-			foreach (var child in CFG?.TimeZones)
-				AddChild(new RvoTimeZone(child, this));
+			if (CFG != null)
+				foreach (var child in CFG.TimeZones)
+					AddChild(new RvoTimeZone(child, this));
 		}
 
 		public override object Clone() {
