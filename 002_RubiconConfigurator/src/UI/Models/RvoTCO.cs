@@ -161,6 +161,11 @@ namespace RubiconConfigurator.UI.Models
         {
             // Any config that is not a TCO makes CFG null here.
             CFG = cfg as TCO;
+            if (CFG != null)
+            {
+                tmpAdditionalParams = CFG.AdditionParams;
+                initAditionalParams();
+            }
             RaisePropertyChanged("SelectedUsecase");
         }
 
