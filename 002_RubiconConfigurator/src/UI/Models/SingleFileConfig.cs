@@ -167,7 +167,13 @@ namespace RubiconConfigurator.UI.Models
                 ChangedObjects.Remove(PPK, this);
             }
 
-            await PPK.RubiconConnection.WriteConfiguration(GetID(), CFG);
+            var resp = await PPK.RubiconConnection.WriteConfiguration(GetID(), CFG);
+            // A missing or failed response leaves the node saved locally but not written.
+            if (resp == null || !resp.IsSuccessful)
+            {
+                StateContext.ChangeState(ObjectState.SAVEDNOTWRITED);
+                return;
+            }
             StateContext.ChangeState(ObjectState.SAVED_WRITED);
         }
 
