@@ -42,6 +42,11 @@ namespace RubiconConfigurator.UI.ViewModels
         /// </summary>
         private readonly Dictionary<AreaVM, List<TCOVM>> _tcoDictionary = new Dictionary<AreaVM, List<TCOVM>>();
 
+        /// <summary>
+        /// The TCOVM queued for each checked element, so unchecking removes that exact item.
+        /// </summary>
+        private readonly Dictionary<CheckableElement, TCOVM> _checkedTCOs = new Dictionary<CheckableElement, TCOVM>();
+
         #region Properties
 
         private Guid _ppkid;
@@ -414,13 +419,18 @@ namespace RubiconConfigurator.UI.ViewModels
                 }
 
                 TCOs.Add(tco);
+                _checkedTCOs[obj] = tco;
                 RaisePropertyChanged(nameof(_canClose));
             }
             else
             {
-                // The first item with an equal name is removed. If no item matches, null reaches
-                // removeTCO, where Remove(null) does nothing.
-                TCOVM tco = TCOs.FirstOrDefault(t => t.Name.Equals(obj.Name));
+                // The item queued for this element is removed; without one, the first item with an
+                // equal name is used. If no item matches, null reaches removeTCO, where
+                // Remove(null) does nothing.
+                TCOVM tco = _checkedTCOs.TryGetValue(obj, out TCOVM mapped)
+                    ? mapped
+                    : TCOs.FirstOrDefault(t => t.Name.Equals(obj.Name));
+                _checkedTCOs.Remove(obj);
                 removeTCO(tco);
                 RaisePropertyChanged(nameof(_canClose));
 
@@ -435,6 +445,7 @@ namespace RubiconConfigurator.UI.ViewModels
         private void removeTCO(TCOVM tco)
         {
             TCOs.Remove(tco);
+            RaisePropertyChanged(nameof(_canClose));
             if (MultiAreaSelectMode == TCOSelectMode.Script)
             {
                 GridVisibility = Visibility.Visible;
