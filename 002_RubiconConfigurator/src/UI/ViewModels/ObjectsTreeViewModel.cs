@@ -55,7 +55,7 @@ namespace RubiconConfigurator.UI.ViewModels
 
         public DelegateCommand<RubiconVisualObjectBase> SelectionChanged { get; set; }
 
-        public DelegateCommand CheckConfigurationCommand => _checkConfiguration ?? (_checkConfiguration = new DelegateCommand(checkConfiguration, canCheckConfiguration));
+        public DelegateCommand CheckConfigurationCommand => _checkConfiguration ?? (_checkConfiguration = new DelegateCommand(checkConfiguration, canCheckConfiguration).ObservesProperty(() => Selected));
 
         private ConfigValidator Validator => _validator ?? (_validator = _container.Resolve<ConfigValidator>());
 
