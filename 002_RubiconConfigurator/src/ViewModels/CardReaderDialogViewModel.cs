@@ -179,6 +179,7 @@ namespace RubiconConfigurator.ViewModels
 			_threadWaiting = new Thread(Waiting);
 			// Listening starts before the waiting thread, so a code that arrives early still gets
 			// through.
+			stopListening();
 			listen();
 			_threadWaiting.Start();
 		}
