@@ -107,28 +107,35 @@ namespace RubiconConfigurator.ViewModels
             _tokenSource = new CancellationTokenSource();
             // Checks every value of CompareCondition in enum order, one at a time, so rows appear
             // in the list progressively rather than all at once.
-            foreach (var condition in Enumerable.OfType<CompareCondition>(Enum.GetValues(typeof(CompareCondition))))
+            try
             {
-                // The count and the limit are computed off the UI thread; the token only prevents
-                // tasks that have not started yet, so a check already running still completes.
-                var ppkParam = await Task.Run(() =>
+                foreach (var condition in Enumerable.OfType<CompareCondition>(Enum.GetValues(typeof(CompareCondition))))
                 {
-                    var curParam = counter(condition);
-                    var maxParam = RubiconManager.GetMax(_targetVersion, condition);
-                    return new ConditionView
+                    // The count and the limit are computed off the UI thread; the token only prevents
+                    // tasks that have not started yet, so a check already running still completes.
+                    var ppkParam = await Task.Run(() =>
                     {
-                        IsSuccess = maxParam >= curParam,
-                        Name = condition.GetString(),
-                        ErrorInfo = RubiconManager.GetConvertConditionDescription(condition, _targetVersion, curParam, maxParam)
-                    };
-                }, _tokenSource.Token);
+                        var curParam = counter(condition);
+                        var maxParam = RubiconManager.GetMax(_targetVersion, condition);
+                        return new ConditionView
+                        {
+                            IsSuccess = maxParam >= curParam,
+                            Name = condition.GetString(),
+                            ErrorInfo = RubiconManager.GetConvertConditionDescription(condition, _targetVersion, curParam, maxParam)
+                        };
+                    }, _tokenSource.Token);
 
-                // The collection is bound to the view, so items are added through the dispatcher
-                // rather than from the worker thread.
-                await AppDispatcher.InvokeAsync(() =>
-                {
-                    CheckableParams.Add(ppkParam);
-                });
+                    // The collection is bound to the view, so items are added through the dispatcher
+                    // rather than from the worker thread.
+                    await AppDispatcher.InvokeAsync(() =>
+                    {
+                        CheckableParams.Add(ppkParam);
+                    });
+                }
+            }
+            catch (OperationCanceledException)
+            {
+                return;
             }
 
             // Set only after every condition was checked; it raises no change notification, so
