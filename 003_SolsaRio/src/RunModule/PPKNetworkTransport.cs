@@ -58,7 +58,7 @@ namespace RunModule
             }
             _connectionThread = null;
 
-            if (_socket != null && _socket.Connected)
+            if (_socket != null)
             {
                 _socket.Close();
             }
