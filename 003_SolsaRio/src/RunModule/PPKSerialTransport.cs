@@ -116,6 +116,8 @@ namespace RunModule
             }
 
             // Цикл обмена.
+            try
+            {
             while (_connectFlag)
             {
                 // Читаем ответ прибора.
@@ -176,6 +178,16 @@ namespace RunModule
 
                 // Базовый запрос.
                 sendDefaultRequest();
+            }
+            }
+            catch (Exception e)
+            {
+                // Stop clears _connectFlag first, so only a port failure is reported here.
+                if (_connectFlag)
+                {
+                    _isReady = false;
+                    raiseChannelFailed(string.Format("{0}:{1} ({2})", _connectionParams.PPKComPort, _connectionParams.PPKBaudRate, e.Message));
+                }
             }
         }
 
