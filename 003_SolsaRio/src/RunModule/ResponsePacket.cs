@@ -100,6 +100,7 @@ namespace RunModule
 					if (b != 0x00)
 					{
 						state = ParseState.Initial;
+						testSource.Insert(0, blackHole.Value);
 						blackHole = null;
 						continue;
 					}
@@ -172,7 +173,7 @@ namespace RunModule
 					if (calcedCrc != crc)
 					{
 						state = ParseState.Initial;
-						break;
+						continue;
 					}
 					// Data layout: state word, command, 2-byte return code, then payload. A frame
 					// with length under 4 throws here instead of returning false.
@@ -205,7 +206,7 @@ namespace RunModule
 			{
 				source.RemoveAt(0);
 			}
-			if (source.Last() == PACKET_START_STOP_EX || source.Last() == PACKET_START_STOP_EX_2)
+			if (source.Count > 0 && (source.Last() == PACKET_START_STOP_EX || source.Last() == PACKET_START_STOP_EX_2))
 			{
 				source.RemoveAt(source.Count - 1);
 			}
