@@ -144,7 +144,7 @@ namespace RunModule
 					_isReady = true;
 					raiseChannelOpened(_connectionParams.PPKComPort + ":" + _connectionParams.PPKBaudRate);
 				}
-				catch (System.IO.IOException)
+				catch (Exception ex) when (ex is System.IO.IOException || ex is UnauthorizedAccessException)
 				{
 					Thread.Sleep(1000);
 					if (_isReady == null || _isReady.Value)
@@ -177,7 +177,7 @@ namespace RunModule
 						continue;
 					}
 					var requestTask = _interceptTask;
-					while (requestTask != null)
+					while (requestTask != null && !requestTask.Task.IsCompleted)
 					{
 						if (!_connectFlag)
 						{
