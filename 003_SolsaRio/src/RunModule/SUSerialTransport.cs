@@ -92,7 +92,7 @@ namespace RunModule
                     _isReady = true;
                     raiseChannelOpened(string.Format("{0}:{1}", _connectionParams.PPKComPort, _connectionParams.PPKBaudRate));
                 }
-                catch (IOException)
+                catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
                 {
                     Thread.Sleep(1000);
                     if (!_isReady.HasValue || _isReady.Value)
