@@ -329,7 +329,7 @@ namespace SolsaRio.Configurations.Users
     /// </summary>
     public override byte[] GetData()
     {
-      var alCount = AccessLevels.Count;
+      var alCount = Math.Min(AccessLevels.Count, 7);
       // Example: 2 one-byte levels and a PIN give 5 + 4 + 2 = 11 bytes; with two-byte levels, 13.
       var len = DATALENGTH + getAttributeSizes() + alCount;
 			if (TwoByteAccessLevels)
@@ -341,8 +341,8 @@ namespace SolsaRio.Configurations.Users
       offset += 1;
       BitConverter.GetBytes(Number).CopyTo(buf, offset);
       offset += 2;
-      // Low 3 bits of the flags carry the access-level count, capped at 7, while all levels are
-      // still written below; more than 7 levels make the count disagree with the body.
+      // Low 3 bits of the flags carry the access-level count, capped at 7, and only that many
+      // levels are written below so the count matches the body.
       BitConverter.GetBytes((ushort)getFlags()).CopyTo(buf, offset);
       offset += 2;
       for (var i = 0; i < alCount; i++)
