@@ -197,9 +197,9 @@ namespace SolsaRio
             // packed time fills bytes 2 to 5.
             BitConverter.GetBytes(Clock.PackTime(dateTime)).CopyTo(data, 2);
             var ret = await Transport.SetSystemTime(data);
-            // Only a missing response counts as failure here. A non-zero return code is still
-            // reported as success.
-            return ret == null ? new CmdResponce(false, "Ошибка") : new CmdResponce(true, null);
+            // A missing response or a non-zero return code counts as failure here.
+            if (ret == null) { return new CmdResponce(false, "Ошибка"); }
+            return (ushort)ret.ReturnCode != 0 ? new CmdResponce(false, ret.ReturnCode.GetString()) : new CmdResponce(true, null);
         }
 
         public async Task<ICmdResponce> WriteUser(User user)
@@ -266,7 +266,8 @@ namespace SolsaRio
             data[6] = (byte)cmd;
             BitConverter.GetBytes(userID).CopyTo(data, 8);
             var response = await Transport.SendCommand(data);
-            return response == null ? new CmdResponce(false, "Ошибка при отправке команды") : new CmdResponce(true, null);
+            if (response == null) { return new CmdResponce(false, "Ошибка при отправке команды"); }
+            return (ushort)response.ReturnCode != 0 ? new CmdResponce(false, response.ReturnCode.GetString()) : new CmdResponce(true, null);
         }
 
         /// <summary>
@@ -308,9 +309,8 @@ namespace SolsaRio
                 ShowProgress($"{name} - {SolsaRio.Properties.Resources.WriteError}", 100, SolsaRio.Enums.MsgType.Error);
             }
 
-            // Success is returned whatever write produced. The outcome only shows up in the
-            // progress message.
-            return new CmdResponce(true, null);
+            // The outcome of write is shown in the progress message and returned to the caller.
+            return string.IsNullOrEmpty(result) ? new CmdResponce(true, null) : new CmdResponce(false, result);
         }
 
         /// <summary>
@@ -367,17 +367,19 @@ namespace SolsaRio
                 ShowProgress($"{name} - {SolsaRio.Properties.Resources.WriteCompleted}", 100, SolsaRio.Enums.MsgType.Info);
             }
 
+            var error = _errors.Values.FirstOrDefault();
             _errors.Clear();
 
-            return new CmdResponce(true, null);
+            return error == null ? new CmdResponce(true, null) : new CmdResponce(false, error);
         }
 
         public async Task<ICmdResponce> RemoveNetDevice(ushort cfgFileId, RS485Settings cfg)
         {
             var resultSU = await this.RemoveConfiguration((FileIDS)cfgFileId);
             var resultRs = await this.write(cfg.GetFilePack());
-            // Only the result of the removal is returned. The result of rewriting the RS485
-            // settings is discarded.
+            // A failure to rewrite the RS485 settings is returned; otherwise the result of the
+            // removal is returned.
+            if (!string.IsNullOrEmpty(resultRs)) { return new CmdResponce(false, resultRs); }
             return resultSU;
         }
 
@@ -385,6 +387,7 @@ namespace SolsaRio
         {
             var resultSU = await WriteConfiguration<NetDevice>((FileIDS)cfg.FileID, cfg);
             var resultRs = await this.write(rs485Cfg.GetFilePack());
+            if (!string.IsNullOrEmpty(resultRs)) { return new CmdResponce(false, resultRs); }
             return resultSU;
         }
 
@@ -410,24 +413,34 @@ namespace SolsaRio
             if (count == 0) { return new CmdResponce(false, "Файлы отсутствуют"); }
             int delta = 100 / count;
             int percent = 0;
+            string error = null;
             foreach (var file in files)
             {
-                await removeConfiguration((FileIDS)file.ID, percent += delta);
+                var fileError = await removeConfiguration((FileIDS)file.ID, percent += delta);
+                if (!string.IsNullOrEmpty(fileError)) { error = fileError; }
             }
             ShowProgress("Удаление завершено", 100, SolsaRio.Enums.MsgType.Info);
-            return new CmdResponce(true, null);
+            return error == null ? new CmdResponce(true, null) : new CmdResponce(false, error);
         }
 
         public async Task<ICmdResponce> WriteConfiguration(RubiconConfigInfo rc)
         {
             var configs = rc.GetConfigsList().GetFilePacks().ToList();
-            // An empty configuration list throws a DivideByZeroException here.
+            // An empty configuration list is rejected before the division.
+            if (configs.Count == 0) { return new CmdResponce(false, "Отсутствуют данные для сохранения"); }
             int delta = 100 / configs.Count;
             int percent = 0;
+            string error = null;
             foreach (IFilepackable file in configs)
             {
                 ShowProgress($"{file.Description} - {SolsaRio.Properties.Resources.Writing}", percent += delta, SolsaRio.Enums.MsgType.Info);
-                await write(file);
+                var fileError = await write(file);
+                if (!string.IsNullOrEmpty(fileError)) { error = fileError; }
+            }
+            if (error != null)
+            {
+                ShowProgress(SolsaRio.Properties.Resources.WriteCompletedWithErrors, 100, SolsaRio.Enums.MsgType.Warning);
+                return new CmdResponce(false, error);
             }
             ShowProgress("Запись конфигурации завершена", 100, SolsaRio.Enums.MsgType.Info);
             return new CmdResponce(true, null);
@@ -551,9 +564,9 @@ namespace SolsaRio
                     actionProgress(lastValue, $"Идет удаление устройства с адреса: {address}.");
                 }
             }
-            // When the stop command fails, _bindProcess was never set, so this branch turns that
-            // failure into OK.
-            if (!_bindProcess)
+            // When the stop command fails, its failure is kept; only a cancelled remove is
+            // turned into OK.
+            if (!_bindProcess && result != null && (ushort)result.ReturnCode == 0)
             {
                 returnCode = ReturnCodes.OK;
             }
@@ -596,7 +609,7 @@ namespace SolsaRio
                     actionProgress(lastValue, $"Идет очищение всей конфигурации устройства.");
                 }
             }
-            if (!_bindProcess)
+            if (!_bindProcess && (ushort)result.ReturnCode == 0)
             {
                 returnCode = ReturnCodes.OK;
             }
@@ -676,15 +689,17 @@ namespace SolsaRio
                     var configsNecessary = (await this.ReadFiles(from, to)).ToList();
                     if (configsNecessary.Count == 0) { return string.Empty; }
                     var delta = 100 / configsNecessary.Count;
+                    string groupError = null;
                     foreach (RubiconFileInfo file in configsNecessary)
                     {
                         ShowProgress($"{file.ID} {SolsaRio.Properties.Resources.Deleting}", percent += delta, SolsaRio.Enums.MsgType.Info);
                         // The percent passed to the nested call is not used by the default branch.
                         // percent also advances twice per file here.
-                        await this.removeConfiguration((FileIDS)file.ID, percent);
+                        var fileError = await this.removeConfiguration((FileIDS)file.ID, percent);
+                        if (!string.IsNullOrEmpty(fileError)) { groupError = fileError; }
                         percent += delta;
                     }
-                    return string.Empty;
+                    return groupError ?? string.Empty;
 
                 default:
                     var ret = await Transport.RemoveFile(BitConverter.GetBytes((ushort)fileID));
