@@ -320,7 +320,7 @@ namespace SolsaRio.Extensions
                 case CMDCODE.FIRECODE_STOP_EXTINGUICHING: return "Отмена пуска пожаротушения";
                 case CMDCODE.FIRECODE_FALSESTART_EXTINGUISHING: return "Ложное срабатывание установки пожаротушения";
                 case CMDCODE.EVCODE_TECH_SIGNAL_ON: return "Включить технологичексие выходы";
-                case CMDCODE.EVCODE_TECH_SIGNAL_OFF: return "Включить технологичексие входы";
+                case CMDCODE.EVCODE_TECH_SIGNAL_OFF: return "Выключить технологичексие выходы";
                 case CMDCODE.CMDCODE_ON_SIRENS: return "Включить звуковое оповещение";
                 case CMDCODE.CMDCODE_OFF_SIRENS: return "Отключить звуковое оповещение";
                 case CMDCODE.FIND_ON: return "Включить световую индикацию";
