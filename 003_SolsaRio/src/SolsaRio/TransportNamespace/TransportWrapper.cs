@@ -133,13 +133,15 @@ namespace SolsaRio.TransportNamespace
                     }
                     var versionResponce = await GetVersion();
                     if (versionResponce == null || versionResponce.ReturnCode != ReturnCodes.RESULT_OK) {
-                        Connect();
+                        if (_listenAlive)
+                            Connect();
                         await Task.Delay(1000);
                         continue;
                     }
                     var dtResponce = await GetSystemTime(new byte[] { 5, 1 });
                     if (dtResponce==null || dtResponce.ReturnCode != ReturnCodes.RESULT_OK) {
-                        Connect();
+                        if (_listenAlive)
+                            Connect();
                         await Task.Delay(1000);
                         continue;
                     }
@@ -162,7 +164,9 @@ namespace SolsaRio.TransportNamespace
                 else {
                     var stateResponse = await GetState();
                     if (stateResponse == null || stateResponse.ReturnCode != ReturnCodes.RESULT_OK) {
-                        Connect();
+                        connected = false;
+                        if (_listenAlive)
+                            Connect();
                         await Task.Delay(1000);
                         continue;
                     }
@@ -173,7 +177,8 @@ namespace SolsaRio.TransportNamespace
                     if (STATE_WORD.HasFlag(StateWord.SERIAL_SEARCH_RUNNING))
                         if (!await getSerials()) {
                             connected = false;
-                            Connect();
+                            if (_listenAlive)
+                                Connect();
                             await Task.Delay(1000);
                             continue;
                         }
@@ -190,14 +195,16 @@ namespace SolsaRio.TransportNamespace
                     if (STATE_WORD.HasFlag(StateWord.NEW_STATUSES))
                         if (!await parseStatuses()) {
                             connected = false;
-                            Connect();
+                            if (_listenAlive)
+                                Connect();
                             await Task.Delay(1000);
                             continue;
                         }
                     if (STATE_WORD.HasFlag(StateWord.PROTOCOL))
                         if (!await parseEvents()) {
                             connected = false;
-                            Connect();
+                            if (_listenAlive)
+                                Connect();
                             await Task.Delay(1000);
                             continue;
                         }
@@ -416,12 +423,17 @@ namespace SolsaRio.TransportNamespace
 
         #region IDisposable
         /// <summary>
-        /// Disconnect runs only when the channel is open. Handlers are detached either way, and
-        /// using the object after this throws NullReferenceException.
+        /// Disconnect runs when the channel is open; otherwise the listener and the transport are
+        /// stopped. Handlers are detached either way, and using the object after this throws
+        /// NullReferenceException.
         /// </summary>
         public void Dispose() {
             if (Connected)
                 Disconnect();
+            else {
+                stopListen();
+                _rbcTransport.Stop();
+            }
             _rbcTransport.OnChannelClosed -= this._ethernet_OnChannelClosed;
             _rbcTransport.OnChannelFailed -= this._ethernet_OnChannelFailed;
             _rbcTransport.OnChannelOpened -= this._ethernet_OnChannelOpened;
