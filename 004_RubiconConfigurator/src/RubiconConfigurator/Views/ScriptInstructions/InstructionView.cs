@@ -227,6 +227,12 @@ namespace RubiconConfigurator.Views.ScriptInstructions
                     Script = InstructionInstance.Ndid.ID;
                     ArgType = InstructionInstance.ArgType;
                     Label = InstructionInstance.Label.ToString();
+                    // A variable argument of ExecuteScript is packed into NdidOper as in the VAR case.
+                    if ((CMDCODE) Action == CMDCODE.ExecuteScript && ArgType == ArgumentType.Variable)
+                    {
+                        ArgumentVarType = (ushort) (InstructionInstance.NdidOper.ID >> 8);
+                        Label = ((byte) InstructionInstance.NdidOper.ID).ToString();
+                    }
                     break;
             }
         }
