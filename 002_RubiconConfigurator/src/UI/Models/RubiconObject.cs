@@ -85,8 +85,9 @@ namespace RubiconConfigurator.UI.Models
                 App.ChangedObjects.SaveChanges(PPKId);
 
             await RubiconConnection.WriteConfiguration(FileID, Configs);
-            await RubiconConnection.WriteConfiguration(FileID, CFG);
-            StateContext.ChangeState(ObjectState.SAVED_WRITED);
+            var written = await RubiconConnection.WriteConfiguration(FileID, CFG);
+            // A write the panel refuses leaves the object saved locally but not written.
+            StateContext.ChangeState(written.IsSuccessful ? ObjectState.SAVED_WRITED : ObjectState.SAVEDNOTWRITED);
         }
 
         /// <summary>
@@ -187,21 +188,23 @@ namespace RubiconConfigurator.UI.Models
 
             // Network devices are written together with the panel's RS485 settings and a technical
             // means with its area; every other type is written by its FileID.
+            ICmdResponce written = null;
             switch (this)
             {
                 case NetDeviceVM netDevice:
                     var rs485 = TreeHelper.GetRS485CFG(PPKId);
-                    await RubiconConnection.WriteNetDevice(netDevice.CFG, rs485);
+                    written = await RubiconConnection.WriteNetDevice(netDevice.CFG, rs485);
                     break;
                 case TCOVM _:
                     TreeHelper.GetAreaByTCOID(PPKId, ID)?.WriteConfiguration();
                     break;
                 default:
-                    await RubiconConnection.WriteConfiguration(FileID, CFG);
+                    written = await RubiconConnection.WriteConfiguration(FileID, CFG);
                     break;
             }
 
-            StateContext.ChangeState(ObjectState.SAVED_WRITED);
+            // A write the panel refuses leaves the node saved locally but not written.
+            StateContext.ChangeState(written?.IsSuccessful == false ? ObjectState.SAVEDNOTWRITED : ObjectState.SAVED_WRITED);
         }
 
         public override void Save(bool changeState = true)
