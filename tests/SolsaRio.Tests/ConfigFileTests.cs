@@ -54,19 +54,25 @@ namespace SolsaRio.Tests
             var admin = new User(1) { Name = "Иванов", PinCode = 1234, PhoneNumber = 79001234567 };
             admin.AccessLevels.Add(2);
             var guard = new User(7) { TouchMemory = 0x0100000012345678, Wiegand = 0x0A1234 };
+            // The record's flags count at most 7 access levels.
+            var chief = new User(9) { Name = "Смирнов", PinCode = 2468 };
+            chief.AccessLevels.AddRange(new ushort[] { 1, 2, 3, 4, 5, 6, 7, 8 });
 
-            var saved = image(new UserDBFile(new[] { admin, guard }), out var name);
+            var saved = image(new UserDBFile(new[] { admin, guard, chief }), out var name);
             var file = new UserDBFile(saved);
 
             Assert.Equal("1040.rcf", name);
             Assert.Equal(saved, image(file));
-            Assert.Equal(new ushort[] { 1, 7 }, file.Users.Select(u => u.Number));
+            Assert.Equal(new ushort[] { 1, 7, 9 }, file.Users.Select(u => u.Number));
             Assert.Equal("Иванов", file.Users[0].Name);
             Assert.Equal(1234u, file.Users[0].PinCode);
             Assert.Equal(79001234567ul, file.Users[0].PhoneNumber);
             Assert.Equal(new ushort[] { 2 }, file.Users[0].AccessLevels);
             Assert.Equal(0x0100000012345678ul, file.Users[1].TouchMemory);
             Assert.Equal(0x0A1234u, file.Users[1].Wiegand);
+            Assert.Equal(new ushort[] { 1, 2, 3, 4, 5, 6, 7 }, file.Users[2].AccessLevels);
+            Assert.Equal(2468u, file.Users[2].PinCode);
+            Assert.Equal("Смирнов", file.Users[2].Name);
         }
 
         [Fact]

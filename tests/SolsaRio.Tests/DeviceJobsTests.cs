@@ -342,6 +342,13 @@ namespace SolsaRio.Tests
             await ladoga.AsyncErase(connection, (p, t) => { }, (ok, error) => outcome.Add((ok, error)));
             Assert.Equal((true, (string)null), outcome.Take());
             Assert.Empty(((RkLadoga)(await connection.Read.OneNetDevice((FileIDS)0x5004)).Result).Devices);
+
+            // A controller the panel lacks refuses the stop sent first, and that refusal is the outcome.
+            var missing = new RkLadoga { SerialNumber = 6, FileID = 0x5005 };
+            await missing.RemoveDeviceAsync(3, connection, (p, t) => { }, (ok, error) => outcome.Add((ok, error)));
+            Assert.False(outcome.Take().Item1);
+            await missing.AsyncErase(connection, (p, t) => { }, (ok, error) => outcome.Add((ok, error)));
+            Assert.False(outcome.Take().Item1);
         }
 
         #endregion
