@@ -159,6 +159,8 @@ namespace RunModule
 
 			// The port is polled: after each answer, pending caller requests are sent in turn,
 			// then a GETSTATUS keeps the exchange going.
+			try
+			{
 			while (_connectFlag)
 			{
 				ResponsePacket answer;
@@ -198,6 +200,16 @@ namespace RunModule
 						requestTask = _interceptTask;
 					}
 					sendDefaultRequest();
+				}
+			}
+			}
+			catch (Exception)
+			{
+				// Stop clears _connectFlag first, so only a port failure is reported here.
+				if (_connectFlag)
+				{
+					_isReady = false;
+					raiseChannelFailed(_connectionParams.PPKComPort + ":" + _connectionParams.PPKBaudRate);
 				}
 			}
 		}
