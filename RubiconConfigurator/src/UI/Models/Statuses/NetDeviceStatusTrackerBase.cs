@@ -1,65 +1,68 @@
-using RubiconConfigurator.UI.Statuses;
+using RubiconConfigurator.UI.Models.Objects;
 using RubiconConfigurator.UI.Models.Objects.SU;
-using SolsaRio;
-using SolsaRio.Configurations;
+using RubiconConfigurator.UI.Statuses;
 using SolsaRio.Data;
 using SolsaRio.Enums;
 using SolsaRio.Extensions;
+using System;
 
 namespace RubiconConfigurator.UI.Models.Statuses
 {
-    /// <summary>
-    /// Менеджер статусов, описывает возможные состояния и их представления
-    /// </summary>
-    internal class NetDeviceStatusTrackerBase<T> : StatusTrackerBase<NetDeviceVM> where T : ConfigObjectBase
+    class NetDeviceStatusTrackerBase:StatusTrackerBase<RvoSU>
     {
-        public NetDeviceStatusTrackerBase(NetDeviceVM visualObject) : base(visualObject)
-        { }
+        public NetDeviceStatusTrackerBase(RvoSU visualObject) : base(visualObject)
+        {
+        }
 
-        /// <summary>
-        /// Only the trouble state affects the icon; a lost connection has its own icon, separate
-        /// from other faults.
-        /// </summary>
         protected override string GetImage()
         {
-            switch (Status.TroubleState)
+            // NO_RESPONSE gets its own disconnected icon. Every other trouble state shares the
+            // fault icon.
+            if (Status.TroubleState != TroubleState.NO_TROUBLE)
             {
-                case TroubleState.NORM:
-                    return "Rs485DeviceNorm.png";
-                case TroubleState.LOSTCONNECTION: return "Rs485DeviceDisconnected.png"; 
-                default: return "Rs485DeviceFault.png";
+                if (Status.TroubleState == TroubleState.NO_RESPONSE)
+                    return "..\\Images\\Rs485DeviceDisconnected.png";
+
+                return "..\\Images\\Rs485DeviceFault.png";
             }
+
+            return "..\\Images\\Rs485DeviceNorm.png";
         }
 
         protected override string GetHint()
         {
-            string state = "";
-            if (Status.ErrorStatus) return "Ошибка конфигурации (попробуйте записать сетевое устройство)";
-            // Trouble values other than the three listed add nothing, so the hint can still read
-            // "Норма".
-            if (Status.TroubleState != TroubleState.NORM)
+            // hint starts empty, so the separator below is never added. At most one trouble word
+            // appears.
+            string hint = "";
+            // A configuration error hides every other state.
+            if (Status.ErrorStatus)
+                return "Ошибка конфигурации (попробуйте записать сетевое устройство)";
+
+            if (Status.TroubleState != TroubleState.NO_TROUBLE)
             {
-                if (state != "") state += ", ";
+                if (hint != "")
+                    hint += ", ";
+                // Any other trouble state leaves hint empty, and the method falls through to
+                // "Норма".
                 if (Status.TroubleState == TroubleState.WARNING)
-                {
-                    state += "Предупреждение";
-                }
-                else if (Status.TroubleState == TroubleState.TROUBLE)
-                {
-                    state += "Неисправность";
-                }
-                else if (Status.TroubleState == TroubleState.LOSTCONNECTION)
-                {
-                    state += "Нет связи";
-                }
+                    hint += "Предупреждение";
+                else if (Status.TroubleState == TroubleState.FAULT)
+                    hint += "Неисправность";
+                else if (Status.TroubleState == TroubleState.NO_RESPONSE)
+                    hint += "Нет связи";
             }
 
-            return string.IsNullOrEmpty(state) ? "Норма" : state;
+            if (!String.IsNullOrEmpty(hint))
+                return hint;
+
+            return @"Норма";
         }
 
-        /// <summary>
-        /// Adds the error code text in parentheses, or nothing when there is no error.
-        /// </summary>
-        protected override string GetInfo() => ErrorCode != ERRORCODE.CODE_NOT_USED ? " (" + ErrorCode.GetString() + ")" : "";
+        protected override string GetInfo()
+        {
+            if (ErrorCode != ERRORCODE.NONE)
+                return " (" + ErrorCode.GetString() + ")";
+            return "";
+        }
     }
 }
