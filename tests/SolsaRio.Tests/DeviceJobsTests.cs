@@ -201,14 +201,14 @@ namespace SolsaRio.Tests
         [Fact]
         public async Task LineDeviceDeletedLocallyLeavesThePanel()
         {
-            // As RS485VM.writeNetDevices: the group 36960 is removed, then the devices left are written.
+            // As RS485VM.writeNetDevices: the group NET_DEVICES is removed, then the devices left are written.
             var connection = await connect();
             var written = configuration();
             written.NDevices.Add(new SKSHS01 { SerialNumber = 13, FileID = 0x5002 });
             await connection.WriteConfiguration(written);
 
-            Assert.True((await connection.RemoveConfiguration((FileIDS)36960)).IsSuccessful);
-            Assert.True((await connection.WriteConfiguration((FileIDS)36960, written.NDevices.Take(1))).IsSuccessful);
+            Assert.True((await connection.RemoveConfiguration(FileIDS.NET_DEVICES)).IsSuccessful);
+            Assert.True((await connection.WriteConfiguration(FileIDS.NET_DEVICES, written.NDevices.Take(1))).IsSuccessful);
 
             Assert.Equal(new ushort[] { 0x5001 }, (await connection.ReadRubiconFiles(0x5001, 0x5FFF)).Select(f => (ushort)f.FileID));
         }

@@ -69,9 +69,8 @@ namespace SolsaRioControls.ViewModels
 
 		public void OnDialogOpened(IDialogParameters parameters)
 		{
-			// The first entry stands for any area; its ID 16384 is what gets stored when it is
-			// chosen.
-			_areas = new List<Area> { new Area(16384) { Name = "Любая область" } };
+			// The first entry stands for any area; its ID is what gets stored when it is chosen.
+			_areas = new List<Area> { new Area(SMSCommand.ANY_AREA_ID) { Name = "Любая область" } };
 			_areas.AddRange(parameters.GetValue<IEnumerable<Area>>("Areas"));
 
 			_smsCommandView = parameters.GetValue<SmsCommandView>("SMSCommand") ?? new SmsCommandView();

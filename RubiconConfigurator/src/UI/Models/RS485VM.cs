@@ -177,7 +177,7 @@ namespace RubiconConfigurator.UI.Models
         /// and rewritten in writeNetDevices.
         /// </summary>
         protected override void OnReadConfiguration() =>
-            ConfigManager.Delete(PPKId, (FileIDS)36960);
+            ConfigManager.Delete(PPKId, FileIDS.NET_DEVICES);
 
         private void init()
         {
@@ -313,8 +313,8 @@ namespace RubiconConfigurator.UI.Models
             App.ChangedObjects.SaveChanges<NetDeviceVM>(PPKId);
             // The old per-device file is removed before the new list is written, so devices
             // deleted locally do not stay on the panel.
-            await RubiconConnection.RemoveConfiguration((FileIDS)36960);
-            await RubiconConnection.WriteConfiguration((FileIDS)36960, Configs);
+            await RubiconConnection.RemoveConfiguration(FileIDS.NET_DEVICES);
+            await RubiconConnection.WriteConfiguration(FileIDS.NET_DEVICES, Configs);
             await RubiconConnection.WriteConfiguration(FileIDS.RS485_CONF, CFG);
             // Children are marked written only after all three awaits finish; a failed write
             // leaves them marked unwritten.

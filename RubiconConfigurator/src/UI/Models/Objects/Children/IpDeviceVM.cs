@@ -148,7 +148,7 @@ namespace RubiconConfigurator.UI.Models.Objects.Children
 
 		private void setDefaultRemotePort()
 		{
-			RemotePort = 2001;
+			RemotePort = IpPpk.DEFAULT_REMOTE_PORT;
 		}
 
 		private void initNdids()
