@@ -124,7 +124,7 @@ namespace RubiconConfigurator.UI.Models
 
 				return true;
 			}
-			catch (Exception ex)
+			catch (Exception)
 			{
 				return false;
 			}
@@ -139,7 +139,7 @@ namespace RubiconConfigurator.UI.Models
 				// passed.
 				return Directory.Exists(Utils.GetRubiconDirectory(serialNumber));
 			}
-			catch (Exception ex)
+			catch (Exception)
 			{
 				return false;
 			}
@@ -181,7 +181,7 @@ namespace RubiconConfigurator.UI.Models
 					File.Create(file).Close();
 				}
 			}
-			catch (Exception ex)
+			catch (Exception)
 			{
 				return;
 			}

@@ -212,7 +212,7 @@ namespace RubiconConfigurator.UI.ViewModels
             Info = "Инициализация поиска...";
             FindedAUDevices.Clear();
             var beginSNID = (ushort)((SearchParams.WireNumber + 9) << 12);
-            await DeviceConnection.StartFindSerials(0, (ushort)((SearchParams.WireNumber + 9) << 12), SearchParams.HID.ComplexID);
+            await DeviceConnection.StartFindSerials(0, beginSNID, SearchParams.HID.ComplexID);
         }
         /// <summary>
         /// Each batch adds every serial, checked by default, and counts those missing from ExistAUs
