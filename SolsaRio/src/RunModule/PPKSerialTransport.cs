@@ -118,67 +118,67 @@ namespace RunModule
             // Цикл обмена.
             try
             {
-            while (_connectFlag)
-            {
-                // Читаем ответ прибора.
-                PPKSerialResponse response;
-                // directRead returns false only once _connectFlag is cleared, and then this loop
-                // ends too.
-                if (!directRead(out response) || response == null)
+                while (_connectFlag)
                 {
-                    continue;
-                }
-
-                // Запоминаем номер прибора.
-                if (response.Serial != _exactSerial)
-                {
-                    _exactSerial = response.Serial;
-                }
-
-                // Повторный вход.
-                if (response.ReturnCode == Protocol.ReturnCodes.NEED_LOGIN && _savedLoginPacket != null)
-                {
-                    System.Diagnostics.Trace.WriteLine("axrbc comm: NEED LOGIN!");
-                    var loginData = _savedLoginPacket.GetBytes(false);
-                    _port.Write(loginData.ToArray(), 0, loginData.Count);
-                    continue;
-                }
-
-                // Выполняем перехваченные запросы.
-                while (_interceptTask != null)
-                {
-                    var intercept = _interceptTask;
-                    // The slot is cleared before its request is sent. A request placed while this
-                    // one is in progress is handled on the next pass of this loop.
-                    _interceptTask = null;
-                    if (!_connectFlag)
+                    // Читаем ответ прибора.
+                    PPKSerialResponse response;
+                    // directRead returns false only once _connectFlag is cleared, and then this loop
+                    // ends too.
+                    if (!directRead(out response) || response == null)
                     {
-                        return;
+                        continue;
                     }
 
-                    // The request travels as the AsyncState of the TaskCompletionSource, as
-                    // doCommandSync sets it.
-                    var interceptedRequest = intercept.Task.AsyncState as PPKRequest;
-                    var requestData = interceptedRequest.GetBytes(false);
-                    _port.Write(requestData.ToArray(), 0, requestData.Count);
-
-                    PPKSerialResponse interceptedResponse;
-                    // Only a SYNC request that got an answer is stored as the login to replay. The
-                    // return code of that answer is not checked.
-                    if (directRead(out interceptedResponse) && interceptedRequest.Command == Protocol.Commands.SYNC)
+                    // Запоминаем номер прибора.
+                    if (response.Serial != _exactSerial)
                     {
-                        System.Diagnostics.Trace.WriteLine("axrbc comm: LOGIN SAVED!");
-                        _savedLoginPacket = interceptedRequest;
+                        _exactSerial = response.Serial;
                     }
-                    // The answer is handed over even when the read stopped because of shutdown,
-                    // and in that case it is null.
-                    intercept.SetResult(interceptedResponse);
-                    Thread.Sleep(10);
-                }
 
-                // Базовый запрос.
-                sendDefaultRequest();
-            }
+                    // Повторный вход.
+                    if (response.ReturnCode == Protocol.ReturnCodes.NEED_LOGIN && _savedLoginPacket != null)
+                    {
+                        System.Diagnostics.Trace.WriteLine("axrbc comm: NEED LOGIN!");
+                        var loginData = _savedLoginPacket.GetBytes(false);
+                        _port.Write(loginData.ToArray(), 0, loginData.Count);
+                        continue;
+                    }
+
+                    // Выполняем перехваченные запросы.
+                    while (_interceptTask != null)
+                    {
+                        var intercept = _interceptTask;
+                        // The slot is cleared before its request is sent. A request placed while this
+                        // one is in progress is handled on the next pass of this loop.
+                        _interceptTask = null;
+                        if (!_connectFlag)
+                        {
+                            return;
+                        }
+
+                        // The request travels as the AsyncState of the TaskCompletionSource, as
+                        // doCommandSync sets it.
+                        var interceptedRequest = intercept.Task.AsyncState as PPKRequest;
+                        var requestData = interceptedRequest.GetBytes(false);
+                        _port.Write(requestData.ToArray(), 0, requestData.Count);
+
+                        PPKSerialResponse interceptedResponse;
+                        // Only a SYNC request that got an answer is stored as the login to replay. The
+                        // return code of that answer is not checked.
+                        if (directRead(out interceptedResponse) && interceptedRequest.Command == Protocol.Commands.SYNC)
+                        {
+                            System.Diagnostics.Trace.WriteLine("axrbc comm: LOGIN SAVED!");
+                            _savedLoginPacket = interceptedRequest;
+                        }
+                        // The answer is handed over even when the read stopped because of shutdown,
+                        // and in that case it is null.
+                        intercept.SetResult(interceptedResponse);
+                        Thread.Sleep(10);
+                    }
+
+                    // Базовый запрос.
+                    sendDefaultRequest();
+                }
             }
             catch (Exception e)
             {

@@ -161,47 +161,47 @@ namespace RunModule
 			// then a GETSTATUS keeps the exchange going.
 			try
 			{
-			while (_connectFlag)
-			{
-				ResponsePacket answer;
-				if (directRead(out answer) && answer != null)
+				while (_connectFlag)
 				{
-					if (answer.Address != _exactSerial)
+					ResponsePacket answer;
+					if (directRead(out answer) && answer != null)
 					{
-						// Follows the serial reported by the panel so later requests address it.
-						_exactSerial = (ushort)answer.Address;
-					}
-					if (answer.ReturnCode == Protocol.ReturnCodes.NEED_LOGIN && _savedLoginPacket != null)
-					{
-						Trace.WriteLine("axrbc comm: NEED LOGIN!");
-						var loginPackBytes = _savedLoginPacket.GetBytes();
-						_port.Write(loginPackBytes.ToArray(), 0, loginPackBytes.Count);
-						continue;
-					}
-					var requestTask = _interceptTask;
-					while (requestTask != null && !requestTask.Task.IsCompleted)
-					{
-						if (!_connectFlag)
+						if (answer.Address != _exactSerial)
 						{
-							return;
+							// Follows the serial reported by the panel so later requests address it.
+							_exactSerial = (ushort)answer.Address;
 						}
-						// The request travels as the completion source's AsyncState.
-						var request = requestTask.Task.AsyncState as RequestPacket;
-						var bytes = request.GetBytes();
-						_port.Write(bytes.ToArray(), 0, bytes.Count);
+						if (answer.ReturnCode == Protocol.ReturnCodes.NEED_LOGIN && _savedLoginPacket != null)
+						{
+							Trace.WriteLine("axrbc comm: NEED LOGIN!");
+							var loginPackBytes = _savedLoginPacket.GetBytes();
+							_port.Write(loginPackBytes.ToArray(), 0, loginPackBytes.Count);
+							continue;
+						}
+						var requestTask = _interceptTask;
+						while (requestTask != null && !requestTask.Task.IsCompleted)
+						{
+							if (!_connectFlag)
+							{
+								return;
+							}
+							// The request travels as the completion source's AsyncState.
+							var request = requestTask.Task.AsyncState as RequestPacket;
+							var bytes = request.GetBytes();
+							_port.Write(bytes.ToArray(), 0, bytes.Count);
 
-						if (directRead(out answer) && request.Command == Protocol.Commands.SYNC)
-						{
-							Trace.WriteLine("axrbc comm: LOGIN SAVED!");
-							_savedLoginPacket = request;
+							if (directRead(out answer) && request.Command == Protocol.Commands.SYNC)
+							{
+								Trace.WriteLine("axrbc comm: LOGIN SAVED!");
+								_savedLoginPacket = request;
+							}
+							requestTask.SetResult(answer);
+							Thread.Sleep(10);
+							requestTask = _interceptTask;
 						}
-						requestTask.SetResult(answer);
-						Thread.Sleep(10);
-						requestTask = _interceptTask;
+						sendDefaultRequest();
 					}
-					sendDefaultRequest();
 				}
-			}
 			}
 			catch (Exception)
 			{
