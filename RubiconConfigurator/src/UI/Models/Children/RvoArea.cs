@@ -225,10 +225,10 @@ namespace RubiconConfigurator.UI.Models.Children
 							wire = PPK.AddressWires.GetChildren<RvoWire>().FirstOrDefault(w => w.CFG.WireNumber == line)?.CFG;
 							break;
 						case NetDevType.KA2:
-							// Without an RS485 branch there is no KA2 wire to look up, and this
-							// continue skips AddChild, so such a TCO gets no child node.
+							// Without an RS485 branch there is no KA2 wire to look up; the TCO
+							// keeps its AU type and is still added.
 							if (PPK.RS485 == null)
-								continue;
+								break;
 
 							var ka2 = PPK.RS485.GetChildren<RvoKA2>()?.FirstOrDefault(su => su.CFG.ID.ComplexID == tco.DeviceID.ComplexID);
 							if (ka2 != null)
@@ -439,10 +439,10 @@ namespace RubiconConfigurator.UI.Models.Children
 									wire = PPK.AddressWires.GetChildren<RvoWire>().FirstOrDefault(w => w.WireNumber == line)?.CFG;
 									break;
 								case NetDevType.KA2:
-									// Inside the switch this continue moves on to the next TCO in
-									// the outer loop, so this TCO is not added as a child.
+									// Without an RS485 branch there is no KA2 wire to look up; the
+									// TCO keeps its AU type and is still added.
 									if (PPK.RS485 == null)
-										continue;
+										break;
 
 									var ka2 = PPK.RS485.GetChildren<RvoKA2>()?.FirstOrDefault(su => su.CFG.ID.ComplexID == tco.DeviceID.ComplexID);
 									if (ka2 != null)
