@@ -90,9 +90,9 @@ namespace RubiconConfigurator.UI.Models.Objects.SU
         private void showAddingDevicePopup()
         {
             AddingDevicePopupIsOpen = !AddingDevicePopupIsOpen;
-            // First throws when every address 1 to 31 is in use, so opening the popup fails once
-            // the address list is empty.
-            RkDeviceData.Address = RkAddresses.First();
+            // With every address 1 to 31 in use the list is empty and the address becomes 0, which
+            // AddDevice refuses.
+            RkDeviceData.Address = RkAddresses.FirstOrDefault();
         }
 
         private void addDevice()
@@ -120,10 +120,10 @@ namespace RubiconConfigurator.UI.Models.Objects.SU
 
             if (!success) return;
             // After adding, the next address may already be taken or past 31, so it falls back to
-            // the lowest free address; this throws if none is left.
+            // the lowest free address, or 0 if none is left.
             if (!RkAddresses.Contains(RkDeviceData.Address))
             {
-                RkDeviceData.Address = RkAddresses.First();
+                RkDeviceData.Address = RkAddresses.FirstOrDefault();
             }
             RaiseChanges();
             RaisePropertyChanged(nameof(RkAddresses));
