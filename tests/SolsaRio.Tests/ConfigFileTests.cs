@@ -46,6 +46,12 @@ namespace SolsaRio.Tests
             Assert.Equal(new ushort[] { 0x2805, 0x4002, 0x3005 }, tcos.Select(t => t.ID));
             Assert.Equal(TCUsecase.ALARM_INPUT, tcos[0].Usecase);
             Assert.Equal(new HID(NetDevType.SKSHS01, 12).ComplexID, tcos[0].ObjSNID.SerialNumber);
+
+            // Every role GetUsecaseByType offers maps back to an object type when the TCO is read.
+            var falseFire = new TCO(TCOType.SYS_INPUT) { ID = 0x2701, Usecase = TCUsecase.FALSE_FIRE };
+            var siren = new TCO(TCOType.SYS_OUTPUT) { ID = 0x2101, Usecase = TCUsecase.SOUND_AND_LIGHT_OUTPUT };
+            Assert.Equal(TCOType.SYS_INPUT, new TCO(falseFire.GetData()).TCOType);
+            Assert.Equal(TCOType.SYS_OUTPUT, new TCO(siren.GetData()).TCOType);
         }
 
         [Fact]

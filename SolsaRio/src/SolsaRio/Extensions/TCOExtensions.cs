@@ -123,6 +123,7 @@ namespace SolsaRio.Extensions
                 case TCUsecase.LAUNCH_ENDS_INPUT:
                 case TCUsecase.LAUNCH_CANCELED_INPUT:
                 case TCUsecase.FAILURE_INPUT:
+                case TCUsecase.FALSE_FIRE:
                     if (IsAddrAnalogTCO(id))
                         return TCOType.ADDR_INPUT;
                     else if (SolsaRio.Configurations.RkLadoga.RkDevice.IsRiletaId(id))
@@ -136,6 +137,7 @@ namespace SolsaRio.Extensions
                 case TCUsecase.EXTINGUISH_OUTPUT:
                 case TCUsecase.EVACUATION_OUTPUT:
                 case TCUsecase.UNIVERSAL_OUTPUT:
+                case TCUsecase.SOUND_AND_LIGHT_OUTPUT:
                     if (IsAddrAnalogTCO(id))
                         return TCOType.ADDR_OUTPUT;
                     else if (SolsaRio.Configurations.RkLadoga.RkDevice.IsRiletaId(id))
