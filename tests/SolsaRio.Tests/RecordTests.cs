@@ -33,6 +33,13 @@ namespace SolsaRio.Tests
             Assert.Equal((BypassState)1, status.Status.Bypass);
             Assert.True(status.Status.Wait);
             Assert.Equal(ERRORCODE.CODE_TAMPER, status.ErrorCode);
+
+            // A new value replaces the field's bits and leaves the other fields as they were.
+            status.Status.FireState = FireState.ATTENTION;
+            status.Status.APState = AccessPointState.BLOCKED;
+            Assert.Equal(FireState.ATTENTION, status.Status.FireState);
+            Assert.Equal(AccessPointState.BLOCKED, status.Status.APState);
+            Assert.Equal((AlarmState)1, status.Status.AlarmState);
         }
 
         [Fact]

@@ -17,17 +17,14 @@ namespace RequestStructs
         public FireState FireState
         {
             get => (FireState)Utils.GetBits(Data[0], 0, 2);
-            // ORs the value in, so bits already set in byte 0 are kept.
-            set => Data[0] |= (byte)value;
+            set => Data[0] = Utils.SetBits(Data[0], 0, (byte)value, 2);
         }
 
         public EXTINGUISHINGSTATE ExtinguichingState
         {
             // Reads the same bits 6-7 of byte 0 as APState, so the two properties share one field.
             get => (EXTINGUISHINGSTATE)Utils.GetBits(Data[0], 6, 2);
-            // SetBits receives the byte by value and its result is dropped, so Data is not updated
-            // here; the bit-flag setters below assign the result back.
-            set => Utils.SetBits(Data[0], 0, (byte)value, 2);
+            set => Data[0] = Utils.SetBits(Data[0], 6, (byte)value, 2);
          }
 
         public AlarmState AlarmState
@@ -45,7 +42,7 @@ namespace RequestStructs
         public AccessPointState APState
         {
             get => (AccessPointState)Utils.GetBits(Data[0], 6, 2);
-            set => Utils.SetBits(Data[0], 6, (byte)value, 2);
+            set => Data[0] = Utils.SetBits(Data[0], 6, (byte)value, 2);
         }
 
         public BypassState Bypass
